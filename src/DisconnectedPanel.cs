@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace CYVANO
+{
+    /// <summary>
+    /// Has no members; it only marks a GameObject so it can be found as this component.
+    /// </summary>
+    public class DisconnectedPanel : MonoBehaviour
+    {
+    }
+}
