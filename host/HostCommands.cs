@@ -1,0 +1,223 @@
+// The user's hands and eyes: the host's commands (screen, tap, hold, type, toggle, pick, drag, goto,
+// heading, wait, focus, quit), run between frames. Tests drive the game through the same commands.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using EngineHost;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using UnityEngine.UI.Extensions;
+using CYVANO.Common.Components;
+
+namespace Host
+{
+    public class HostCommands
+    {
+        private readonly Action frame;
+
+        public HostCommands(Action frame)
+        {
+            this.frame = frame;
+        }
+
+        /// <summary>Runs one command line; answers its output ("" for none), or null for quit.</summary>
+        public string Run(string line)
+        {
+            string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0) return "";
+            try
+            {
+                switch (words[0])
+                {
+                    case "screen": return Screen();
+                    case "tap": return Tap(Find(words[1]));
+                    case "hold": return Hold(Find(words[1]), Number(words[2]));
+                    case "type": return Type(Find(words[1]), string.Join(" ", words.Skip(2)));
+                    case "toggle": return Toggle(Find(words[1]));
+                    case "pick": return Pick(Find(words[1]), (int)Number(words[2]));
+                    case "drag": return Drag(Number(words[1]), Number(words[2]), Number(words[3]), Number(words[4]));
+                    case "goto": Device.location = new Vector2(Number(words[1]), Number(words[2])); return Wait(Player.FrameTime);
+                    case "heading": Device.heading = Number(words[1]); return Wait(Player.FrameTime);
+                    case "wait": return Wait(Number(words[1]));
+                    case "focus": Player.SetFocus(words[1] == "on"); return Wait(Player.FrameTime);
+                    case "quit": return null;
+                    default: return "unknown command: " + words[0];
+                }
+            }
+            catch (IndexOutOfRangeException)
+            {
+                return "missing argument: " + line;
+            }
+            catch (ArgumentException e)
+            {
+                return e.Message;
+            }
+        }
+
+        private static float Number(string word)
+        {
+            return float.Parse(word, CultureInfo.InvariantCulture);
+        }
+
+        private string Wait(float seconds)
+        {
+            for (float t = 0; t < seconds; t += Player.FrameTime) frame();
+            return "";
+        }
+
+        /// <summary>The object at PATH ("Root/Child/..."), looked up without creating anything.</summary>
+        public static GameObject Find(string path)
+        {
+            string[] names = path.Split('/');
+            IEnumerable<Transform> level = Player.RootObjects().Select(go => go.transform);
+            Transform found = null;
+            foreach (string name in names)
+            {
+                found = level.Where(t => t.name == name).OrderBy(t => t.gameObject.activeInHierarchy ? 0 : 1).FirstOrDefault();
+                if (found == null) throw new ArgumentException("no object at " + path);
+                level = Children(found);
+            }
+            return found.gameObject;
+        }
+
+        private static IEnumerable<Transform> Children(Transform t)
+        {
+            for (int i = 0; i < t.childCount; i++) yield return t.GetChild(i);
+        }
+
+        private static string PathOf(Transform t)
+        {
+            return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+        }
+
+        private static void Send<T>(GameObject target, Action<T, PointerEventData> call) where T : class
+        {
+            var data = new PointerEventData(EventSystem.current);
+            for (Transform t = target.transform; t != null; t = t.parent)
+            {
+                T[] handlers = t.GetComponents<Component>().OfType<T>().ToArray();
+                if (handlers.Length == 0) continue;
+                foreach (T handler in handlers) call(handler, data);
+                return;
+            }
+        }
+
+        private string Tap(GameObject target)
+        {
+            Send<IPointerDownHandler>(target, (h, d) => h.OnPointerDown(d));
+            frame();
+            Send<IPointerUpHandler>(target, (h, d) => h.OnPointerUp(d));
+            Send<IPointerClickHandler>(target, (h, d) => h.OnPointerClick(d));
+            frame();
+            return "";
+        }
+
+        private string Hold(GameObject target, float seconds)
+        {
+            Send<IPointerDownHandler>(target, (h, d) => h.OnPointerDown(d));
+            Wait(seconds);
+            Send<IPointerUpHandler>(target, (h, d) => h.OnPointerUp(d));
+            frame();
+            return "";
+        }
+
+        private string Type(GameObject target, string text)
+        {
+            InputField input = target.GetComponent<InputField>() ?? throw new ArgumentException("no input at " + PathOf(target.transform));
+            input.text = text;
+            input.onEndEdit.Invoke(text);
+            frame();
+            return "";
+        }
+
+        private string Toggle(GameObject target)
+        {
+            UnityEngine.UI.Toggle toggle = target.GetComponent<UnityEngine.UI.Toggle>() ?? throw new ArgumentException("no toggle at " + PathOf(target.transform));
+            toggle.isOn = !toggle.isOn;
+            frame();
+            return "";
+        }
+
+        private string Pick(GameObject target, int n)
+        {
+            Dropdown dropdown = target.GetComponent<Dropdown>();
+            HorizontalScrollSnap snap = target.GetComponent<HorizontalScrollSnap>();
+            if (dropdown != null) dropdown.value = n;
+            else if (snap != null) snap.ChangePage(n);
+            else throw new ArgumentException("no dropdown or scroll snap at " + PathOf(target.transform));
+            frame();
+            return "";
+        }
+
+        private string Drag(float x1, float y1, float x2, float y2)
+        {
+            for (int i = 0; i <= 10; i++)
+            {
+                var position = new Vector2(x1 + (x2 - x1) * i / 10f, y1 + (y2 - y1) * i / 10f);
+                InputState.touches.Clear();
+                InputState.touches.Add(new Touch
+                {
+                    fingerId = 0,
+                    position = position,
+                    deltaPosition = i == 0 ? Vector2.zero : new Vector2((x2 - x1) / 10f, (y2 - y1) / 10f),
+                    phase = i == 0 ? TouchPhase.Began : i == 10 ? TouchPhase.Ended : TouchPhase.Moved
+                });
+                frame();
+            }
+            InputState.touches.Clear();
+            frame();
+            return "";
+        }
+
+        /// <summary>Every active page and, under it, what it shows; what shows outside pages comes under its root.</summary>
+        public static string Screen()
+        {
+            var sections = new List<KeyValuePair<string, StringBuilder>>();
+            foreach (GameObject root in Player.RootObjects().Where(go => go.activeInHierarchy).ToList())
+            {
+                var section = new StringBuilder();
+                sections.Add(new KeyValuePair<string, StringBuilder>("root " + root.name, section));
+                Describe(root.transform, section, sections);
+            }
+            return string.Concat(sections.Where(s => s.Value.Length > 0 || s.Key.StartsWith("page"))
+                .Select(s => s.Key + "\n" + s.Value)).TrimEnd();
+        }
+
+        private static void Describe(Transform t, StringBuilder section, List<KeyValuePair<string, StringBuilder>> sections)
+        {
+            if (!t.gameObject.activeInHierarchy) return;
+            CanvasGroup group = t.GetComponent<CanvasGroup>();
+            if (group != null && group.alpha <= 0f) return;
+            Page page = t.GetComponent<Page>();
+            if (page != null)
+            {
+                section = new StringBuilder();
+                sections.Add(new KeyValuePair<string, StringBuilder>("page " + PathOf(t) + " (" + page.GetType().Name + ")", section));
+            }
+            foreach (Component c in t.GetComponents<Component>())
+            {
+                string line = Element(c, PathOf(t));
+                if (line != null) section.Append("  " + line + "\n");
+            }
+            foreach (Transform child in Children(t).ToList()) Describe(child, section, sections);
+        }
+
+        private static string Element(Component c, string path)
+        {
+            switch (c)
+            {
+                case Text t when !string.IsNullOrEmpty(t.text): return "text " + path + ": \"" + t.text.Replace("\n", "\\n") + "\"";
+                case Button b: return "button " + path + (b.interactable ? "" : " (off)");
+                case InputField i: return "input " + path + ": \"" + i.text + "\"" + (i.interactable ? "" : " (off)");
+                case UnityEngine.UI.Toggle g: return "toggle " + path + ": " + (g.isOn ? "on" : "off") + (g.interactable ? "" : " (off)");
+                case Dropdown d: return "dropdown " + path + ": " + d.value + " [" + string.Join("|", d.options.Select(o => o.text)) + "]" + (d.interactable ? "" : " (off)");
+                case Slider s: return "slider " + path + ": " + s.value.ToString("0.##", CultureInfo.InvariantCulture);
+                case HorizontalScrollSnap h: return "pages " + path + ": " + h.CurrentPage;
+                default: return null;
+            }
+        }
+    }
+}
