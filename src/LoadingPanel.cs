@@ -11,12 +11,10 @@ using CYVANO.Common.Components;
 using CYVANO.Common.Data;
 using CYVANO.Common.DataStores;
 using CYVANO.Common.DesignPatterns;
-using CYVANO.Common.Interfaces;
 using CYVANO.Common.Loaders;
 using CYVANO.Common.Managers;
 using CYVANO.Common.Navigation;
 using CYVANO.Common.Services;
-using CYVANO.Common.Utils;
 using CYVANO.UI;
 using RSG;
 

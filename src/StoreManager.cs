@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Purchasing;
-using UnityEngine.Purchasing.Extension;
 using CYVANO.API;
 using CYVANO.API.Model;
 using CYVANO.API.Types;

@@ -6,7 +6,6 @@ using CYVANO.Common.DataStores;
 using CYVANO.Common.DesignPatterns;
 using CYVANO.Common.Managers;
 using CYVANO.Common.Navigation;
-using CYVANO.Common.Notifications.Actions;
 
 using CYVANO.API.Model;
 using CYVANO.API.Types;

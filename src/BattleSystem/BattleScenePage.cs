@@ -4,7 +4,6 @@ using UnityEngine;
 
 using CYVANO.API;
 using CYVANO.API.Model;
-using CYVANO.API.Messaging;
 using CYVANO.API.Types;
 
 using CYVANO.Common.Audio;

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using CYVANO.Common.Utils;
 using CYVANO.Common;
 
 namespace CYVANO.BeaconSystem

@@ -8,7 +8,6 @@ using CYVANO.Common.Managers;
 using CYVANO.Common.DataStores;
 using CYVANO.Common.DesignPatterns;
 using CYVANO.Common.Services;
-using CYVANO.Common.Help;
 
 namespace CYVANO.MapSystem {
     /// <summary>

@@ -1,17 +1,12 @@
 using System;
-using MoreMountains.NiceVibrations;
-using Prime31.ZestKit;
 using DG.Tweening;
 using CYVANO.API.Model;
 using CYVANO.API.Types;
-using CYVANO.API.Utilities;
 using CYVANO.Common;
 using CYVANO.Common.Components;
-using CYVANO.Common.Controllers;
 using CYVANO.Common.Data;
 using CYVANO.Common.DesignPatterns;
 using CYVANO.Common.Managers;
-using CYVANO.Common.Tween;
 using CYVANO.Common.UI;
 using CYVANO.Common.Utilities;
 using UnityEngine;

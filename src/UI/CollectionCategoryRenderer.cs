@@ -3,7 +3,6 @@ using CYVANO.API.Model;
 using CYVANO.Common.Audio;
 using CYVANO.Common.Components;
 using CYVANO.Common.DesignPatterns;
-using CYVANO.Common.Tween;
 using CYVANO.Common.UI;
 using UnityEngine;
 using UnityEngine.Events;

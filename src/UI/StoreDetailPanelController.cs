@@ -1,24 +1,14 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.UI.Extensions.Examples;
-using TMPro;
 using DG.Tweening;
 
 using CYVANO.Common.Components;
 using CYVANO.Common.DesignPatterns;
-using CYVANO.Common.Network;
-using CYVANO.Common.Network.Methods;
 using CYVANO.Common.Models;
 using CYVANO.Common.Audio;
-using CYVANO.Common.Utils;
-using CYVANO.Common.Controller;
-using static CYVANO.Common.Models.ResponseModel;
 
 using CYVANO.UI;
 
-using Assets.PrileVio.Scripts.Components.Touchable;
-using Assets.PrileVio.Scripts.Components.TouchableMenu;
-using CYVANO.Home;
 
 namespace CYVANO.UI
 {

@@ -2,9 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using CYVANO.Common.Components;
-using TMPro;
 using System;
-using UnityEngine.Analytics;
 
 namespace CYVANO.UI
 {

@@ -5,8 +5,6 @@ using UnityEngine.UI;
 
 using RSG;
 using DG.Tweening;
-using DG.Tweening.Core;
-using DG.Tweening.Plugins.Options;
 
 using CYVANO.Common.Navigation;
 using CYVANO.Common.Managers;
