@@ -230,13 +230,12 @@ public static class MapApi
     /// <summary>Damage by accuracy band (under 1/3, under 2/3, above) plus charge time; overcharging halves it.</summary>
     public static int Damage(double accuracy, int timeMs)
     {
-        var damage = (accuracy < 1 / 3d ? 50 : accuracy < 2 / 3d ? 150 : 400) + Math.Clamp(timeMs, 0, OverchargeStartMs) / 10;
-        return timeMs > OverchargeStartMs ? damage / 2 : damage;
+        var damage = (accuracy < 1 / 3d ? 50 : accuracy < 2 / 3d ? 150 : 400) + Math.Clamp(timeMs, 0, World.OverchargeStart) / 10;
+        return timeMs > World.OverchargeStart ? damage / 2 : damage;
     }
 
-    const int OverchargeStartMs = World.OverchargeStart;
-
-    public static int Cost(int timeMs) => 3 + 2 * Math.Clamp(timeMs, 0, OverchargeStartMs) / 1000;
+    /// <summary>Energy an attack costs the user: 3, plus 2 per second charged (up to overchargeStart).</summary>
+    public static int Cost(int timeMs) => 3 + 2 * Math.Clamp(timeMs, 0, World.OverchargeStart) / 1000;
 
     static object Attack(State s, Account a, BattleState b, JsonElement body)
     {

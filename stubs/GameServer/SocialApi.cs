@@ -19,10 +19,10 @@ public static class SocialApi
     /// <summary>Groups of tiers; a group's counter (named like the group) is raised by the matching action.</summary>
     public static readonly List<AchievementDef> Achievements = new[]
     {
-        ("badges.collect", "Badge Hunter", "Defeat {0} badges", new[] { 1, 10, 50 }),
-        ("item.energy.collect", "Stockpiler", "Buy {0} energy packs", new[] { 1, 5, 25 }),
-        ("item.energy.use", "Recharger", "Use {0} energy packs", new[] { 1, 5, 25 }),
-        ("beacon.use", "Beacon Seeker", "Charge at {0} beacons", new[] { 1, 10, 50 })
+        ("badges.collect", "Badge Hunter", "Badges defeated: {0}", new[] { 1, 10, 50 }),
+        ("item.energy.collect", "Stockpiler", "Energy packs bought: {0}", new[] { 1, 5, 25 }),
+        ("item.energy.use", "Recharger", "Energy packs used: {0}", new[] { 1, 5, 25 }),
+        ("beacon.use", "Beacon Seeker", "Beacons charged at: {0}", new[] { 1, 10, 50 })
     }.SelectMany(g => g.Item4.Select((max, i) => new AchievementDef($"{g.Item1}.{i + 1}", g.Item1, i, max, g.Item2, string.Format(g.Item3, max)))).ToList();
 
     /// <summary>Times relative to the server's start: one campaign running, one pending.</summary>
