@@ -1,0 +1,33 @@
+// Stand-in for the engine's build settings and scene files: the host's scene table and the prefabs it describes.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace EngineHost
+{
+    public static class SceneTable
+    {
+        internal static readonly List<KeyValuePair<string, Action<SceneBuilder>>> scenes = new List<KeyValuePair<string, Action<SceneBuilder>>>();
+        internal static readonly Dictionary<(Type, string), Type[]> prefabs = new Dictionary<(Type, string), Type[]>();
+
+        public static void Add(string sceneName, Action<SceneBuilder> build) => scenes.Add(new KeyValuePair<string, Action<SceneBuilder>>(sceneName, build));
+
+        public static Scene Open(string sceneName, Action<SceneBuilder> build) => new Scene(SceneManager.Build(sceneName, -1, build));
+
+        public static void Prefab(Type owner, string field, params Type[] components) => prefabs[(owner, field)] = components;
+
+        public static void Clear()
+        {
+            scenes.Clear();
+            prefabs.Clear();
+        }
+
+        // By name or by path ("Scenes/AUTH.unity").
+        internal static int IndexOf(string nameOrPath)
+        {
+            string name = System.IO.Path.GetFileNameWithoutExtension(nameOrPath ?? "");
+            return scenes.FindIndex(s => s.Key == name);
+        }
+    }
+}

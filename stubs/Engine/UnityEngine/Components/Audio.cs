@@ -1,0 +1,55 @@
+// Stand-in for the Unity engine: AudioSource (plays for its clip's length in game time) and AudioListener.
+namespace UnityEngine
+{
+    public class AudioSource : Behaviour
+    {
+        float startTime = -1f, pausedAt = -1f, oneShotUntil = -1f;
+
+        public AudioClip clip { get; set; }
+        public float volume { get; set; } = 1f;
+        public float pitch { get; set; } = 1f;
+        public bool loop { get; set; }
+        public bool mute { get; set; }
+        public bool playOnAwake { get; set; } = true;
+        public float spatialBlend { get; set; }
+        public int priority { get; set; } = 128;
+
+        float Length => clip != null ? clip.length / Mathf.Max(0.01f, Mathf.Abs(pitch)) : 0f;
+
+        public bool isPlaying =>
+            startTime >= 0f && pausedAt < 0f && (loop || Time.time < startTime + Length) || Time.time < oneShotUntil;
+
+        public float time
+        {
+            get => startTime < 0f || Length <= 0f ? 0f : ((pausedAt >= 0f ? pausedAt : Time.time) - startTime) % Length;
+            set { if (startTime >= 0f) startTime = (pausedAt >= 0f ? pausedAt : Time.time) - value; }
+        }
+
+        public void Play()
+        {
+            if (clip == null) return;
+            startTime = Time.time;
+            pausedAt = -1f;
+        }
+        public void PlayDelayed(float delay) { Play(); startTime += delay; }
+        public void Stop() { startTime = -1f; pausedAt = -1f; oneShotUntil = -1f; }
+        public void Pause() { if (startTime >= 0f && pausedAt < 0f) pausedAt = Time.time; }
+        public void UnPause()
+        {
+            if (pausedAt < 0f) return;
+            startTime += Time.time - pausedAt;
+            pausedAt = -1f;
+        }
+        public void PlayOneShot(AudioClip shot) => PlayOneShot(shot, 1f);
+        public void PlayOneShot(AudioClip shot, float volumeScale)
+        {
+            if (shot != null) oneShotUntil = Mathf.Max(oneShotUntil, Time.time + shot.length);
+        }
+    }
+
+    public class AudioListener : Behaviour
+    {
+        public static float volume { get; set; } = 1f;
+        public static bool pause { get; set; }
+    }
+}

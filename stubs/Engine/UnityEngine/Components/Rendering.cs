@@ -1,0 +1,152 @@
+// Stand-in for the Unity engine: cameras, lights, renderers, materials and shaders as plain property bags (no drawing).
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+    public enum LightType { Spot, Directional, Point, Area }
+    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+
+    public class Shader : Object
+    {
+        static readonly Dictionary<string, int> ids = new Dictionary<string, int>();
+
+        public static Shader Find(string name) => new Shader { name = name };
+        public static int PropertyToID(string name)
+        {
+            if (!ids.TryGetValue(name, out int id)) ids[name] = id = ids.Count + 1;
+            return id;
+        }
+    }
+
+    public class Material : Object
+    {
+        readonly Dictionary<int, object> values = new Dictionary<int, object>();
+
+        public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : ""; }
+        public Material(Material source) { shader = source.shader; color = source.color; mainTexture = source.mainTexture; values = new Dictionary<int, object>(source.values); }
+
+        public Shader shader { get; set; }
+        public Color color { get; set; } = Color.white;
+        public Texture mainTexture { get; set; }
+        public int renderQueue { get; set; } = 2000;
+
+        public void SetFloat(string name, float value) => values[Shader.PropertyToID(name)] = value;
+        public void SetFloat(int id, float value) => values[id] = value;
+        public float GetFloat(string name) => GetFloat(Shader.PropertyToID(name));
+        public float GetFloat(int id) => values.TryGetValue(id, out object v) && v is float f ? f : 0f;
+        public void SetColor(string name, Color value) => values[Shader.PropertyToID(name)] = value;
+        public void SetColor(int id, Color value) => values[id] = value;
+        public Color GetColor(string name) => values.TryGetValue(Shader.PropertyToID(name), out object v) && v is Color c ? c : Color.clear;
+        public void SetTexture(string name, Texture value) => values[Shader.PropertyToID(name)] = value;
+        public void SetTexture(int id, Texture value) => values[id] = value;
+        public Texture GetTexture(string name) => values.TryGetValue(Shader.PropertyToID(name), out object v) ? v as Texture : null;
+        public void SetVector(string name, Vector4 value) => values[Shader.PropertyToID(name)] = value;
+        public void SetVector(int id, Vector4 value) => values[id] = value;
+        public bool HasProperty(string name) => values.ContainsKey(Shader.PropertyToID(name));
+    }
+
+    public sealed class RenderTexture : Texture
+    {
+        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
+        public int depth { get; set; }
+        public bool Create() => true;
+        public void Release() { }
+        public static RenderTexture active { get; set; }
+        public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0) => new RenderTexture(width, height, depthBuffer);
+        public static void ReleaseTemporary(RenderTexture temp) { }
+    }
+
+    public class Camera : Behaviour
+    {
+        public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefaultTagged();
+        public float fieldOfView { get; set; } = 60f;
+        public float orthographicSize { get; set; } = 5f;
+        public bool orthographic { get; set; }
+        public float nearClipPlane { get; set; } = 0.3f;
+        public float farClipPlane { get; set; } = 1000f;
+        public float depth { get; set; }
+        public float aspect => (float)Screen.width / Screen.height;
+        public Color backgroundColor { get; set; } = Color.black;
+        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
+        public int cullingMask { get; set; } = -1;
+        public RenderTexture targetTexture { get; set; }
+        public int pixelWidth => Screen.width;
+        public int pixelHeight => Screen.height;
+    }
+
+    internal static class CameraLookup
+    {
+        internal static Camera FirstOrDefaultTagged(this Camera[] cameras)
+        {
+            foreach (Camera c in cameras) if (c.enabled && c.CompareTag("MainCamera")) return c;
+            return null;
+        }
+    }
+
+    public class Light : Behaviour
+    {
+        public LightType type { get; set; } = LightType.Directional;
+        public Color color { get; set; } = Color.white;
+        public float intensity { get; set; } = 1f;
+        public float range { get; set; } = 10f;
+    }
+
+    public class Renderer : Component
+    {
+        Material[] materials_ = new Material[0];
+        public bool enabled { get; set; } = true;
+        public Material material
+        {
+            get => materials_.Length > 0 ? materials_[0] : null;
+            set => materials_ = new[] { value };
+        }
+        public Material sharedMaterial { get => material; set => material = value; }
+        public Material[] materials { get => materials_; set => materials_ = value ?? new Material[0]; }
+        public Material[] sharedMaterials { get => materials; set => materials = value; }
+        public int sortingOrder { get; set; }
+        public string sortingLayerName { get; set; } = "Default";
+        public bool isVisible => enabled && gameObject.activeInHierarchy;
+    }
+
+    public class MeshRenderer : Renderer { }
+    public class SkinnedMeshRenderer : Renderer { }
+    public class LineRenderer : Renderer { }
+
+    public sealed class SpriteRenderer : Renderer
+    {
+        public Sprite sprite { get; set; }
+        public Color color { get; set; } = Color.white;
+        public bool flipX { get; set; }
+        public bool flipY { get; set; }
+    }
+
+    public sealed class Canvas : Behaviour
+    {
+        public RenderMode renderMode { get; set; }
+        public Camera worldCamera { get; set; }
+        public float scaleFactor { get; set; } = 1f;
+        public int sortingOrder { get; set; }
+        public bool overrideSorting { get; set; }
+        public bool isRootCanvas => transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null;
+        public static void ForceUpdateCanvases() { }
+    }
+
+    public sealed class CanvasGroup : Behaviour
+    {
+        public float alpha { get; set; } = 1f;
+        public bool interactable { get; set; } = true;
+        public bool blocksRaycasts { get; set; } = true;
+        public bool ignoreParentGroups { get; set; }
+    }
+
+    public sealed class CanvasRenderer : Component
+    {
+        Color color = Color.white;
+        public Color GetColor() => color;
+        public void SetColor(Color c) => color = c;
+        public float GetAlpha() => color.a;
+        public void SetAlpha(float a) => color.a = a;
+        public bool cull { get; set; }
+    }
+}

@@ -1,0 +1,161 @@
+// Stand-in for the Unity engine: coroutines and the yield instructions they wait on.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class YieldInstruction { }
+
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal MonoBehaviour owner;
+        internal IEnumerator routine;
+        internal string methodName;
+        internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        internal bool done;
+        internal object wait;
+        internal int waitFrame;
+        internal float resumeTime;
+    }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal readonly float seconds;
+        public WaitForSeconds(float seconds) { this.seconds = seconds; }
+    }
+
+    public sealed class WaitForEndOfFrame : YieldInstruction { }
+    public sealed class WaitForFixedUpdate : YieldInstruction { }
+
+    public abstract class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+        public object Current => null;
+        public bool MoveNext() => keepWaiting;
+        public virtual void Reset() { }
+    }
+
+    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
+    {
+        float until;
+        public WaitForSecondsRealtime(float time) { waitTime = time; }
+        public float waitTime { get; set; }
+        public override bool keepWaiting
+        {
+            get
+            {
+                if (until == 0f) until = Time.realtimeSinceStartup + waitTime;
+                if (Time.realtimeSinceStartup < until) return true;
+                until = 0f;
+                return false;
+            }
+        }
+    }
+
+    public sealed class WaitUntil : CustomYieldInstruction
+    {
+        readonly Func<bool> predicate;
+        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
+        public override bool keepWaiting => !predicate();
+    }
+
+    public sealed class WaitWhile : CustomYieldInstruction
+    {
+        readonly Func<bool> predicate;
+        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
+        public override bool keepWaiting => predicate();
+    }
+
+    public class AsyncOperation : YieldInstruction
+    {
+        Action<AsyncOperation> onCompleted;
+        public bool isDone { get; private set; }
+        public float progress { get; internal set; }
+        public int priority { get; set; }
+        public bool allowSceneActivation { get; set; } = true;
+        public event Action<AsyncOperation> completed
+        {
+            add { if (isDone) value(this); else onCompleted += value; }
+            remove => onCompleted -= value;
+        }
+        internal void Complete()
+        {
+            if (isDone) return;
+            progress = 1f;
+            isDone = true;
+            onCompleted?.Invoke(this);
+        }
+    }
+
+    internal static class Coroutines
+    {
+        static readonly List<Coroutine> running = new List<Coroutine>();
+
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
+        {
+            var c = new Coroutine { owner = owner, routine = routine, methodName = methodName };
+            c.stack.Push(routine);
+            running.Add(c);
+            Step(c);
+            return c;
+        }
+
+        // Runs the coroutine to its next wait; a yielded IEnumerator (CustomYieldInstruction too) runs nested.
+        static void Step(Coroutine c)
+        {
+            while (!c.done)
+            {
+                IEnumerator top = c.stack.Peek();
+                bool more;
+                try { more = top.MoveNext(); }
+                catch (Exception e) { Debug.LogException(e); c.done = true; return; }
+                if (c.done) return;
+                if (!more)
+                {
+                    c.stack.Pop();
+                    if (c.stack.Count == 0) { c.done = true; return; }
+                    continue;
+                }
+                object y = top.Current;
+                if (y is IEnumerator nested && !ReferenceEquals(nested, top)) { c.stack.Push(nested); continue; }
+                c.wait = y;
+                c.waitFrame = Time.frameCount;
+                if (y is WaitForSeconds w) c.resumeTime = Time.time + w.seconds;
+                return;
+            }
+        }
+
+        static bool Ready(Coroutine c, bool endOfFrame)
+        {
+            if (c.wait is WaitForEndOfFrame) return endOfFrame;
+            if (endOfFrame || Time.frameCount <= c.waitFrame) return false;
+            switch (c.wait)
+            {
+                case WaitForSeconds _: return Time.time >= c.resumeTime;
+                case Coroutine other: return other.done;
+                case AsyncOperation op: return op.isDone;
+                default: return true;
+            }
+        }
+
+        internal static void Resume(bool endOfFrame)
+        {
+            foreach (Coroutine c in running.ToArray())
+            {
+                if (c.done) continue;
+                if (!Object.Alive(c.owner) || !c.owner.gameObject.activeInHierarchy) { c.done = true; continue; }
+                if (Ready(c, endOfFrame)) Step(c);
+            }
+            running.RemoveAll(c => c.done);
+        }
+
+        internal static void Stop(MonoBehaviour owner, Predicate<Coroutine> match)
+        {
+            foreach (Coroutine c in running)
+                if (c.owner == (object)owner && match(c)) c.done = true;
+        }
+
+        internal static void Clear() => running.Clear();
+    }
+}

@@ -1,0 +1,171 @@
+// Stand-in for the Unity engine: GameObject, its component list and its active state.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> components = new List<Component>();
+        internal bool activeSelfFlag = true;
+        internal bool isSceneObject;
+        internal SceneData sceneData;
+        internal Transform m_Transform;
+
+        public GameObject() : this("New Game Object") { }
+        public GameObject(string name) : this(name, Type.EmptyTypes) { }
+        public GameObject(string name, params Type[] components)
+        {
+            this.name = name;
+            m_Transform = components.Contains(typeof(RectTransform)) ? new RectTransform() : new Transform();
+            m_Transform.m_GameObject = this;
+            this.components.Add(m_Transform);
+            isSceneObject = EngineLoop.building > 0;
+            EngineLoop.Register(this);
+            foreach (Type t in components)
+                if (!typeof(Transform).IsAssignableFrom(t)) AddComponent(t);
+        }
+
+        public Transform transform => m_Transform;
+        public GameObject gameObject => this;
+        public Scene scene => new Scene(sceneData);
+        public int layer { get; set; }
+        public bool isStatic { get; set; }
+        public string tag { get; set; } = "Untagged";
+        public bool CompareTag(string t) => tag == t;
+        public bool activeSelf => activeSelfFlag;
+        public bool activeInHierarchy
+        {
+            get
+            {
+                for (Transform t = m_Transform; t != null; t = t.m_Parent)
+                    if (!t.m_GameObject.activeSelfFlag) return false;
+                return !destroyed;
+            }
+        }
+
+        public void SetActive(bool value)
+        {
+            if (destroyed || activeSelfFlag == value) return;
+            bool was = activeInHierarchy;
+            activeSelfFlag = value;
+            bool now = activeInHierarchy;
+            if (was && !now) EngineLoop.SleepTree(this);
+            else if (!was && now) EngineLoop.WakeTree(this);
+        }
+
+        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+        public Component AddComponent(Type type) => EngineLoop.AddComponent(this, type, false);
+
+        internal Component Find(Type type)
+        {
+            foreach (Component c in components)
+                if (!c.destroyed && type.IsInstanceOfType(c)) return c;
+            return null;
+        }
+
+        // A scene object adds a missing component on request, as if the scene had it.
+        internal Component FindOrAdd(Type type)
+        {
+            Component c = Find(type);
+            if (c == null && isSceneObject && !destroyed && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface)
+                c = EngineLoop.AddComponent(this, type, true);
+            return c;
+        }
+
+        public T GetComponent<T>() => (T)(object)FindOrAdd(typeof(T));
+        public Component GetComponent(Type type) => FindOrAdd(type);
+        public Component GetComponent(string type) => components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type);
+        public bool TryGetComponent<T>(out T component) { component = (T)(object)Find(typeof(T)); return component != null; }
+        public T[] GetComponents<T>() => components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray();
+        public Component[] GetComponents(Type type) => components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray();
+        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
+
+        public T GetComponentInChildren<T>() => (T)(object)GetComponentInChildren(typeof(T), false);
+        public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
+        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
+        public Component GetComponentInChildren(Type type, bool includeInactive)
+        {
+            Component c = Descendants(this, includeInactive).Select(g => g.Find(type)).FirstOrDefault(x => x != null);
+            if (c == null && isSceneObject)
+                c = Descendants(this, true).Select(g => g.Find(type)).FirstOrDefault(x => x != null) ?? FindOrAdd(type);
+            return c;
+        }
+        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
+        public T[] GetComponentsInChildren<T>(bool includeInactive) =>
+            Descendants(this, includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray();
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) =>
+            Descendants(this, includeInactive).SelectMany(g => g.GetComponents(type)).ToArray();
+        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
+        public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
+
+        public T GetComponentInParent<T>() => (T)(object)GetComponentInParent(typeof(T));
+        public Component GetComponentInParent(Type type)
+        {
+            for (Transform t = m_Transform; t != null; t = t.m_Parent)
+                if (t.m_GameObject.activeInHierarchy || t == m_Transform)
+                {
+                    Component c = t.m_GameObject.Find(type);
+                    if (c != null) return c;
+                }
+            return null;
+        }
+        public T[] GetComponentsInParent<T>(bool includeInactive = false)
+        {
+            var list = new List<T>();
+            for (Transform t = m_Transform; t != null; t = t.m_Parent)
+                if (includeInactive || t.m_GameObject.activeInHierarchy) list.AddRange(t.m_GameObject.GetComponents<T>());
+            return list.ToArray();
+        }
+
+        // The object itself and its descendants, depth first; inactive branches are skipped unless asked for.
+        internal static IEnumerable<GameObject> Descendants(GameObject root, bool includeInactive)
+        {
+            if (!includeInactive && !root.activeInHierarchy) yield break;
+            yield return root;
+            foreach (Transform child in root.m_Transform.m_Children.ToArray())
+                foreach (GameObject g in Descendants(child.m_GameObject, includeInactive))
+                    yield return g;
+        }
+
+        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
+        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
+        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
+        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        {
+            bool found = false;
+            foreach (Component c in components.ToArray())
+                if (c is MonoBehaviour mb && !mb.destroyed)
+                    found |= Messages.Send(mb, methodName, value);
+            if (!found && options == SendMessageOptions.RequireReceiver)
+                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+        }
+        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        {
+            foreach (GameObject g in Descendants(this, false)) g.SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
+        }
+
+        public static GameObject Find(string name)
+        {
+            if (name.Contains('/'))
+            {
+                string[] parts = name.TrimStart('/').Split(new[] { '/' }, 2);
+                foreach (GameObject root in EngineLoop.LiveRoots())
+                    if (root.activeInHierarchy && root.name == parts[0])
+                    {
+                        Transform t = parts.Length > 1 ? root.transform.FindHonest(parts[1], false) : root.transform;
+                        if (t != null) return t.gameObject;
+                    }
+                return null;
+            }
+            return EngineLoop.AllObjects().FirstOrDefault(g => g.activeInHierarchy && g.name == name);
+        }
+        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
+        public static GameObject FindGameObjectWithTag(string tag) => EngineLoop.AllObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
+        public static GameObject[] FindGameObjectsWithTag(string tag) => EngineLoop.AllObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
+    }
+}

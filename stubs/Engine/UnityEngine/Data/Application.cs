@@ -1,0 +1,66 @@
+// Stand-in for the Unity engine: Application (a player on a phone; genuine = the game assembly matches its build hash).
+using System;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+
+namespace UnityEngine
+{
+    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
+    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum SystemLanguage { English = 10, Unknown = 42 }
+
+    public static class Application
+    {
+        public static RuntimePlatform platform => RuntimePlatform.Android;
+        public static bool isEditor => false;
+        public static bool isMobilePlatform => true;
+        public static bool isPlaying => true;
+        public static bool isFocused { get; internal set; } = true;
+        public static string version => "1.0.0";
+        public static string identifier => "com.game.app";
+        public static string productName => "Game";
+        public static string companyName => "Studio";
+        public static string unityVersion => "2017.4.0f1";
+        public static SystemLanguage systemLanguage => SystemLanguage.English;
+        public static int targetFrameRate { get; set; } = 30;
+        public static bool runInBackground { get; set; }
+        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
+        public static string dataPath => AppContext.BaseDirectory;
+        public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+        public static string temporaryCachePath => Path.Combine(persistentDataPath, "cache");
+
+        public static string persistentDataPath
+        {
+            get
+            {
+                string path = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH");
+                return string.IsNullOrEmpty(path)
+                    ? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".game-data")
+                    : path;
+            }
+        }
+
+        public static void OpenURL(string url) => Console.Error.WriteLine("[device] open url " + url);
+        public static void Quit() => Console.Error.WriteLine("[device] quit");
+
+        public static bool genuineCheckAvailable => true;
+
+        // SHA-256 of the game assembly compared with the hex in "<name>.sha256" beside it.
+        public static bool genuine
+        {
+            get
+            {
+                string file = EngineHost.Player.genuineAssemblyPath
+                    ?? AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => a.GetName().Name == "Game")?.Location;
+                if (string.IsNullOrEmpty(file) || !File.Exists(file)) return false;
+                string hashFile = Path.Combine(Path.GetDirectoryName(file), Path.GetFileNameWithoutExtension(file) + ".sha256");
+                if (!File.Exists(hashFile)) return false;
+                string expected = File.ReadAllText(hashFile).Trim();
+                using (var sha = SHA256.Create())
+                using (var stream = File.OpenRead(file))
+                    return string.Equals(Convert.ToHexString(sha.ComputeHash(stream)), expected, StringComparison.OrdinalIgnoreCase);
+            }
+        }
+    }
+}

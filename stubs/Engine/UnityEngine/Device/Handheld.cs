@@ -1,0 +1,24 @@
+// Stand-in for the Unity engine: Handheld and WebCamTexture, which only log (no vibration motor or camera here).
+using System;
+
+namespace UnityEngine
+{
+    public static class Handheld
+    {
+        public static void Vibrate() => Console.Error.WriteLine("[device] vibrate");
+    }
+
+    public sealed class WebCamTexture : Texture
+    {
+        public WebCamTexture() { width = 640; height = 480; }
+        public WebCamTexture(int requestedWidth, int requestedHeight) { width = requestedWidth; height = requestedHeight; }
+        public bool isPlaying { get; private set; }
+        public string deviceName { get; set; } = "camera";
+        public int videoRotationAngle => 0;
+        public bool videoVerticallyMirrored => false;
+        public bool didUpdateThisFrame => isPlaying;
+        public void Play() { isPlaying = true; Console.Error.WriteLine("[device] camera on"); }
+        public void Pause() { isPlaying = false; }
+        public void Stop() { isPlaying = false; Console.Error.WriteLine("[device] camera off"); }
+    }
+}

@@ -1,0 +1,111 @@
+// Stand-in for the Unity engine: Input (touches, mouse and keys from EngineHost.InputState; sensors from EngineHost.Device).
+using System.Linq;
+using EngineHost;
+
+namespace UnityEngine
+{
+    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+
+    public enum KeyCode
+    {
+        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
+        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        Delete = 127, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
+        RightShift = 303, LeftShift = 304, RightControl = 305, LeftControl = 306,
+        Mouse0 = 323, Mouse1 = 324, Mouse2 = 325
+    }
+
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 rawPosition { get; set; }
+        public Vector2 deltaPosition { get; set; }
+        public float deltaTime { get; set; }
+        public int tapCount { get; set; }
+        public TouchPhase phase { get; set; }
+        public float pressure { get; set; }
+    }
+
+    public enum LocationServiceStatus { Stopped, Initializing, Running, Failed }
+
+    public struct LocationInfo
+    {
+        public float latitude { get; internal set; }
+        public float longitude { get; internal set; }
+        public float altitude { get; internal set; }
+        public float horizontalAccuracy { get; internal set; }
+        public float verticalAccuracy { get; internal set; }
+        public double timestamp { get; internal set; }
+    }
+
+    public class LocationService
+    {
+        public bool isEnabledByUser => true;
+        public LocationServiceStatus status { get; private set; } = LocationServiceStatus.Stopped;
+        public LocationInfo lastData => status != LocationServiceStatus.Running ? default : new LocationInfo
+        {
+            latitude = Device.location.x, longitude = Device.location.y, horizontalAccuracy = 5f, verticalAccuracy = 5f,
+            timestamp = (System.DateTime.UtcNow - new System.DateTime(1970, 1, 1)).TotalSeconds
+        };
+        public void Start() => status = LocationServiceStatus.Running;
+        public void Start(float desiredAccuracyInMeters) => Start();
+        public void Start(float desiredAccuracyInMeters, float updateDistanceInMeters) => Start();
+        public void Stop() => status = LocationServiceStatus.Stopped;
+    }
+
+    public class Compass
+    {
+        public bool enabled { get; set; }
+        public float trueHeading => Device.heading;
+        public float magneticHeading => Device.heading;
+        public float headingAccuracy => 1f;
+        public Vector3 rawVector => Quaternion.Euler(0f, -Device.heading, 0f) * Vector3.forward;
+        public double timestamp => Time.realtimeSinceStartup;
+    }
+
+    public class Gyroscope
+    {
+        public bool enabled { get; set; }
+        public Quaternion attitude => Device.attitude;
+        public Vector3 gravity => Device.attitude * new Vector3(0f, 0f, -1f);
+        public Vector3 rotationRate => Vector3.zero;
+        public Vector3 userAcceleration => Vector3.zero;
+        public float updateInterval { get; set; } = 0.0167f;
+    }
+
+    public static class Input
+    {
+        static LocationService locationService = new LocationService();
+        static Compass compassSensor = new Compass();
+        static Gyroscope gyroSensor = new Gyroscope();
+
+        public static LocationService location => locationService;
+        public static Compass compass => compassSensor;
+        public static Gyroscope gyro => gyroSensor;
+        public static bool compensateSensors { get; set; } = true;
+        public static bool multiTouchEnabled { get; set; } = true;
+
+        public static int touchCount => InputState.touches.Count;
+        public static Touch[] touches => InputState.touches.ToArray();
+        public static Touch GetTouch(int index) => InputState.touches[index];
+        public static bool touchSupported => true;
+        public static bool mousePresent => false;
+        public static Vector3 mousePosition => InputState.mousePosition;
+        public static bool GetMouseButton(int button) => InputState.mouseHeld.Contains(button);
+        public static bool GetMouseButtonDown(int button) => InputState.mouseDown.Contains(button);
+        public static bool GetMouseButtonUp(int button) => InputState.mouseUp.Contains(button);
+        public static bool GetKey(KeyCode key) => InputState.keysHeld.Contains(key);
+        public static bool GetKeyDown(KeyCode key) => InputState.keysDown.Contains(key);
+        public static bool GetKeyUp(KeyCode key) => InputState.keysUp.Contains(key);
+        public static bool anyKey => InputState.keysHeld.Count > 0 || InputState.mouseHeld.Count > 0 || InputState.touches.Count > 0;
+
+        internal static void Reset()
+        {
+            locationService = new LocationService();
+            compassSensor = new Compass();
+            gyroSensor = new Gyroscope();
+        }
+    }
+}

@@ -1,0 +1,22 @@
+// Stand-in for the Unity engine: Screen (a fixed portrait phone screen).
+namespace UnityEngine
+{
+    public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
+
+    public static class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+        public const int SystemSetting = -2;
+    }
+
+    public static class Screen
+    {
+        public static int width => 1080;
+        public static int height => 1920;
+        public static float dpi => 420f;
+        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
+        public static bool fullScreen { get; set; } = true;
+        public static Rect safeArea => new Rect(0f, 0f, width, height);
+    }
+}
