@@ -1,13 +1,238 @@
-// Stand-in for the Unity engine: UnityWebRequest (real HTTP to this machine's game server stand-in).
+// Stand-in for the Unity engine: UnityWebRequest, real HTTP with HttpClient on a background task. The device's network
+// is pointed at this machine: https://NAME.app.example/... goes to $GAME_SERVER_URL with header X-Api-Host: NAME;
+// no other host is called. Results become visible at the start of the next frame, as the engine's are.
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
 
 namespace UnityEngine.Networking
 {
+    public class UnityWebRequestAsyncOperation : AsyncOperation
+    {
+        public UnityWebRequest webRequest { get; internal set; }
+    }
+
     public class UnityWebRequest : IDisposable
     {
-        internal static void WaitForAll(TimeSpan limit) { }
-        internal static void Publish() { }
-        internal static void Forget() { }
-        public void Dispose() { }
+        public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
+
+        public const string kHttpVerbGET = "GET", kHttpVerbPOST = "POST", kHttpVerbPUT = "PUT", kHttpVerbDELETE = "DELETE", kHttpVerbHEAD = "HEAD";
+        const string ApiSuffix = ".app.example";
+
+        static readonly HttpClient client = new HttpClient(new HttpClientHandler { UseProxy = false, AllowAutoRedirect = true }) { Timeout = Timeout.InfiniteTimeSpan };
+        static readonly List<UnityWebRequest> inFlight = new List<UnityWebRequest>();
+
+        readonly Dictionary<string, string> requestHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        Dictionary<string, string> responseHeaders;
+        UnityWebRequestAsyncOperation operation;
+        Task task;
+        CancellationTokenSource cancel;
+        // Filled by the background task, published at the next frame.
+        long pendingCode;
+        byte[] pendingData;
+        string pendingError;
+        Result pendingResult;
+        Dictionary<string, string> pendingHeaders;
+
+        public UnityWebRequest() { }
+        public UnityWebRequest(string url) { this.url = url; }
+        public UnityWebRequest(Uri uri) { url = uri.AbsoluteUri; }
+        public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
+        public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
+        {
+            this.url = url; this.method = method; this.downloadHandler = downloadHandler; this.uploadHandler = uploadHandler;
+        }
+
+        public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
+        public static UnityWebRequest Get(Uri uri) => Get(uri.AbsoluteUri);
+        public static UnityWebRequest Delete(string uri) => new UnityWebRequest(uri, kHttpVerbDELETE);
+        public static UnityWebRequest Head(string uri) => new UnityWebRequest(uri, kHttpVerbHEAD);
+        public static UnityWebRequest Put(string uri, string bodyData) => Put(uri, Encoding.UTF8.GetBytes(bodyData ?? ""));
+        public static UnityWebRequest Put(string uri, byte[] bodyData) =>
+            new UnityWebRequest(uri, kHttpVerbPUT, new DownloadHandlerBuffer(), new UploadHandlerRaw(bodyData));
+        public static UnityWebRequest Post(string uri, string postData)
+        {
+            var r = new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(),
+                new UploadHandlerRaw(Encoding.UTF8.GetBytes(postData ?? "")) { contentType = "application/x-www-form-urlencoded" });
+            return r;
+        }
+
+        public static string EscapeURL(string s) => Uri.EscapeDataString(s ?? "");
+        public static string UnEscapeURL(string s) => Uri.UnescapeDataString(s ?? "");
+
+        public string url { get; set; }
+        public Uri uri { get => new Uri(url); set => url = value.AbsoluteUri; }
+        public string method { get; set; } = kHttpVerbGET;
+        public DownloadHandler downloadHandler { get; set; }
+        public UploadHandler uploadHandler { get; set; }
+        public int timeout { get; set; }
+        public int redirectLimit { get; set; } = 32;
+        public bool chunkedTransfer { get; set; }
+        public bool useHttpContinue { get; set; } = true;
+        public bool disposeDownloadHandlerOnDispose { get; set; } = true;
+        public bool disposeUploadHandlerOnDispose { get; set; } = true;
+
+        public bool isDone { get; private set; }
+        public bool isModifiable => task == null;
+        public Result result { get; private set; } = Result.InProgress;
+        public bool isNetworkError => result == Result.ConnectionError;
+        public bool isHttpError => result == Result.ProtocolError;
+        public string error { get; private set; }
+        public long responseCode { get; private set; }
+        public float downloadProgress => isDone ? 1f : 0f;
+        public float uploadProgress => isDone ? 1f : 0f;
+        public ulong downloadedBytes => (ulong)(downloadHandler?.data?.Length ?? 0);
+        public ulong uploadedBytes => isDone ? (ulong)(uploadHandler?.data?.Length ?? 0) : 0;
+
+        public void SetRequestHeader(string name, string value) => requestHeaders[name] = value;
+        public string GetRequestHeader(string name) => requestHeaders.TryGetValue(name, out string v) ? v : null;
+        public string GetResponseHeader(string name) => responseHeaders != null && responseHeaders.TryGetValue(name, out string v) ? v : null;
+        public Dictionary<string, string> GetResponseHeaders() => responseHeaders;
+
+        public UnityWebRequestAsyncOperation SendWebRequest()
+        {
+            if (operation != null) throw new InvalidOperationException("UnityWebRequest has already been sent; its field cannot be changed");
+            operation = new UnityWebRequestAsyncOperation { webRequest = this };
+            cancel = new CancellationTokenSource();
+            if (timeout > 0) cancel.CancelAfter(TimeSpan.FromSeconds(timeout));
+            lock (inFlight) inFlight.Add(this);
+            byte[] body = uploadHandler?.data;
+            string contentType = GetRequestHeader("Content-Type") ?? uploadHandler?.contentType;
+            task = Task.Run(() => Run(body, contentType, cancel.Token));
+            return operation;
+        }
+
+        public void Abort()
+        {
+            cancel?.Cancel();
+        }
+
+        async Task Run(byte[] body, string contentType, CancellationToken token)
+        {
+            try
+            {
+                if (!Uri.TryCreate(url, UriKind.Absolute, out Uri target)) throw new HttpRequestException("Cannot resolve destination host");
+                if (target.IsFile)
+                {
+                    ReadLocalFile(target.LocalPath);
+                    return;
+                }
+                if ((target.Scheme != "http" && target.Scheme != "https") || !target.Host.EndsWith(ApiSuffix, StringComparison.OrdinalIgnoreCase))
+                    throw new HttpRequestException("Cannot resolve destination host");
+                string apiHost = target.Host.Substring(0, target.Host.Length - ApiSuffix.Length);
+                string server = (Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "http://127.0.0.1:5080").TrimEnd('/');
+                using (var message = new HttpRequestMessage(new HttpMethod(method), server + target.PathAndQuery))
+                {
+                    message.Headers.TryAddWithoutValidation("X-Api-Host", apiHost);
+                    foreach (var h in requestHeaders)
+                        if (!h.Key.Equals("Content-Type", StringComparison.OrdinalIgnoreCase)) message.Headers.TryAddWithoutValidation(h.Key, h.Value);
+                    if (body != null)
+                    {
+                        message.Content = new ByteArrayContent(body);
+                        if (contentType != null) message.Content.Headers.TryAddWithoutValidation("Content-Type", contentType);
+                    }
+                    using (HttpResponseMessage response = await client.SendAsync(message, token))
+                    {
+                        pendingData = await response.Content.ReadAsByteArrayAsync(token);
+                        pendingCode = (long)response.StatusCode;
+                        pendingHeaders = response.Headers.Concat(response.Content.Headers)
+                            .GroupBy(h => h.Key).ToDictionary(g => g.Key, g => string.Join(", ", g.First().Value), StringComparer.OrdinalIgnoreCase);
+                        if (pendingCode >= 400)
+                        {
+                            pendingResult = Result.ProtocolError;
+                            pendingError = "HTTP/1.1 " + pendingCode + " " + response.ReasonPhrase;
+                        }
+                        else pendingResult = Result.Success;
+                    }
+                }
+            }
+            catch (OperationCanceledException)
+            {
+                pendingResult = Result.ConnectionError;
+                pendingError = timeout > 0 && !aborted ? "Request timeout" : "Request aborted";
+            }
+            catch (Exception e) when (e is HttpRequestException || e is IOException)
+            {
+                pendingResult = Result.ConnectionError;
+                pendingError = e is HttpRequestException && e.Message == "Cannot resolve destination host" ? e.Message : "Cannot connect to destination host";
+            }
+        }
+
+        bool aborted => cancel != null && cancel.IsCancellationRequested && timeout <= 0;
+
+        void ReadLocalFile(string path)
+        {
+            if (File.Exists(path))
+            {
+                pendingData = File.ReadAllBytes(path);
+                pendingCode = 200;
+                pendingResult = Result.Success;
+            }
+            else
+            {
+                pendingResult = Result.ConnectionError;
+                pendingError = "Cannot connect to destination host";
+            }
+        }
+
+        // Start of a frame: finished requests show their results and complete their operations.
+        internal static void Publish()
+        {
+            UnityWebRequest[] done;
+            lock (inFlight)
+            {
+                done = inFlight.Where(r => r.task.IsCompleted).ToArray();
+                foreach (var r in done) inFlight.Remove(r);
+            }
+            foreach (UnityWebRequest r in done) r.Finish();
+        }
+
+        void Finish()
+        {
+            responseCode = pendingCode;
+            responseHeaders = pendingHeaders;
+            error = pendingError;
+            result = pendingResult;
+            if (pendingData != null && downloadHandler != null)
+            {
+                try { downloadHandler.Receive(pendingData); }
+                catch (Exception e)
+                {
+                    result = Result.DataProcessingError;
+                    error = e.Message;
+                }
+            }
+            isDone = true;
+            operation.Complete();
+        }
+
+        internal static void WaitForAll(TimeSpan limit)
+        {
+            Task[] tasks;
+            lock (inFlight) tasks = inFlight.Select(r => r.task).ToArray();
+            if (tasks.Length > 0) Task.WaitAll(tasks, limit);
+        }
+
+        internal static void Forget()
+        {
+            lock (inFlight)
+            {
+                foreach (var r in inFlight) r.cancel.Cancel();
+                inFlight.Clear();
+            }
+        }
+
+        public void Dispose()
+        {
+            if (!isDone && task != null) Abort();
+            if (disposeDownloadHandlerOnDispose) downloadHandler?.Dispose();
+            if (disposeUploadHandlerOnDispose) uploadHandler?.Dispose();
+        }
     }
 }
