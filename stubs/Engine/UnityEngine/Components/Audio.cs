@@ -31,6 +31,7 @@ namespace UnityEngine
             startTime = Time.time;
             pausedAt = -1f;
         }
+        public void Play(ulong delay) { Play(); startTime += delay / 44100f; }
         public void PlayDelayed(float delay) { Play(); startTime += delay; }
         public void Stop() { startTime = -1f; pausedAt = -1f; oneShotUntil = -1f; }
         public void Pause() { if (startTime >= 0f && pausedAt < 0f) pausedAt = Time.time; }

@@ -6,6 +6,7 @@ namespace UnityEngine
     public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
     public enum LightType { Spot, Directional, Point, Area }
     public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+    public enum LightRenderMode { Auto, ForcePixel, ForceVertex }
 
     public class Shader : Object
     {
@@ -37,7 +38,8 @@ namespace UnityEngine
         public float GetFloat(int id) => values.TryGetValue(id, out object v) && v is float f ? f : 0f;
         public void SetColor(string name, Color value) => values[Shader.PropertyToID(name)] = value;
         public void SetColor(int id, Color value) => values[id] = value;
-        public Color GetColor(string name) => values.TryGetValue(Shader.PropertyToID(name), out object v) && v is Color c ? c : Color.clear;
+        public Color GetColor(string name) => GetColor(Shader.PropertyToID(name));
+        public Color GetColor(int id) => values.TryGetValue(id, out object v) && v is Color c ? c : Color.clear;
         public void SetTexture(string name, Texture value) => values[Shader.PropertyToID(name)] = value;
         public void SetTexture(int id, Texture value) => values[id] = value;
         public Texture GetTexture(string name) => values.TryGetValue(Shader.PropertyToID(name), out object v) ? v as Texture : null;
@@ -73,6 +75,23 @@ namespace UnityEngine
         public RenderTexture targetTexture { get; set; }
         public int pixelWidth => Screen.width;
         public int pixelHeight => Screen.height;
+
+        // Projection of a world point to screen pixels (z: distance in front of the camera), the camera looking along its forward.
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            Vector3 p = transform.InverseTransformPoint(position);
+            float halfHeight = orthographic ? orthographicSize : Mathf.Abs(p.z) * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+            if (halfHeight == 0f) return new Vector3(Screen.width / 2f, Screen.height / 2f, p.z);
+            float x = p.x / (halfHeight * aspect), y = p.y / halfHeight;
+            return new Vector3((x + 1f) * 0.5f * Screen.width, (y + 1f) * 0.5f * Screen.height, p.z);
+        }
+
+        public Vector3 ScreenToWorldPoint(Vector3 position)
+        {
+            float halfHeight = orthographic ? orthographicSize : Mathf.Abs(position.z) * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+            float x = (position.x / Screen.width * 2f - 1f) * halfHeight * aspect, y = (position.y / Screen.height * 2f - 1f) * halfHeight;
+            return transform.TransformPoint(new Vector3(x, y, position.z));
+        }
     }
 
     internal static class CameraLookup
@@ -90,6 +109,7 @@ namespace UnityEngine
         public Color color { get; set; } = Color.white;
         public float intensity { get; set; } = 1f;
         public float range { get; set; } = 10f;
+        public LightRenderMode renderMode { get; set; }
     }
 
     public class Renderer : Component

@@ -1,0 +1,70 @@
+// Stand-in for the Unity engine: AssetBundle. The bundle file is downloaded for real; the art in it is absent, so every
+// asset asked for by name is a blank placeholder of that name (a prefab is an inactive template object).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    public class AssetBundle : Object
+    {
+        static readonly List<AssetBundle> loadedBundles = new List<AssetBundle>();
+        readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
+
+        static AssetBundle() => EngineLoop.reset += loadedBundles.Clear;
+
+        internal static AssetBundle FromData(string name, byte[] data)
+        {
+            var bundle = new AssetBundle { name = name };
+            loadedBundles.Add(bundle);
+            return bundle;
+        }
+
+        public static AssetBundle LoadFromMemory(byte[] binary) => FromData("memory", binary);
+        public static AssetBundle LoadFromFile(string path) => File.Exists(path) ? FromData(Path.GetFileName(path), File.ReadAllBytes(path)) : null;
+        public static IEnumerable<AssetBundle> GetAllLoadedAssetBundles() => loadedBundles.ToArray();
+        public static void UnloadAllAssetBundles(bool unloadAllObjects) { foreach (var b in loadedBundles.ToArray()) b.Unload(unloadAllObjects); }
+
+        public bool Contains(string name) => true;
+        public string[] GetAllAssetNames() => new string[0];
+
+        public T LoadAsset<T>(string name) where T : Object => (T)LoadAsset(name, typeof(T));
+        public Object LoadAsset(string name) => LoadAsset(name, typeof(GameObject));
+        public Object LoadAsset(string name, Type type)
+        {
+            string key = type.Name + ":" + name;
+            if (assets.TryGetValue(key, out Object asset) && asset != null) return asset;
+            asset = Resources.Art(name, type);
+            if (asset == null && type == typeof(GameObject)) asset = Template(name);
+            if (asset != null) assets[key] = asset;
+            return asset;
+        }
+
+        public T[] LoadAssetWithSubAssets<T>(string name) where T : Object => new[] { LoadAsset<T>(name) };
+        public T[] LoadAllAssets<T>() where T : Object => new T[0];
+        public Object[] LoadAllAssets() => new Object[0];
+
+        public void Unload(bool unloadAllLoadedObjects)
+        {
+            loadedBundles.Remove(this);
+            if (unloadAllLoadedObjects)
+                foreach (Object o in assets.Values) EngineLoop.DestroyNow(o);
+            assets.Clear();
+            destroyed = true;
+        }
+
+        static GameObject Template(string name)
+        {
+            SceneData previous = EngineLoop.targetScene;
+            EngineLoop.targetScene = SceneManager.templateData;
+            try
+            {
+                GameObject go = EngineLoop.NewSceneObject(name, null);
+                go.activeSelfFlag = false;
+                return go;
+            }
+            finally { EngineLoop.targetScene = previous; }
+        }
+    }
+}

@@ -1,0 +1,26 @@
+// Stand-in for the Unity engine: downloading asset bundles with UnityWebRequest.
+using System;
+
+namespace UnityEngine.Networking
+{
+    public sealed class DownloadHandlerAssetBundle : DownloadHandler
+    {
+        readonly string url;
+        public DownloadHandlerAssetBundle(string url, uint crc) { this.url = url; }
+        public AssetBundle assetBundle { get; private set; }
+        internal override void Receive(byte[] received)
+        {
+            base.Receive(received);
+            assetBundle = AssetBundle.FromData(System.IO.Path.GetFileName(new Uri(url).AbsolutePath), received);
+        }
+        public static AssetBundle GetContent(UnityWebRequest www) => (www.downloadHandler as DownloadHandlerAssetBundle)?.assetBundle;
+    }
+
+    public static class UnityWebRequestAssetBundle
+    {
+        public static UnityWebRequest GetAssetBundle(string uri) => GetAssetBundle(uri, 0u);
+        public static UnityWebRequest GetAssetBundle(string uri, uint crc) =>
+            new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET, new DownloadHandlerAssetBundle(uri, crc), null);
+        public static UnityWebRequest GetAssetBundle(string uri, uint version, uint crc) => GetAssetBundle(uri, crc);
+    }
+}
