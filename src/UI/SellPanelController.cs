@@ -5,7 +5,6 @@ using DG.Tweening;
 
 using CYVANO.Common.Components;
 using CYVANO.Common.DesignPatterns;
-using CYVANO.Common.Models;
 using CYVANO.Common.Audio;
 
 using CYVANO.UI;
