@@ -1,0 +1,33 @@
+// Stand-in for DOTween: the shortcut tweens on engine objects the game uses.
+using UnityEngine;
+
+namespace DG.Tweening
+{
+    public static class ShortcutExtensions
+    {
+        public static Tweener DOFade(this CanvasGroup target, float endValue, float duration)
+        {
+            return new ValueTweener<float>(() => target.alpha, v => target.alpha = v, LerpFloat, endValue, duration);
+        }
+
+        public static Tweener DOScale(this Transform target, float endValue, float duration)
+        {
+            return new ValueTweener<Vector3>(() => target.localScale, v => target.localScale = v, LerpVector3, new Vector3(endValue, endValue, endValue), duration);
+        }
+
+        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration)
+        {
+            return new ValueTweener<Vector3>(() => target.localPosition, v => target.localPosition = v, LerpVector3, endValue, duration);
+        }
+
+        private static float LerpFloat(float a, float b, float f)
+        {
+            return a + (b - a) * f;
+        }
+
+        private static Vector3 LerpVector3(Vector3 a, Vector3 b, float f)
+        {
+            return a + (b - a) * f;
+        }
+    }
+}

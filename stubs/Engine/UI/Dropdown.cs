@@ -1,0 +1,49 @@
+// Stand-in for Unity UI: a dropdown. value is -1 (nothing chosen) or an option index; a change
+// shows the option in captionText and invokes onValueChanged.
+using System.Collections.Generic;
+using UnityEngine.Events;
+
+namespace UnityEngine.UI
+{
+    public class Dropdown : Selectable
+    {
+        public class DropdownEvent : UnityEvent<int> { }
+
+        public class OptionData
+        {
+            public OptionData() { }
+            public OptionData(string text) { this.text = text; }
+            public OptionData(Sprite image) { this.image = image; }
+            public OptionData(string text, Sprite image) { this.text = text; this.image = image; }
+
+            public string text { get; set; }
+            public Sprite image { get; set; }
+        }
+
+        // The caption label (a child in the scene).
+        public Text captionText;
+
+        private int m_Value;
+
+        public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
+        public List<OptionData> options { get; set; } = new List<OptionData>();
+
+        public int value
+        {
+            get => m_Value;
+            set
+            {
+                if (value == m_Value || options.Count == 0) return;
+                m_Value = Mathf.Clamp(value, -1, options.Count - 1);
+                RefreshShownValue();
+                onValueChanged.Invoke(m_Value);
+            }
+        }
+
+        // With nothing chosen the caption keeps what it shows (the placeholder text).
+        public void RefreshShownValue()
+        {
+            if (captionText != null && m_Value >= 0 && m_Value < options.Count) captionText.text = options[m_Value].text;
+        }
+    }
+}
