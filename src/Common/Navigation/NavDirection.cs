@@ -1,0 +1,8 @@
+namespace CYVANO.Common.Navigation
+{
+    public enum NavDirection
+    {
+        FORWARD,
+        BACK
+    }
+}

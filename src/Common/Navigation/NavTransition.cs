@@ -1,0 +1,8 @@
+namespace CYVANO.Common.Navigation
+{
+    public enum NavTransition
+    {
+        IN,
+        OUT
+    }
+}
