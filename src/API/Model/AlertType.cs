@@ -1,0 +1,10 @@
+namespace CYVANO.API.Model
+{
+	public enum AlertType
+	{
+		INFO,
+		SUCCESS,
+		WARNING,
+		ERROR
+	}
+}

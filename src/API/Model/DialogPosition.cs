@@ -1,0 +1,9 @@
+namespace CYVANO.API.Model
+{
+	public enum DialogPosition
+	{
+		TOP,
+		MIDDLE,
+		BOTTOM
+	}
+}

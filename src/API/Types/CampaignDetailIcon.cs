@@ -1,0 +1,10 @@
+namespace CYVANO.API.Types
+{
+    public enum CampaignDetailIcon
+    {
+        INFO,
+        TIME,
+        LOCATION,
+        REWARD
+    }
+}

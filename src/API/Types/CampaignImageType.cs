@@ -1,0 +1,8 @@
+namespace CYVANO.API.Types
+{
+    public enum CampaignImageType
+    {
+        BANNER,
+        THUMBNAIL
+    }
+}

@@ -1,0 +1,12 @@
+namespace CYVANO.API.Types
+{
+    /// <summary>
+    /// The player's answer to a campaign.
+    /// </summary>
+    public enum CampaignJoinState
+    {
+        PENDING,
+        ACCEPTED,
+        DECLINED
+    }
+}

@@ -1,0 +1,9 @@
+namespace CYVANO.API.Types
+{
+    public enum CampaignState
+    {
+        PENDING,
+        RUNNING,
+        ENDED
+    }
+}

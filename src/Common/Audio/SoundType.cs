@@ -1,0 +1,8 @@
+namespace CYVANO.Common.Audio
+{
+    public enum SoundType
+    {
+        ONE_SHOT,
+        LOOP
+    }
+}

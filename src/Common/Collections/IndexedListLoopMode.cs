@@ -1,0 +1,8 @@
+namespace CYVANO.Common.Collections
+{
+    public enum IndexedListLoopMode
+    {
+        CLAMP,
+        LOOP
+    }
+}
