@@ -120,7 +120,7 @@ namespace CYVANO.UI
         /// </summary>
         public void BuyStoreItem(StoreItem item)
         {
-            ItemsService.BuyItem(item).Catch(delegate (Exception e)
+            ItemsService.BuyItem(item.item).Catch(delegate (Exception e)
             {
                 PageManager.instance.CreateAlert("Unable to buy this item: buy more bucks first", AlertType.ERROR, 3f, null);
             })

@@ -1,0 +1,120 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using CYVANO.API;
+using CYVANO.API.Model;
+using CYVANO.Common.DataStores;
+using CYVANO.Common.DesignPatterns;
+using CYVANO.Common.Managers;
+using CYVANO.Common.Utilities;
+
+namespace CYVANO.Common.Services
+{
+    /// <summary>
+    /// Keeps the badges and beacons of the cells around the device. A renewal asks the server for
+    /// the grid of cells around the origin tile; items still present keep their cache (and the
+    /// object showing them), new ones are added, and vanished ones are removed from the map.
+    /// Each cell keeps one list, so a tile bound to it sees the renewed items.
+    /// </summary>
+    public class MapItemService : Singleton<MapItemService>
+    {
+        public List<CellCache> cellCaches = new List<CellCache>();
+
+        public List<MapItemCache> GetMapItemsForCell(Vector3 tile)
+        {
+            return GetCellCache(tile).mapItemCaches;
+        }
+
+        public void RenewBadges(Vector2 originTile, Action<List<CellCache>> done)
+        {
+            float start, end;
+            GetGrid(out start, out end);
+
+            BadgeService.GetBadges(originTile + new Vector2(start, start), originTile + new Vector2(end, end)).Done(collection => {
+                Renew(originTile, collection, typeof(MapItemBadge), (cell, tile) => cell.badges.ConvertAll(badge => new MapItemCache(badge.id, GetOffset(tile, badge.lat, badge.lng), badge)));
+                done(cellCaches);
+            });
+        }
+
+        public void RenewBeacons(Vector2 originTile, Action<List<CellCache>> done)
+        {
+            float start, end;
+            GetGrid(out start, out end);
+
+            BeaconService.GetBeacons(originTile + new Vector2(start, start), originTile + new Vector2(end, end)).Done(collection => {
+                Renew(originTile, collection, typeof(MapItemBeacon), (cell, tile) => cell.beacons.ConvertAll(beacon => new MapItemCache(beacon.id, GetOffset(tile, beacon.lat, beacon.lng), beacon)));
+                done(cellCaches);
+            });
+        }
+
+        /// <summary>
+        /// Every cell of the grid is renewed; a cell missing from the answer has no items of that
+        /// type left.
+        /// </summary>
+        private void Renew(Vector2 originTile, MapItemCellCollection collection, Type mapItemType, Func<MapItemCell, Vector2, List<MapItemCache>> read)
+        {
+            float start, end;
+            GetGrid(out start, out end);
+
+            for (float y = start; y <= end; y++)
+            {
+                for (float x = start; x <= end; x++)
+                {
+                    Vector2 tile = originTile + new Vector2(x, y);
+                    MapItemCell cell = collection.cells.Find(entry => entry.x == tile.x && entry.y == tile.y);
+
+                    RenewCell(tile, mapItemType, cell != null ? read(cell, tile) : new List<MapItemCache>());
+                }
+            }
+        }
+
+        private void RenewCell(Vector2 tile, Type mapItemType, List<MapItemCache> received)
+        {
+            List<MapItemCache> mapItemCaches = GetCellCache(tile).mapItemCaches;
+
+            mapItemCaches.FindAll(cached => cached.mapItemType == mapItemType && !received.Exists(item => item.id == cached.id)).ForEach(gone => {
+                mapItemCaches.Remove(gone);
+                if (gone.remove != null)
+                {
+                    gone.remove();
+                }
+            });
+
+            received.FindAll(item => !mapItemCaches.Exists(cached => cached.id == item.id)).ForEach(mapItemCaches.Add);
+        }
+
+        private CellCache GetCellCache(Vector2 tile)
+        {
+            CellCache cellCache = cellCaches.Find(entry => entry.cell == tile);
+
+            if (cellCache == null)
+            {
+                cellCache = new CellCache(tile);
+                cellCaches.Add(cellCache);
+            }
+
+            return cellCache;
+        }
+
+        /// <summary>
+        /// The item's place on its tile, from the tile's centre, in tile units (x east, y north).
+        /// </summary>
+        private Vector2 GetOffset(Vector2 tile, float lat, float lng)
+        {
+            Vector3 tileCoordinates = new Vector3(tile.x, tile.y, GeoTools.zoom);
+            Vector2 northWest = GeoTools.Tile2latlng(tileCoordinates, 0f);
+            Vector2 southEast = GeoTools.Tile2latlng(tileCoordinates, 1f);
+
+            return new Vector2((lng - northWest.y) / (southEast.y - northWest.y) - 0.5f, (lat - southEast.x) / (northWest.x - southEast.x) - 0.5f);
+        }
+
+        // The same grid as the map's tiles: mapGridSize 5 gives -2..2, 4 gives -2..1.
+        private void GetGrid(out float start, out float end)
+        {
+            int size = (Singleton<ConfigManager>.instance.getConfig("MasterConfig", true) as MasterConfig).mapGridSize;
+
+            start = Mathf.Ceil(-size / 2f);
+            end = Mathf.Ceil(size / 2f) - 1;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace CYVANO.UI
+{
+    public class EnergyBar : MonoBehaviour
+    {
+    }
+}
