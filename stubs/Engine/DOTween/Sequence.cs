@@ -23,9 +23,15 @@ namespace DG.Tweening
             return this;
         }
 
+        // The tweens at the start capture their start values together, after any From tween
+        // has put its target at its from value.
         internal override void Startup()
         {
             started = true;
+            foreach (var child in children)
+            {
+                if (child.Key <= 0f && !child.Value.started) child.Value.Startup();
+            }
         }
 
         internal override void Goto(float time)

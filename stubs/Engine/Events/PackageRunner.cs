@@ -49,14 +49,22 @@ namespace UnityEngine.Events
             RSG.PromiseCore.FlushUnhandled();
         }
 
-        // The engine's reset destroys every object: the packages' pending work goes with it.
+        // The engine's reset destroys every object, this one too: the packages start afresh.
         private void OnDestroy()
         {
-            if (instance != this) return;
+            if (instance == this) ResetAll();
+        }
+
+        // Clears the packages' static state, as a new start of the player would.
+        internal static void ResetAll()
+        {
             instance = null;
             later.Clear();
             DG.Tweening.DOTween.Clear();
             RSG.PromiseCore.ClearUnhandled();
+            RSG.Promise.ClearUnhandledHandlers();
+            OneSignal.Reset();
+            EngineHost.Store.approvePurchases = false;
         }
     }
 }

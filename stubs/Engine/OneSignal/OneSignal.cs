@@ -42,14 +42,30 @@ public class OneSignal
         }
     }
 
-    private static LOG_LEVEL logLevel = LOG_LEVEL.INFO;
+    private static LOG_LEVEL logLevel;
     private static UnityBuilder builder;
     private static readonly Dictionary<string, string> tags = new Dictionary<string, string>();
     private static readonly List<IdsAvailableCallback> idsCallbacks = new List<IdsAvailableCallback>();
 
-    public static OSInFocusDisplayOption inFocusDisplayType = OSInFocusDisplayOption.InAppAlert;
+    public static OSInFocusDisplayOption inFocusDisplayType;
     public static event PermissionObservable permissionObserver;
     public static event SubscriptionObservable subscriptionObserver;
+
+    static OneSignal()
+    {
+        Reset();
+    }
+
+    internal static void Reset()
+    {
+        logLevel = LOG_LEVEL.INFO;
+        builder = null;
+        tags.Clear();
+        idsCallbacks.Clear();
+        inFocusDisplayType = OSInFocusDisplayOption.InAppAlert;
+        permissionObserver = null;
+        subscriptionObserver = null;
+    }
 
     public static void SetLogLevel(LOG_LEVEL inLogLevel, LOG_LEVEL inVisualLevel)
     {

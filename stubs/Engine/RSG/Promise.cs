@@ -76,6 +76,11 @@ namespace RSG
             return result;
         }
 
+        internal static void ClearUnhandledHandlers()
+        {
+            UnhandledException = null;
+        }
+
         internal static void RaiseUnhandled(object sender, Exception ex)
         {
             UnhandledException?.Invoke(sender, new ExceptionEventArgs(ex));

@@ -1,5 +1,5 @@
-// Stand-in for Unity UI: a text label. Its preferred size is a plain estimate from the font size
-// (half the size per character, one size per line).
+// Stand-in for Unity UI: a text label. Its preferred size comes from the engine's TextGenerator
+// estimate (wrapped to the rect's width for the height).
 namespace UnityEngine.UI
 {
     public class Text : MaskableGraphic
@@ -14,16 +14,28 @@ namespace UnityEngine.UI
 
         public int fontSize { get; set; } = 14;
 
-        public float preferredWidth
+        public float preferredWidth => new TextGenerator().GetPreferredWidth(m_Text, GetGenerationSettings(Vector2.zero));
+
+        public float preferredHeight
         {
             get
             {
-                int longest = 0;
-                foreach (string line in m_Text.Split('\n')) longest = Mathf.Max(longest, line.Length);
-                return longest * fontSize * 0.5f;
+                float width = rectTransform != null ? rectTransform.rect.width : 0f;
+                return new TextGenerator().GetPreferredHeight(m_Text, GetGenerationSettings(new Vector2(width, 0f)));
             }
         }
 
-        public float preferredHeight => m_Text.Length == 0 ? 0f : m_Text.Split('\n').Length * fontSize;
+        public TextGenerationSettings GetGenerationSettings(Vector2 extents)
+        {
+            return new TextGenerationSettings {
+                fontSize = fontSize,
+                lineSpacing = 1f,
+                scaleFactor = 1f,
+                generationExtents = extents,
+                horizontalOverflow = HorizontalWrapMode.Wrap,
+                verticalOverflow = VerticalWrapMode.Truncate,
+                richText = true
+            };
+        }
     }
 }
