@@ -44,6 +44,7 @@ namespace EngineHost
 
         public static void SetFocus(bool focused)
         {
+            Application.isFocused = focused;
             foreach (MonoBehaviour mb in EngineLoop.behaviours.ToArray())
                 if (!mb.destroyed && mb.isActiveAndEnabled) Messages.Send(mb, "OnApplicationFocus", focused);
         }
@@ -60,6 +61,7 @@ namespace EngineHost
             Device.Reset();
             Input.Reset();
             PlayerPrefs.Forget();
+            Application.isFocused = true;
             UnityEngine.Networking.UnityWebRequest.Forget();
         }
     }

@@ -21,13 +21,7 @@ namespace UnityEngine
             return bundle;
         }
 
-        public static AssetBundle LoadFromMemory(byte[] binary) => FromData("memory", binary);
-        public static AssetBundle LoadFromFile(string path) => File.Exists(path) ? FromData(Path.GetFileName(path), File.ReadAllBytes(path)) : null;
-        public static IEnumerable<AssetBundle> GetAllLoadedAssetBundles() => loadedBundles.ToArray();
-        public static void UnloadAllAssetBundles(bool unloadAllObjects) { foreach (var b in loadedBundles.ToArray()) b.Unload(unloadAllObjects); }
 
-        public bool Contains(string name) => true;
-        public string[] GetAllAssetNames() => new string[0];
 
         public T LoadAsset<T>(string name) where T : Object => (T)LoadAsset(name, typeof(T));
         public Object LoadAsset(string name) => LoadAsset(name, typeof(GameObject));
@@ -42,17 +36,7 @@ namespace UnityEngine
         }
 
         public T[] LoadAssetWithSubAssets<T>(string name) where T : Object => new[] { LoadAsset<T>(name) };
-        public T[] LoadAllAssets<T>() where T : Object => new T[0];
-        public Object[] LoadAllAssets() => new Object[0];
 
-        public void Unload(bool unloadAllLoadedObjects)
-        {
-            loadedBundles.Remove(this);
-            if (unloadAllLoadedObjects)
-                foreach (Object o in assets.Values) EngineLoop.DestroyNow(o);
-            assets.Clear();
-            destroyed = true;
-        }
 
         static GameObject Template(string name)
         {

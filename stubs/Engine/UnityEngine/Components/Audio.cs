@@ -11,8 +11,6 @@ namespace UnityEngine
         public bool loop { get; set; }
         public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
-        public float spatialBlend { get; set; }
-        public int priority { get; set; } = 128;
 
         float Length => clip != null ? clip.length / Mathf.Max(0.01f, Mathf.Abs(pitch)) : 0f;
 
@@ -32,15 +30,8 @@ namespace UnityEngine
             pausedAt = -1f;
         }
         public void Play(ulong delay) { Play(); startTime += delay / 44100f; }
-        public void PlayDelayed(float delay) { Play(); startTime += delay; }
         public void Stop() { startTime = -1f; pausedAt = -1f; oneShotUntil = -1f; }
         public void Pause() { if (startTime >= 0f && pausedAt < 0f) pausedAt = Time.time; }
-        public void UnPause()
-        {
-            if (pausedAt < 0f) return;
-            startTime += Time.time - pausedAt;
-            pausedAt = -1f;
-        }
         public void PlayOneShot(AudioClip shot) => PlayOneShot(shot, 1f);
         public void PlayOneShot(AudioClip shot, float volumeScale)
         {

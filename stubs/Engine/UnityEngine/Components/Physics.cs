@@ -7,10 +7,7 @@ namespace UnityEngine
     {
         public float mass { get; set; } = 1f;
         public float maxAngularVelocity { get; set; } = 7f;
-        public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
-        public bool isKinematic { get; set; }
-        public bool useGravity { get; set; } = true;
 
         // A change of angular velocity applied at once (the force modes divided by mass, one fixed step for forces).
         public void AddRelativeTorque(Vector3 torque, ForceMode mode = ForceMode.Force) => AddTorque(transform.rotation * torque, mode);
@@ -19,7 +16,6 @@ namespace UnityEngine
             Vector3 w = angularVelocity + Change(torque, mode);
             angularVelocity = w.magnitude > maxAngularVelocity ? w.normalized * maxAngularVelocity : w;
         }
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) => velocity += Change(force, mode);
 
         Vector3 Change(Vector3 v, ForceMode mode)
         {
@@ -36,7 +32,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
-        public bool isTrigger { get; set; }
     }
 
     public class BoxCollider : Collider

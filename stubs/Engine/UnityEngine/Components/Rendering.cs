@@ -30,7 +30,6 @@ namespace UnityEngine
         public Shader shader { get; set; }
         public Color color { get; set; } = Color.white;
         public Texture mainTexture { get; set; }
-        public int renderQueue { get; set; } = 2000;
 
         public void SetFloat(string name, float value) => values[Shader.PropertyToID(name)] = value;
         public void SetFloat(int id, float value) => values[id] = value;
@@ -43,9 +42,6 @@ namespace UnityEngine
         public void SetTexture(string name, Texture value) => values[Shader.PropertyToID(name)] = value;
         public void SetTexture(int id, Texture value) => values[id] = value;
         public Texture GetTexture(string name) => values.TryGetValue(Shader.PropertyToID(name), out object v) ? v as Texture : null;
-        public void SetVector(string name, Vector4 value) => values[Shader.PropertyToID(name)] = value;
-        public void SetVector(int id, Vector4 value) => values[id] = value;
-        public bool HasProperty(string name) => values.ContainsKey(Shader.PropertyToID(name));
     }
 
     public sealed class RenderTexture : Texture
@@ -55,8 +51,6 @@ namespace UnityEngine
         public bool Create() => true;
         public void Release() { }
         public static RenderTexture active { get; set; }
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0) => new RenderTexture(width, height, depthBuffer);
-        public static void ReleaseTemporary(RenderTexture temp) { }
     }
 
     public class Camera : Behaviour
@@ -65,16 +59,10 @@ namespace UnityEngine
         public float fieldOfView { get; set; } = 60f;
         public float orthographicSize { get; set; } = 5f;
         public bool orthographic { get; set; }
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
         public float depth { get; set; }
         public float aspect => (float)Screen.width / Screen.height;
-        public Color backgroundColor { get; set; } = Color.black;
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-        public int cullingMask { get; set; } = -1;
         public RenderTexture targetTexture { get; set; }
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
 
         // Projection of a world point to screen pixels (z: distance in front of the camera), the camera looking along its forward.
         public Vector3 WorldToScreenPoint(Vector3 position)
@@ -86,12 +74,6 @@ namespace UnityEngine
             return new Vector3((x + 1f) * 0.5f * Screen.width, (y + 1f) * 0.5f * Screen.height, p.z);
         }
 
-        public Vector3 ScreenToWorldPoint(Vector3 position)
-        {
-            float halfHeight = orthographic ? orthographicSize : Mathf.Abs(position.z) * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-            float x = (position.x / Screen.width * 2f - 1f) * halfHeight * aspect, y = (position.y / Screen.height * 2f - 1f) * halfHeight;
-            return transform.TransformPoint(new Vector3(x, y, position.z));
-        }
     }
 
     internal static class CameraLookup
@@ -123,10 +105,7 @@ namespace UnityEngine
         }
         public Material sharedMaterial { get => material; set => material = value; }
         public Material[] materials { get => materials_; set => materials_ = value ?? new Material[0]; }
-        public Material[] sharedMaterials { get => materials; set => materials = value; }
         public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public bool isVisible => enabled && gameObject.activeInHierarchy;
     }
 
     public class MeshRenderer : Renderer { }
@@ -137,19 +116,13 @@ namespace UnityEngine
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
     }
 
     public sealed class Canvas : Behaviour
     {
         public RenderMode renderMode { get; set; }
-        public Camera worldCamera { get; set; }
         public float scaleFactor { get; set; } = 1f;
         public int sortingOrder { get; set; }
-        public bool overrideSorting { get; set; }
-        public bool isRootCanvas => transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null;
-        public static void ForceUpdateCanvases() { }
     }
 
     public sealed class CanvasGroup : Behaviour
@@ -165,8 +138,5 @@ namespace UnityEngine
         Color color = Color.white;
         public Color GetColor() => color;
         public void SetColor(Color c) => color = c;
-        public float GetAlpha() => color.a;
-        public void SetAlpha(float a) => color.a = a;
-        public bool cull { get; set; }
     }
 }

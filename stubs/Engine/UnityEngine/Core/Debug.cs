@@ -5,7 +5,6 @@ namespace UnityEngine
 {
     public static class Debug
     {
-        public static bool isDebugBuild => true;
 
         static void Write(string level, object message, Object context)
         {
@@ -15,20 +14,11 @@ namespace UnityEngine
 
         public static void Log(object message) => Write(null, message, null);
         public static void Log(object message, Object context) => Write(null, message, context);
-        public static void LogFormat(string format, params object[] args) => Write(null, string.Format(format, args), null);
         public static void LogWarning(object message) => Write("Warning", message, null);
         public static void LogWarning(object message, Object context) => Write("Warning", message, context);
-        public static void LogWarningFormat(string format, params object[] args) => Write("Warning", string.Format(format, args), null);
         public static void LogError(object message) => Write("Error", message, null);
         public static void LogError(object message, Object context) => Write("Error", message, context);
-        public static void LogErrorFormat(string format, params object[] args) => Write("Error", string.Format(format, args), null);
         public static void LogException(Exception exception) => Write("Exception", exception, null);
         public static void LogException(Exception exception, Object context) => Write("Exception", exception, context);
-        public static void Assert(bool condition) { if (!condition) Write("Assertion failed", "", null); }
-        public static void Assert(bool condition, object message) { if (!condition) Write("Assertion failed", message, null); }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f) { }
     }
 }

@@ -134,6 +134,7 @@ namespace UnityEngine
             foreach (Component c in go.components.ToArray())
             {
                 if (c is MonoBehaviour mb && mb.gameObject == go) Wake(mb);
+                else if (c is AudioSource audio && audio.playOnAwake && audio.enabled) audio.Play();
                 if (!go.activeInHierarchy) return;
             }
             foreach (Transform child in go.transform.m_Children.ToArray())
@@ -247,7 +248,14 @@ namespace UnityEngine
         // ---- reset between runs (tests)
         internal static void Reset()
         {
-            foreach (GameObject g in objects.Where(g => g.transform.m_Parent == null).ToArray()) DestroyNow(g);
+            // OnDestroy handlers may create objects again (a singleton asked for): destroy those too.
+            for (int round = 0; round < 5 && objects.Count > 0; round++)
+                foreach (GameObject g in objects.Where(g => g.transform.m_Parent == null).ToArray()) DestroyNow(g);
+            foreach (GameObject g in objects)
+            {
+                g.destroyed = true;
+                foreach (Component c in g.components) c.destroyed = true;
+            }
             objects.Clear();
             behaviours.Clear();
             destroyQueue.Clear();

@@ -34,7 +34,6 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public Scene scene => new Scene(sceneData);
         public int layer { get; set; }
-        public bool isStatic { get; set; }
         public string tag { get; set; } = "Untagged";
         public bool CompareTag(string t) => tag == t;
         public bool activeSelf => activeSelfFlag;
@@ -164,8 +163,6 @@ namespace UnityEngine
             }
             return EngineLoop.AllObjects().FirstOrDefault(g => g.activeInHierarchy && g.name == name);
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
         public static GameObject FindGameObjectWithTag(string tag) => EngineLoop.AllObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => EngineLoop.AllObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
     }
 }

@@ -7,7 +7,6 @@ namespace UnityEngine
     {
         internal bool lifeAwoken, lifeEnabled, lifeStarted;
 
-        public bool useGUILayout { get; set; } = true;
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -42,6 +41,5 @@ namespace UnityEngine
         public bool IsInvoking() => Invoker.IsInvoking(this, null);
         public bool IsInvoking(string methodName) => Invoker.IsInvoking(this, methodName);
 
-        public static void print(object message) => Debug.Log(message);
     }
 }

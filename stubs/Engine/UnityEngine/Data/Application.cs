@@ -8,27 +8,15 @@ namespace UnityEngine
 {
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum SystemLanguage { English = 10, Unknown = 42 }
 
     public static class Application
     {
         public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static bool isEditor => false;
-        public static bool isMobilePlatform => true;
         public static bool isPlaying => true;
         public static bool isFocused { get; internal set; } = true;
         public static string version => "1.0.0";
-        public static string identifier => "com.game.app";
-        public static string productName => "Game";
-        public static string companyName => "Studio";
-        public static string unityVersion => "2017.4.0f1";
-        public static SystemLanguage systemLanguage => SystemLanguage.English;
         public static int targetFrameRate { get; set; } = 30;
-        public static bool runInBackground { get; set; }
         public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static string dataPath => AppContext.BaseDirectory;
-        public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-        public static string temporaryCachePath => Path.Combine(persistentDataPath, "cache");
 
         public static string persistentDataPath
         {
@@ -42,7 +30,6 @@ namespace UnityEngine
         }
 
         public static void OpenURL(string url) => Console.Error.WriteLine("[device] open url " + url);
-        public static void Quit() => Console.Error.WriteLine("[device] quit");
 
         public static bool genuineCheckAvailable => true;
 

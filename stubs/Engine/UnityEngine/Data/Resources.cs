@@ -41,8 +41,7 @@ namespace UnityEngine
             string json = File.ReadAllText(file);
             string typeName = (string)JObject.Parse(json)["$type"];
             Type assetType = typeName == null ? type : AppDomain.CurrentDomain.GetAssemblies()
-                .Select(a => a.GetTypes().FirstOrDefault(t => t.FullName == typeName || t.Name == typeName))
-                .FirstOrDefault(t => t != null);
+                .SelectMany(Types).FirstOrDefault(t => t.FullName == typeName || t.Name == typeName);
             if (assetType == null || !typeof(ScriptableObject).IsAssignableFrom(assetType) || !type.IsAssignableFrom(assetType)) return null;
             var asset = (ScriptableObject)Serialization.New(assetType);
             asset.name = Path.GetFileName(path);
@@ -51,11 +50,11 @@ namespace UnityEngine
             return asset;
         }
 
-        public static AsyncOperation UnloadUnusedAssets()
+        static Type[] Types(System.Reflection.Assembly a)
         {
-            var op = new AsyncOperation();
-            op.Complete();
-            return op;
+            try { return a.GetTypes(); }
+            catch (System.Reflection.ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); }
         }
+
     }
 }

@@ -13,10 +13,8 @@ namespace UnityEngine
         public WebCamTexture() { width = 640; height = 480; }
         public WebCamTexture(int requestedWidth, int requestedHeight) { width = requestedWidth; height = requestedHeight; }
         public bool isPlaying { get; private set; }
-        public string deviceName { get; set; } = "camera";
         public int videoRotationAngle => 0;
         public bool videoVerticallyMirrored => false;
-        public bool didUpdateThisFrame => isPlaying;
         public void Play() { isPlaying = true; Console.Error.WriteLine("[device] camera on"); }
         public void Pause() { isPlaying = false; }
         public void Stop() { isPlaying = false; Console.Error.WriteLine("[device] camera off"); }

@@ -20,12 +20,9 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 rawPosition { get; set; }
         public Vector2 deltaPosition { get; set; }
         public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
-        public float pressure { get; set; }
     }
 
     public enum LocationServiceStatus { Stopped, Initializing, Running, Failed }
@@ -34,7 +31,6 @@ namespace UnityEngine
     {
         public float latitude { get; internal set; }
         public float longitude { get; internal set; }
-        public float altitude { get; internal set; }
         public float horizontalAccuracy { get; internal set; }
         public float verticalAccuracy { get; internal set; }
         public double timestamp { get; internal set; }
@@ -60,8 +56,6 @@ namespace UnityEngine
         public bool enabled { get; set; }
         public float trueHeading => Device.heading;
         public float magneticHeading => Device.heading;
-        public float headingAccuracy => 1f;
-        public Vector3 rawVector => Quaternion.Euler(0f, -Device.heading, 0f) * Vector3.forward;
         public double timestamp => Time.realtimeSinceStartup;
     }
 
@@ -69,10 +63,6 @@ namespace UnityEngine
     {
         public bool enabled { get; set; }
         public Quaternion attitude => Device.attitude;
-        public Vector3 gravity => Device.attitude * new Vector3(0f, 0f, -1f);
-        public Vector3 rotationRate => Vector3.zero;
-        public Vector3 userAcceleration => Vector3.zero;
-        public float updateInterval { get; set; } = 0.0167f;
     }
 
     public static class Input
@@ -84,8 +74,6 @@ namespace UnityEngine
         public static LocationService location => locationService;
         public static Compass compass => compassSensor;
         public static Gyroscope gyro => gyroSensor;
-        public static bool compensateSensors { get; set; } = true;
-        public static bool multiTouchEnabled { get; set; } = true;
 
         public static int touchCount => InputState.touches.Count;
         public static Touch[] touches => InputState.touches.ToArray();
@@ -99,7 +87,6 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) => InputState.keysHeld.Contains(key);
         public static bool GetKeyDown(KeyCode key) => InputState.keysDown.Contains(key);
         public static bool GetKeyUp(KeyCode key) => InputState.keysUp.Contains(key);
-        public static bool anyKey => InputState.keysHeld.Count > 0 || InputState.mouseHeld.Count > 0 || InputState.touches.Count > 0;
 
         internal static void Reset()
         {

@@ -26,7 +26,6 @@ namespace UnityEngine.Networking
     {
         readonly string path;
         public DownloadHandlerFile(string path) { this.path = path; }
-        public bool removeFileOnAbort { get; set; }
         internal override void Receive(byte[] received)
         {
             string dir = Path.GetDirectoryName(path);
@@ -37,18 +36,6 @@ namespace UnityEngine.Networking
         protected override string GetText() => throw new NotSupportedException("Raw data access is not supported");
     }
 
-    public sealed class DownloadHandlerTexture : DownloadHandler
-    {
-        public DownloadHandlerTexture() { }
-        public DownloadHandlerTexture(bool readable) { }
-        public Texture2D texture { get; private set; }
-        internal override void Receive(byte[] received)
-        {
-            base.Receive(received);
-            texture = new Texture2D(4, 4);
-        }
-        public static Texture2D GetContent(UnityWebRequest www) => (www.downloadHandler as DownloadHandlerTexture)?.texture;
-    }
 
     public class UploadHandler : IDisposable
     {
@@ -63,9 +50,4 @@ namespace UnityEngine.Networking
         public UploadHandlerRaw(byte[] data) { this.data = data; contentType = "application/octet-stream"; }
     }
 
-    public static class UnityWebRequestTexture
-    {
-        public static UnityWebRequest GetTexture(string uri) => new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET, new DownloadHandlerTexture(), null);
-        public static UnityWebRequest GetTexture(string uri, bool nonReadable) => GetTexture(uri);
-    }
 }

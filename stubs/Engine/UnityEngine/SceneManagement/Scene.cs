@@ -25,9 +25,6 @@ namespace UnityEngine.SceneManagement
         public int buildIndex => data?.buildIndex ?? -1;
         public bool isLoaded => data != null && data.isLoaded;
         public int handle => data?.handle ?? 0;
-        public int rootCount => data?.roots.Count(t => !t.destroyed) ?? 0;
-        public bool IsValid() => data != null;
-        public GameObject[] GetRootGameObjects() => data?.roots.Where(t => !t.destroyed).Select(t => t.gameObject).ToArray() ?? new GameObject[0];
 
         public static bool operator ==(Scene a, Scene b) => a.data == b.data;
         public static bool operator !=(Scene a, Scene b) => a.data != b.data;

@@ -13,9 +13,6 @@ namespace UnityEngine.SceneManagement
         internal static SceneData activeData, dontDestroyScene, templateData;
         static readonly List<Action> pending = new List<Action>();
 
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static event Action<Scene> sceneUnloaded;
-        public static event Action<Scene, Scene> activeSceneChanged;
 
         static SceneManager() => Init();
 
@@ -23,31 +20,25 @@ namespace UnityEngine.SceneManagement
         {
             loaded.Clear();
             pending.Clear();
-            activeData = new SceneData { name = "Untitled", isLoaded = true };
-            loaded.Add(activeData);
+            activeData = Untitled();
             dontDestroyScene = new SceneData { name = "DontDestroyOnLoad", isLoaded = true };
             templateData = new SceneData { name = "Prefabs", isLoaded = true };
         }
 
-        internal static void ClearEvents() { sceneLoaded = null; sceneUnloaded = null; activeSceneChanged = null; }
+        // The empty scene the player starts with (and falls back to when the last scene is unloaded).
+        static SceneData Untitled()
+        {
+            var s = new SceneData { name = "Untitled", isLoaded = true };
+            loaded.Add(s);
+            return s;
+        }
 
         public static int sceneCount => loaded.Count;
         public static int sceneCountInBuildSettings => EngineHost.SceneTable.scenes.Count;
-        public static Scene GetActiveScene() => new Scene(activeData);
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (scene.data == null || !scene.data.isLoaded) return false;
-            Scene old = GetActiveScene();
-            activeData = scene.data;
-            activeSceneChanged?.Invoke(old, scene);
-            return true;
-        }
         public static Scene GetSceneAt(int index) => new Scene(loaded[index]);
         public static Scene GetSceneByName(string name) => new Scene(loaded.FirstOrDefault(s => s.name == name || s.path == name));
         public static Scene GetSceneByBuildIndex(int index) => new Scene(loaded.FirstOrDefault(s => s.buildIndex == index));
 
-        public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => LoadSceneAsync(sceneName, mode);
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) => LoadSceneAsync(sceneBuildIndex, mode);
         public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => LoadSceneAsync(EngineHost.SceneTable.IndexOf(sceneName), mode, sceneName);
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single);
@@ -69,7 +60,6 @@ namespace UnityEngine.SceneManagement
                 SceneData data = Build(entry.Key, index, entry.Value);
                 if (mode == LoadSceneMode.Single || activeData == null) activeData = data;
                 op.Complete();
-                sceneLoaded?.Invoke(new Scene(data), mode);
             });
             return op;
         }
@@ -84,7 +74,6 @@ namespace UnityEngine.SceneManagement
             {
                 Unload(scene.data);
                 op.Complete();
-                sceneUnloaded?.Invoke(scene);
             });
             return op;
         }
@@ -94,7 +83,7 @@ namespace UnityEngine.SceneManagement
             foreach (Transform root in s.roots.ToArray()) EngineLoop.DestroyNow(root.gameObject);
             s.isLoaded = false;
             loaded.Remove(s);
-            if (activeData == s) activeData = loaded.FirstOrDefault();
+            if (activeData == s) activeData = loaded.FirstOrDefault() ?? Untitled();
         }
 
         // Loads and unloads asked for during a frame take effect at the start of the next one.
@@ -138,6 +127,5 @@ namespace UnityEngine.SceneManagement
     {
         public static string GetScenePathByBuildIndex(int buildIndex) =>
             buildIndex >= 0 && buildIndex < EngineHost.SceneTable.scenes.Count ? "Scenes/" + EngineHost.SceneTable.scenes[buildIndex].Key + ".unity" : "";
-        public static int GetBuildIndexByScenePath(string scenePath) => EngineHost.SceneTable.IndexOf(scenePath);
     }
 }
