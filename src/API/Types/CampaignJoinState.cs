@@ -5,7 +5,7 @@ namespace CYVANO.API.Types
     /// </summary>
     public enum CampaignJoinState
     {
-        PENDING,
+        INVITED,
         ACCEPTED,
         DECLINED
     }

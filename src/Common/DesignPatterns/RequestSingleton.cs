@@ -13,7 +13,7 @@ namespace CYVANO.Common.DesignPatterns
     /// </summary>
     public class RequestSingleton<T> : Singleton<T> where T : MonoBehaviour
     {
-        public const string serverAuthTokenHeader = "X-Server-Token";
+        public const string serverAuthTokenHeader = "X-Server-Auth-Token";
 
         /// <summary>
         /// p is a port for the URL; -1 keeps the host's default port.

@@ -9,28 +9,36 @@ using CYVANO.Common.Navigation;
 namespace CYVANO.Common.Services
 {
     /// <summary>
-    /// Announces achievements unlocked since the last one announced on this device.
+    /// Announces an achievement unlocked after the one the profile last recorded (lastAchievement),
+    /// then records the newest.
     /// </summary>
     public class UserAchievementsService : Singleton<UserAchievementsService>
     {
-        private const string lastNewestKey = "lastAchievementUnlockedAt";
-
         public void CheckForAchievements()
         {
-            AchievementsService.GetStats()
-                .Then(stats =>
-                {
-                    if (stats.count == 0 || stats.newest == PlayerPrefs.GetString(lastNewestKey)) return Promise.Resolved();
+            AchievementStats stats = null;
 
-                    return AchievementsService.GetAchievements(null, true).Then(result =>
+            AchievementsService.GetStats()
+                .Then(result =>
+                {
+                    stats = result;
+                    return UsersService.GetProfile(true);
+                })
+                .Then(profile =>
+                {
+                    if (stats.count == 0 || stats.newest == profile.lastAchievement) return Promise.Resolved();
+
+                    string after = string.IsNullOrEmpty(profile.lastAchievement) ? null : profile.lastAchievement;
+                    return AchievementsService.GetAchievements(after, true).Then(result =>
                     {
                         var newest = result.unlocked.OrderByDescending(a => a.unlockedAtDateTime).FirstOrDefault();
                         if (newest != null)
                         {
                             PageManager.instance.CreateAlert("Achievement unlocked: " + newest.definition.title, AlertType.INFO, 3f);
                         }
-                        PlayerPrefs.SetString(lastNewestKey, stats.newest);
-                        PlayerPrefs.Save();
+
+                        profile.lastAchievement = stats.newest;
+                        return UsersService.PatchProfile(profile).Then(patched => { });
                     });
                 })
                 .Catch(e => Debug.LogWarning("UserAchievementsService :: CheckForAchievements failed :: " + e.Message));
