@@ -38,7 +38,7 @@ namespace DG.Tweening
             float deltaTime = UnityEngine.Time.deltaTime;
             foreach (var tween in tweens.ToArray())
             {
-                if (!tween.active || !tween.playing) continue;
+                if (!tween.active) continue;
                 try
                 {
                     tween.Tick(deltaTime);

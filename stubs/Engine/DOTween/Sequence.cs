@@ -17,7 +17,6 @@ namespace DG.Tweening
         public Sequence Insert(float atPosition, Tween t)
         {
             DOTween.Remove(t);
-            t.nested = true;
             children.Add(new KeyValuePair<float, Tween>(atPosition, t));
             duration = Math.Max(duration, atPosition + t.duration);
             return this;

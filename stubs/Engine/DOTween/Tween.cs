@@ -13,9 +13,7 @@ namespace DG.Tweening
         internal float elapsed;
         internal bool started;
         internal bool playedOnce;
-        internal bool playing = true;
         internal bool active;
-        internal bool nested;
 
         // Captures start values (done once, at the first update or when nested and reached).
         internal abstract void Startup();
@@ -58,7 +56,7 @@ namespace DG.Tweening
 
         public bool IsPlaying()
         {
-            return active && playing;
+            return active;
         }
     }
 

@@ -27,10 +27,9 @@ namespace DG.Tweening
             return t;
         }
 
-        // Tweens play on creation; Play resumes one that is not playing.
+        // Tweens play from their creation on (nothing here pauses them).
         public static T Play<T>(this T t) where T : Tween
         {
-            if (!t.nested) t.playing = true;
             return t;
         }
     }

@@ -20,10 +20,19 @@ namespace UnityEngine.UI
             public Sprite image { get; set; }
         }
 
-        // The caption label (a child in the scene).
-        public Text captionText;
-
+        private Text m_CaptionText;
         private int m_Value;
+
+        // The caption label: in a scene, the child "Label" as in the engine's default dropdown.
+        public Text captionText
+        {
+            get
+            {
+                if (m_CaptionText == null) m_CaptionText = transform.Find("Label")?.GetComponent<Text>();
+                return m_CaptionText;
+            }
+            set => m_CaptionText = value;
+        }
 
         public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
         public List<OptionData> options { get; set; } = new List<OptionData>();
