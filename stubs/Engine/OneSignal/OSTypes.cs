@@ -7,26 +7,19 @@ public class OSNotification
 {
     public enum DisplayType { Notification, InAppAlert, None }
 
-    public bool isAppInFocus;
-    public bool shown;
     public DisplayType displayType;
     public OSNotificationPayload payload;
 }
 
 public class OSNotificationPayload
 {
-    public string notificationID;
-    public string title;
     public string body;
     public Dictionary<string, object> additionalData;
 }
 
 public class OSNotificationAction
 {
-    public enum ActionType { Opened, ActionTaken }
-
     public string actionID;
-    public ActionType type;
 }
 
 public class OSNotificationOpenedResult
@@ -37,26 +30,23 @@ public class OSNotificationOpenedResult
 
 public class OSPermissionState
 {
-    public bool hasPrompted;
     public OSNotificationPermission status;
 }
 
 public class OSSubscriptionState
 {
-    public bool userSubscriptionSetting;
     public string userId;
-    public string pushToken;
     public bool subscribed;
 }
 
 public class OSPermissionStateChanges
 {
-    public OSPermissionState to, from;
+    public OSPermissionState to;
 }
 
 public class OSSubscriptionStateChanges
 {
-    public OSSubscriptionState to, from;
+    public OSSubscriptionState to;
 }
 
 public class OSPermissionSubscriptionState

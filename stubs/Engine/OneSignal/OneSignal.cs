@@ -19,7 +19,6 @@ public class OneSignal
     public class UnityBuilder
     {
         public string appID;
-        public string googleProjectNumber;
         public NotificationReceived notificationReceivedDelegate;
         public NotificationOpened notificationOpenedDelegate;
 
@@ -75,14 +74,14 @@ public class OneSignal
     public static UnityBuilder StartInit(string appID, string googleProjectNumber = null)
     {
         Log("StartInit appID=" + appID);
-        return new UnityBuilder { appID = appID, googleProjectNumber = googleProjectNumber };
+        return new UnityBuilder { appID = appID };
     }
 
     public static OSPermissionSubscriptionState GetPermissionSubscriptionState()
     {
         return new OSPermissionSubscriptionState {
-            permissionStatus = new OSPermissionState { hasPrompted = false, status = OSNotificationPermission.NotDetermined },
-            subscriptionStatus = new OSSubscriptionState { userSubscriptionSetting = true, subscribed = false, userId = null, pushToken = null }
+            permissionStatus = new OSPermissionState { status = OSNotificationPermission.NotDetermined },
+            subscriptionStatus = new OSSubscriptionState { subscribed = false, userId = null }
         };
     }
 

@@ -33,11 +33,6 @@ namespace UnityEngine.Purchasing
             }
         }
 
-        public void InitiatePurchase(string productId)
-        {
-            InitiatePurchase(products.WithID(productId));
-        }
-
         public void InitiatePurchase(Product product)
         {
             Events.PackageRunner.NextFrame(() => {

@@ -23,10 +23,6 @@ namespace UnityEngine.Purchasing
             this.enabled = enabled;
         }
 
-        public ProductDefinition(string id, string storeSpecificId, ProductType type) : this(id, storeSpecificId, type, true) { }
-
-        public ProductDefinition(string id, ProductType type) : this(id, id, type, true) { }
-
         public string id { get; private set; }
         public string storeSpecificId { get; private set; }
         public ProductType type { get; private set; }

@@ -24,14 +24,7 @@ namespace UnityEngine.Purchasing
             return new ConfigurationBuilder();
         }
 
-        public HashSet<ProductDefinition> products => new HashSet<ProductDefinition>(definitions);
-
         internal IEnumerable<ProductDefinition> definitionsInOrder => definitions;
-
-        public ConfigurationBuilder AddProduct(string id, ProductType type)
-        {
-            return AddProducts(new[] { new ProductDefinition(id, type) });
-        }
 
         public ConfigurationBuilder AddProducts(IEnumerable<ProductDefinition> products)
         {
@@ -63,8 +56,6 @@ namespace UnityEngine.Purchasing
 
         public Product[] all => list.ToArray();
 
-        public HashSet<Product> set => new HashSet<Product>(list);
-
         internal void Add(Product product)
         {
             list.Add(product);
@@ -85,7 +76,6 @@ namespace UnityEngine.Purchasing
     {
         ProductCollection products { get; }
         void InitiatePurchase(Product product);
-        void InitiatePurchase(string productId);
         void FetchAdditionalProducts(HashSet<ProductDefinition> products, System.Action successCallback, System.Action<InitializationFailureReason> failCallback);
         void ConfirmPendingPurchase(Product product);
     }
