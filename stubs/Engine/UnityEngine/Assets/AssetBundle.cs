@@ -2,29 +2,17 @@
 // asset asked for by name is a blank placeholder of that name (a prefab is an inactive template object).
 using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
     public class AssetBundle : Object
     {
-        static readonly List<AssetBundle> loadedBundles = new List<AssetBundle>();
         readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
 
-        static AssetBundle() => EngineLoop.reset += loadedBundles.Clear;
-
-        internal static AssetBundle FromData(string name, byte[] data)
-        {
-            var bundle = new AssetBundle { name = name };
-            loadedBundles.Add(bundle);
-            return bundle;
-        }
-
-
+        internal AssetBundle(string name) { this.name = name; }
 
         public T LoadAsset<T>(string name) where T : Object => (T)LoadAsset(name, typeof(T));
-        public Object LoadAsset(string name) => LoadAsset(name, typeof(GameObject));
         public Object LoadAsset(string name, Type type)
         {
             string key = type.Name + ":" + name;
@@ -36,7 +24,6 @@ namespace UnityEngine
         }
 
         public T[] LoadAssetWithSubAssets<T>(string name) where T : Object => new[] { LoadAsset<T>(name) };
-
 
         static GameObject Template(string name)
         {

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
     public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
-    public enum LightType { Spot, Directional, Point, Area }
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
     public enum LightRenderMode { Auto, ForcePixel, ForceVertex }
 
     public class Shader : Object
@@ -48,14 +46,18 @@ namespace UnityEngine
     {
         public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
         public int depth { get; set; }
-        public bool Create() => true;
-        public void Release() { }
-        public static RenderTexture active { get; set; }
     }
 
     public class Camera : Behaviour
     {
-        public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefaultTagged();
+        public static Camera main
+        {
+            get
+            {
+                foreach (Camera c in FindObjectsOfType<Camera>()) if (c.enabled && c.CompareTag("MainCamera")) return c;
+                return null;
+            }
+        }
         public float fieldOfView { get; set; } = 60f;
         public float orthographicSize { get; set; } = 5f;
         public bool orthographic { get; set; }
@@ -73,21 +75,10 @@ namespace UnityEngine
             float x = p.x / (halfHeight * aspect), y = p.y / halfHeight;
             return new Vector3((x + 1f) * 0.5f * Screen.width, (y + 1f) * 0.5f * Screen.height, p.z);
         }
-
-    }
-
-    internal static class CameraLookup
-    {
-        internal static Camera FirstOrDefaultTagged(this Camera[] cameras)
-        {
-            foreach (Camera c in cameras) if (c.enabled && c.CompareTag("MainCamera")) return c;
-            return null;
-        }
     }
 
     public class Light : Behaviour
     {
-        public LightType type { get; set; } = LightType.Directional;
         public Color color { get; set; } = Color.white;
         public float intensity { get; set; } = 1f;
         public float range { get; set; } = 10f;
@@ -96,33 +87,18 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        Material[] materials_ = new Material[0];
+        Material m_Material;
         public bool enabled { get; set; } = true;
-        public Material material
-        {
-            get => materials_.Length > 0 ? materials_[0] : null;
-            set => materials_ = new[] { value };
-        }
+        // A scene's renderer has a material: one is made on first use.
+        public Material material { get => m_Material ?? (m_Material = new Material(Shader.Find("Standard"))); set => m_Material = value; }
         public Material sharedMaterial { get => material; set => material = value; }
-        public Material[] materials { get => materials_; set => materials_ = value ?? new Material[0]; }
         public int sortingOrder { get; set; }
     }
-
-    public class MeshRenderer : Renderer { }
-    public class SkinnedMeshRenderer : Renderer { }
-    public class LineRenderer : Renderer { }
 
     public sealed class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-    }
-
-    public sealed class Canvas : Behaviour
-    {
-        public RenderMode renderMode { get; set; }
-        public float scaleFactor { get; set; } = 1f;
-        public int sortingOrder { get; set; }
     }
 
     public sealed class CanvasGroup : Behaviour
@@ -131,12 +107,5 @@ namespace UnityEngine
         public bool interactable { get; set; } = true;
         public bool blocksRaycasts { get; set; } = true;
         public bool ignoreParentGroups { get; set; }
-    }
-
-    public sealed class CanvasRenderer : Component
-    {
-        Color color = Color.white;
-        public Color GetColor() => color;
-        public void SetColor(Color c) => color = c;
     }
 }

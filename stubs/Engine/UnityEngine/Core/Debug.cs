@@ -5,7 +5,6 @@ namespace UnityEngine
 {
     public static class Debug
     {
-
         static void Write(string level, object message, Object context)
         {
             string text = message?.ToString() ?? "Null";

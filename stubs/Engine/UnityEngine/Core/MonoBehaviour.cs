@@ -7,7 +7,6 @@ namespace UnityEngine
     {
         internal bool lifeAwoken, lifeEnabled, lifeStarted;
 
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null) throw new System.NullReferenceException("routine is null");
@@ -40,6 +39,5 @@ namespace UnityEngine
         public void CancelInvoke(string methodName) => Invoker.Cancel(this, methodName);
         public bool IsInvoking() => Invoker.IsInvoking(this, null);
         public bool IsInvoking(string methodName) => Invoker.IsInvoking(this, methodName);
-
     }
 }

@@ -3,7 +3,6 @@ namespace UnityEngine
 {
     public class RectTransform : Transform
     {
-
         internal Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f), m_AnchorMax = new Vector2(0.5f, 0.5f), m_Pivot = new Vector2(0.5f, 0.5f);
         internal Vector2 m_SizeDelta = new Vector2(100f, 100f), m_AnchoredPosition;
         internal float m_Z;
@@ -61,8 +60,6 @@ namespace UnityEngine
             }
         }
 
-
-
         public void GetLocalCorners(Vector3[] corners)
         {
             Rect r = rect;
@@ -78,7 +75,6 @@ namespace UnityEngine
             Matrix4x4 m = localToWorldMatrix;
             for (int i = 0; i < 4; i++) corners[i] = m.MultiplyPoint3x4(corners[i]);
         }
-
 
         // The scene's layout: stretched over the parent.
         internal void Stretch() { m_AnchorMin = Vector2.zero; m_AnchorMax = Vector2.one; m_SizeDelta = Vector2.zero; m_AnchoredPosition = Vector2.zero; }

@@ -55,6 +55,5 @@ namespace UnityEngine
             try { return a.GetTypes(); }
             catch (System.Reflection.ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); }
         }
-
     }
 }

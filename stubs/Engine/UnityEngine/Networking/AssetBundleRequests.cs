@@ -11,7 +11,7 @@ namespace UnityEngine.Networking
         internal override void Receive(byte[] received)
         {
             base.Receive(received);
-            assetBundle = AssetBundle.FromData(System.IO.Path.GetFileName(new Uri(url).AbsolutePath), received);
+            assetBundle = new AssetBundle(System.IO.Path.GetFileName(new Uri(url).AbsolutePath));
         }
         public static AssetBundle GetContent(UnityWebRequest www) => (www.downloadHandler as DownloadHandlerAssetBundle)?.assetBundle;
     }

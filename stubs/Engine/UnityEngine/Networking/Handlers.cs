@@ -36,7 +36,6 @@ namespace UnityEngine.Networking
         protected override string GetText() => throw new NotSupportedException("Raw data access is not supported");
     }
 
-
     public class UploadHandler : IDisposable
     {
         public byte[] data { get; protected set; }
@@ -49,5 +48,4 @@ namespace UnityEngine.Networking
     {
         public UploadHandlerRaw(byte[] data) { this.data = data; contentType = "application/octet-stream"; }
     }
-
 }

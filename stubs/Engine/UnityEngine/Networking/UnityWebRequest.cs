@@ -62,7 +62,6 @@ namespace UnityEngine.Networking
             return r;
         }
 
-
         public string url { get; set; }
         public Uri uri { get => new Uri(url); set => url = value.AbsoluteUri; }
         public string method { get; set; } = kHttpVerbGET;

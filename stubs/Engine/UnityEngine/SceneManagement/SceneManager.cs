@@ -13,7 +13,6 @@ namespace UnityEngine.SceneManagement
         internal static SceneData activeData, dontDestroyScene, templateData;
         static readonly List<Action> pending = new List<Action>();
 
-
         static SceneManager() => Init();
 
         internal static void Init()
