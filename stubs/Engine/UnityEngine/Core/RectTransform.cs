@@ -39,41 +39,14 @@ namespace UnityEngine
             }
         }
 
-        public Vector2 offsetMin
-        {
-            get => m_AnchoredPosition - Vector2.Scale(m_SizeDelta, m_Pivot);
-            set
-            {
-                Vector2 d = value - offsetMin;
-                m_SizeDelta -= d;
-                m_AnchoredPosition += Vector2.Scale(d, Vector2.one - m_Pivot);
-            }
-        }
-        public Vector2 offsetMax
-        {
-            get => m_AnchoredPosition + Vector2.Scale(m_SizeDelta, Vector2.one - m_Pivot);
-            set
-            {
-                Vector2 d = value - offsetMax;
-                m_SizeDelta += d;
-                m_AnchoredPosition += Vector2.Scale(d, m_Pivot);
-            }
-        }
-
-        public void GetLocalCorners(Vector3[] corners)
-        {
-            Rect r = rect;
-            corners[0] = new Vector3(r.xMin, r.yMin, 0f);
-            corners[1] = new Vector3(r.xMin, r.yMax, 0f);
-            corners[2] = new Vector3(r.xMax, r.yMax, 0f);
-            corners[3] = new Vector3(r.xMax, r.yMin, 0f);
-        }
-
         public void GetWorldCorners(Vector3[] corners)
         {
-            GetLocalCorners(corners);
+            Rect r = rect;
             Matrix4x4 m = localToWorldMatrix;
-            for (int i = 0; i < 4; i++) corners[i] = m.MultiplyPoint3x4(corners[i]);
+            corners[0] = m.MultiplyPoint3x4(new Vector3(r.xMin, r.yMin, 0f));
+            corners[1] = m.MultiplyPoint3x4(new Vector3(r.xMin, r.yMax, 0f));
+            corners[2] = m.MultiplyPoint3x4(new Vector3(r.xMax, r.yMax, 0f));
+            corners[3] = m.MultiplyPoint3x4(new Vector3(r.xMax, r.yMin, 0f));
         }
 
         // The scene's layout: stretched over the parent.

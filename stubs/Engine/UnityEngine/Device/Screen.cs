@@ -1,8 +1,6 @@
 // Stand-in for the Unity engine: Screen (a fixed portrait phone screen).
 namespace UnityEngine
 {
-    public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
-
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
@@ -14,6 +12,5 @@ namespace UnityEngine
         public static int width => 1080;
         public static int height => 1920;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
     }
 }
