@@ -101,6 +101,8 @@ namespace UnityEngine
         public Color color { get; set; } = Color.white;
     }
 
+    public sealed class CanvasRenderer : Component { }
+
     public sealed class CanvasGroup : Behaviour
     {
         public float alpha { get; set; } = 1f;
