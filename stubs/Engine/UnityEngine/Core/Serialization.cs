@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine: the serializer's field rules (which fields it keeps, empty defaults for behaviours).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -37,8 +36,8 @@ namespace UnityEngine
             if (typeof(Delegate).IsAssignableFrom(t) || t.IsInterface || t.IsAbstract || t == typeof(object)) return false;
             if (t.IsArray) return allowCollection && t.GetArrayRank() == 1 && IsSerializableType(t.GetElementType(), false);
             if (IsList(t)) return allowCollection && IsSerializableType(t.GetGenericArguments()[0], false);
-            if (t.IsValueType) return InEngine(t) || t.IsDefined(typeof(SerializableAttribute), false);
-            return t.IsDefined(typeof(SerializableAttribute), false) && !t.IsGenericTypeDefinition && !typeof(IEnumerable).IsAssignableFrom(t) || InEngine(t) && !typeof(IEnumerable).IsAssignableFrom(t);
+            if (t.IsGenericTypeDefinition || (t.Namespace ?? "").StartsWith("System")) return false;
+            return InEngine(t) || t.IsDefined(typeof(SerializableAttribute), false);
         }
 
         internal static bool IsList(Type t) => t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);
