@@ -12,7 +12,6 @@ namespace CYVANO.UI
     {
         public ClickEvent clicked;
 
-        public Button button;
         public Text nicknameText;
         public Text rankText;
         public SimpleSlider xpSlider;
@@ -20,7 +19,6 @@ namespace CYVANO.UI
 
         void Awake()
         {
-            button = button ?? GetComponent<Button>();
             nicknameText = nicknameText ?? transform.Find("NicknameText").GetComponent<Text>();
             rankText = rankText ?? transform.Find("RankText").GetComponent<Text>();
             xpSlider = xpSlider ?? transform.Find("XPSlider").GetComponent<SimpleSlider>();
@@ -29,7 +27,7 @@ namespace CYVANO.UI
 
         void Start()
         {
-            button.onClick.AddListener(() => DispatchClickEvent(clicked));
+            GetComponent<Button>().onClick.AddListener(() => DispatchClickEvent(clicked));
         }
 
         public void SetNickname(string nickname)

@@ -6,7 +6,6 @@ using CYVANO.API.Model;
 using CYVANO.Common.DataStores;
 using CYVANO.Common.DesignPatterns;
 using CYVANO.Common.Managers;
-using CYVANO.Common.Utilities;
 
 namespace CYVANO.Common.Services
 {
@@ -31,7 +30,7 @@ namespace CYVANO.Common.Services
             GetGrid(out start, out end);
 
             BadgeService.GetBadges(originTile + new Vector2(start, start), originTile + new Vector2(end, end)).Done(collection => {
-                Renew(originTile, collection, typeof(MapItemBadge), (cell, tile) => cell.badges.ConvertAll(badge => new MapItemCache(badge.id, GetOffset(tile, badge.lat, badge.lng), badge)));
+                Renew(originTile, collection, typeof(MapItemBadge), cell => cell.badges.ConvertAll(badge => new MapItemCache(badge.id, GetOffset(badge.relX, badge.relY), badge)));
                 done(cellCaches);
             });
         }
@@ -42,7 +41,7 @@ namespace CYVANO.Common.Services
             GetGrid(out start, out end);
 
             BeaconService.GetBeacons(originTile + new Vector2(start, start), originTile + new Vector2(end, end)).Done(collection => {
-                Renew(originTile, collection, typeof(MapItemBeacon), (cell, tile) => cell.beacons.ConvertAll(beacon => new MapItemCache(beacon.id, GetOffset(tile, beacon.lat, beacon.lng), beacon)));
+                Renew(originTile, collection, typeof(MapItemBeacon), cell => cell.beacons.ConvertAll(beacon => new MapItemCache(beacon.id, GetOffset(beacon.relX, beacon.relY), beacon)));
                 done(cellCaches);
             });
         }
@@ -51,7 +50,7 @@ namespace CYVANO.Common.Services
         /// Every cell of the grid is renewed; a cell missing from the answer has no items of that
         /// type left.
         /// </summary>
-        private void Renew(Vector2 originTile, MapItemCellCollection collection, Type mapItemType, Func<MapItemCell, Vector2, List<MapItemCache>> read)
+        private void Renew(Vector2 originTile, MapItemCellCollection collection, Type mapItemType, Func<MapItemCell, List<MapItemCache>> read)
         {
             float start, end;
             GetGrid(out start, out end);
@@ -63,7 +62,7 @@ namespace CYVANO.Common.Services
                     Vector2 tile = originTile + new Vector2(x, y);
                     MapItemCell cell = collection.cells.Find(entry => entry.x == tile.x && entry.y == tile.y);
 
-                    RenewCell(tile, mapItemType, cell != null ? read(cell, tile) : new List<MapItemCache>());
+                    RenewCell(tile, mapItemType, cell != null ? read(cell) : new List<MapItemCache>());
                 }
             }
         }
@@ -97,15 +96,12 @@ namespace CYVANO.Common.Services
         }
 
         /// <summary>
-        /// The item's place on its tile, from the tile's centre, in tile units (x east, y north).
+        /// relX and relY place the item in its cell from the north-west corner (0..1, y south);
+        /// the offset is from the tile's centre, y north.
         /// </summary>
-        private Vector2 GetOffset(Vector2 tile, float lat, float lng)
+        private Vector2 GetOffset(float relX, float relY)
         {
-            Vector3 tileCoordinates = new Vector3(tile.x, tile.y, GeoTools.zoom);
-            Vector2 northWest = GeoTools.Tile2latlng(tileCoordinates, 0f);
-            Vector2 southEast = GeoTools.Tile2latlng(tileCoordinates, 1f);
-
-            return new Vector2((lng - northWest.y) / (southEast.y - northWest.y) - 0.5f, (lat - southEast.x) / (northWest.x - southEast.x) - 0.5f);
+            return new Vector2(relX - 0.5f, 0.5f - relY);
         }
 
         // The same grid as the map's tiles: mapGridSize 5 gives -2..2, 4 gives -2..1.
