@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.Networking;
 using CYVANO.API.Types;
 using CYVANO.Common.DesignPatterns;
+using CYVANO.Common.Utilities;
 
 namespace CYVANO.Common.Loaders
 {
@@ -14,7 +15,6 @@ namespace CYVANO.Common.Loaders
     /// </summary>
     public class MapTextureLoader : Singleton<MapTextureLoader>
     {
-        public const int zoom = 16;
         public int keepDistance = 3;
 
         private readonly Dictionary<(int x, int y), Texture2D> textures = new Dictionary<(int x, int y), Texture2D>();
@@ -50,7 +50,7 @@ namespace CYVANO.Common.Loaders
 
         private IEnumerator Fill((int x, int y) tile, Texture2D texture)
         {
-            string url = string.Format("{0}/tiles/{1}/{2}/{3}.png", ExternalUrls.ASSETS, zoom, tile.x, tile.y);
+            string url = string.Format("{0}/tiles/{1}/{2}/{3}.png", ExternalUrls.ASSETS, GeoTools.zoom, tile.x, tile.y);
 
             using (var request = UnityWebRequest.Get(url))
             {

@@ -9,7 +9,7 @@ namespace CYVANO.Common.Utilities
     /// </summary>
     public static class GeoTools
     {
-        public const int zoom = 16;
+        public const int zoom = 18;
 
         const double EarthRadius = 6378137.0;
         const double MeanEarthRadius = 6371000.0;
