@@ -140,7 +140,7 @@ namespace CYVANO.BattleSystem
             AudioManager.instance.PlayOneShot(Sounds.TARGET_DIE);
             
             var sprites = assetManager.GetSpriteSheet(Bundles.ASSETS2D, prefix);
-            var animation = SpriteAnimation.Spawn(sprites, hitContainer.transform, framesPerSecond: 15);
+            var animation = SpriteAnimation.Spawn(sprites, hitContainer.transform, fps: 15);
             
             // Sorting order 10 draws the defeat animation above the hit animations in the same
             // container.

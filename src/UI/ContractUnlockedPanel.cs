@@ -1,5 +1,6 @@
 using DG.Tweening;
 using CYVANO.API;
+using CYVANO.API.Model;
 using CYVANO.Common.Audio;
 using CYVANO.Common.Components;
 using CYVANO.Common.DesignPatterns;
