@@ -52,7 +52,7 @@ namespace Host
         private static void Auth(SceneBuilder b)
         {
             b.Add(Scenes.AUTH, typeof(AuthScenePage));
-            b.Add(Scenes.AUTH + "/LoginMainPanel", typeof(LoginMainPanel));
+            b.Add(Scenes.AUTH + "/LoginMainPanel", typeof(LoginMainPanel)).SetActive(false);
         }
 
         private static void Bootcamp(SceneBuilder b)
@@ -73,7 +73,7 @@ namespace Host
         private static void Modal(SceneBuilder b)
         {
             b.Add(Scenes.MODAL, typeof(ScenePage));
-            b.Add(Scenes.MODAL + "/AlertModal", typeof(AlertModalPage));
+            b.Add(Scenes.MODAL + "/AlertModal", typeof(AlertModalPage)).SetActive(false);
         }
     }
 }

@@ -83,6 +83,12 @@ namespace Host
             return found.gameObject;
         }
 
+        /// <summary>The component if the object has one (GetComponent would add it to a scene object).</summary>
+        private static T Get<T>(GameObject go) where T : class
+        {
+            return go.GetComponents<Component>().OfType<T>().FirstOrDefault();
+        }
+
         private static IEnumerable<Transform> Children(Transform t)
         {
             for (int i = 0; i < t.childCount; i++) yield return t.GetChild(i);
@@ -126,7 +132,7 @@ namespace Host
 
         private string Type(GameObject target, string text)
         {
-            InputField input = target.GetComponent<InputField>() ?? throw new ArgumentException("no input at " + PathOf(target.transform));
+            InputField input = Get<InputField>(target) ?? throw new ArgumentException("no input at " + PathOf(target.transform));
             input.text = text;
             input.onEndEdit.Invoke(text);
             frame();
@@ -135,7 +141,7 @@ namespace Host
 
         private string Toggle(GameObject target)
         {
-            UnityEngine.UI.Toggle toggle = target.GetComponent<UnityEngine.UI.Toggle>() ?? throw new ArgumentException("no toggle at " + PathOf(target.transform));
+            UnityEngine.UI.Toggle toggle = Get<UnityEngine.UI.Toggle>(target) ?? throw new ArgumentException("no toggle at " + PathOf(target.transform));
             toggle.isOn = !toggle.isOn;
             frame();
             return "";
@@ -143,8 +149,8 @@ namespace Host
 
         private string Pick(GameObject target, int n)
         {
-            Dropdown dropdown = target.GetComponent<Dropdown>();
-            HorizontalScrollSnap snap = target.GetComponent<HorizontalScrollSnap>();
+            Dropdown dropdown = Get<Dropdown>(target);
+            HorizontalScrollSnap snap = Get<HorizontalScrollSnap>(target);
             if (dropdown != null) dropdown.value = n;
             else if (snap != null) snap.ChangePage(n);
             else throw new ArgumentException("no dropdown or scroll snap at " + PathOf(target.transform));
@@ -189,9 +195,9 @@ namespace Host
         private static void Describe(Transform t, StringBuilder section, List<KeyValuePair<string, StringBuilder>> sections)
         {
             if (!t.gameObject.activeInHierarchy) return;
-            CanvasGroup group = t.GetComponent<CanvasGroup>();
+            CanvasGroup group = Get<CanvasGroup>(t.gameObject);
             if (group != null && group.alpha <= 0f) return;
-            Page page = t.GetComponent<Page>();
+            Page page = Get<Page>(t.gameObject);
             if (page != null)
             {
                 section = new StringBuilder();
