@@ -6,8 +6,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
-using System.Net.Http.Headers;
-using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -22,14 +20,13 @@ namespace UnityEngine.Networking
     {
         public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
 
-        public const string kHttpVerbGET = "GET", kHttpVerbPOST = "POST", kHttpVerbPUT = "PUT", kHttpVerbDELETE = "DELETE", kHttpVerbHEAD = "HEAD";
+        public const string kHttpVerbGET = "GET", kHttpVerbPOST = "POST";
         const string ApiSuffix = ".app.example";
 
         static readonly HttpClient client = new HttpClient(new HttpClientHandler { UseProxy = false, AllowAutoRedirect = true }) { Timeout = Timeout.InfiniteTimeSpan };
         static readonly List<UnityWebRequest> inFlight = new List<UnityWebRequest>();
 
         readonly Dictionary<string, string> requestHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-        Dictionary<string, string> responseHeaders;
         UnityWebRequestAsyncOperation operation;
         Task task;
         CancellationTokenSource cancel;
@@ -38,11 +35,7 @@ namespace UnityEngine.Networking
         byte[] pendingData;
         string pendingError;
         Result pendingResult;
-        Dictionary<string, string> pendingHeaders;
 
-        public UnityWebRequest() { }
-        public UnityWebRequest(string url) { this.url = url; }
-        public UnityWebRequest(Uri uri) { url = uri.AbsoluteUri; }
         public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
         public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
         {
@@ -50,26 +43,11 @@ namespace UnityEngine.Networking
         }
 
         public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
-        public static UnityWebRequest Get(Uri uri) => Get(uri.AbsoluteUri);
-        public static UnityWebRequest Delete(string uri) => new UnityWebRequest(uri, kHttpVerbDELETE);
-        public static UnityWebRequest Put(string uri, string bodyData) => Put(uri, Encoding.UTF8.GetBytes(bodyData ?? ""));
-        public static UnityWebRequest Put(string uri, byte[] bodyData) =>
-            new UnityWebRequest(uri, kHttpVerbPUT, new DownloadHandlerBuffer(), new UploadHandlerRaw(bodyData));
-        public static UnityWebRequest Post(string uri, string postData)
-        {
-            var r = new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(),
-                new UploadHandlerRaw(Encoding.UTF8.GetBytes(postData ?? "")) { contentType = "application/x-www-form-urlencoded" });
-            return r;
-        }
 
         public string url { get; set; }
-        public Uri uri { get => new Uri(url); set => url = value.AbsoluteUri; }
         public string method { get; set; } = kHttpVerbGET;
         public DownloadHandler downloadHandler { get; set; }
         public UploadHandler uploadHandler { get; set; }
-        public int timeout { get; set; }
-        public bool disposeDownloadHandlerOnDispose { get; set; } = true;
-        public bool disposeUploadHandlerOnDispose { get; set; } = true;
 
         public bool isDone { get; private set; }
         public Result result { get; private set; } = Result.InProgress;
@@ -86,7 +64,6 @@ namespace UnityEngine.Networking
             if (operation != null) throw new InvalidOperationException("UnityWebRequest has already been sent; its field cannot be changed");
             operation = new UnityWebRequestAsyncOperation { webRequest = this };
             cancel = new CancellationTokenSource();
-            if (timeout > 0) cancel.CancelAfter(TimeSpan.FromSeconds(timeout));
             lock (inFlight) inFlight.Add(this);
             byte[] body = uploadHandler?.data;
             string contentType = GetRequestHeader("Content-Type") ?? uploadHandler?.contentType;
@@ -127,8 +104,6 @@ namespace UnityEngine.Networking
                     {
                         pendingData = await response.Content.ReadAsByteArrayAsync(token);
                         pendingCode = (long)response.StatusCode;
-                        pendingHeaders = response.Headers.Concat(response.Content.Headers)
-                            .GroupBy(h => h.Key).ToDictionary(g => g.Key, g => string.Join(", ", g.First().Value), StringComparer.OrdinalIgnoreCase);
                         if (pendingCode >= 400)
                         {
                             pendingResult = Result.ProtocolError;
@@ -141,7 +116,7 @@ namespace UnityEngine.Networking
             catch (OperationCanceledException)
             {
                 pendingResult = Result.ConnectionError;
-                pendingError = timeout > 0 && !aborted ? "Request timeout" : "Request aborted";
+                pendingError = "Request aborted";
             }
             catch (Exception e) when (e is HttpRequestException || e is IOException)
             {
@@ -149,8 +124,6 @@ namespace UnityEngine.Networking
                 pendingError = e is HttpRequestException && e.Message == "Cannot resolve destination host" ? e.Message : "Cannot connect to destination host";
             }
         }
-
-        bool aborted => cancel != null && cancel.IsCancellationRequested && timeout <= 0;
 
         void ReadLocalFile(string path)
         {
@@ -182,7 +155,6 @@ namespace UnityEngine.Networking
         void Finish()
         {
             responseCode = pendingCode;
-            responseHeaders = pendingHeaders;
             error = pendingError;
             result = pendingResult;
             if (pendingData != null && downloadHandler != null)
@@ -217,8 +189,8 @@ namespace UnityEngine.Networking
         public void Dispose()
         {
             if (!isDone && task != null) Abort();
-            if (disposeDownloadHandlerOnDispose) downloadHandler?.Dispose();
-            if (disposeUploadHandlerOnDispose) uploadHandler?.Dispose();
+            downloadHandler?.Dispose();
+            uploadHandler?.Dispose();
         }
     }
 }
