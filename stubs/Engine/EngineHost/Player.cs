@@ -54,6 +54,7 @@ namespace EngineHost
         public static void Reset()
         {
             EngineLoop.Reset();
+            UnityEngine.Events.PackageRunner.ResetAll();
             SceneFiller.Clear();
             SceneManager.Init();
             Time.Reset();

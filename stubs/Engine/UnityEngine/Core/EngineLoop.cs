@@ -91,7 +91,7 @@ namespace UnityEngine
             if (c is MonoBehaviour mb)
             {
                 behaviours.Add(mb);
-                Serialization.FillEmpty(mb);
+                Serialization.FillEmpty(mb, 0, true);
                 if (partOfScene) SceneFiller.Fill(mb);
                 if (building == 0 && go.activeInHierarchy) Wake(mb);
             }

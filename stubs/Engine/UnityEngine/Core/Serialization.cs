@@ -50,18 +50,20 @@ namespace UnityEngine
 
         static object Empty(Type t) => t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : New(t);
 
-        // What the engine's serializer leaves in a new object: null [Serializable] objects, lists and arrays become empty.
-        internal static void FillEmpty(object target, int depth = 0)
+        // What the engine's serializer leaves in a new object: null [Serializable] objects, lists and arrays become empty
+        // (and, for behaviours and their nested objects, null strings "").
+        internal static void FillEmpty(object target, int depth = 0, bool strings = false)
         {
             if (depth > 7) return;
             foreach (FieldInfo f in Fields(target.GetType()))
             {
                 Type t = f.FieldType;
+                if (strings && t == typeof(string) && f.GetValue(target) == null) f.SetValue(target, "");
                 if (t.IsPrimitive || t.IsEnum || t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) continue;
                 if (f.GetValue(target) != null) continue;
                 object value = Empty(t);
                 f.SetValue(target, value);
-                if (!t.IsArray && !IsList(t)) FillEmpty(value, depth + 1);
+                if (!t.IsArray && !IsList(t)) FillEmpty(value, depth + 1, strings);
             }
         }
     }
