@@ -188,8 +188,9 @@ namespace Host
                 sections.Add(new KeyValuePair<string, StringBuilder>("root " + root.name, section));
                 Describe(root.transform, section, sections);
             }
-            return string.Concat(sections.Where(s => s.Value.Length > 0 || s.Key.StartsWith("page"))
+            string screen = string.Concat(sections.Where(s => s.Value.Length > 0 || s.Key.StartsWith("page"))
                 .Select(s => s.Key + "\n" + s.Value)).TrimEnd();
+            return screen.Length > 0 ? screen : "(nothing shown)";
         }
 
         private static void Describe(Transform t, StringBuilder section, List<KeyValuePair<string, StringBuilder>> sections)
