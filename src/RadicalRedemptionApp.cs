@@ -91,7 +91,7 @@ namespace CYVANO {
 				Time.timeScale = 0F;
 				Time.fixedDeltaTime = 0F;
 
-				lastFrameTime = (int)Time.realtimeSinceStartup;
+				lastFrameTime = Time.realtimeSinceStartup;
 			}
 		}
 

@@ -152,11 +152,12 @@ namespace UnityEngine
         {
             if (name.Contains('/'))
             {
+                // A leading '/' asks for a root; otherwise the path may start at any object.
                 string[] parts = name.TrimStart('/').Split(new[] { '/' }, 2);
-                foreach (GameObject root in EngineLoop.LiveRoots())
-                    if (root.activeInHierarchy && root.name == parts[0])
+                foreach (GameObject start in name.StartsWith("/") ? EngineLoop.LiveRoots() : EngineLoop.AllObjects())
+                    if (start.activeInHierarchy && start.name == parts[0])
                     {
-                        Transform t = parts.Length > 1 ? root.transform.FindHonest(parts[1], false) : root.transform;
+                        Transform t = parts.Length > 1 ? start.transform.FindHonest(parts[1], false) : start.transform;
                         if (t != null) return t.gameObject;
                     }
                 return null;
