@@ -1,12 +1,15 @@
 // The build scenes (the engine's scene files are not here): each scene's root objects with their
 // page components, and the app root. The host and the tests start the game from this table.
 using System;
+using System.Collections.Generic;
 using EngineHost;
 using UnityEngine;
+using UnityEngine.UI;
 using CYVANO;
 using CYVANO.Common.Components;
 using CYVANO.Common.Data;
 using CYVANO.UI;
+using CYVANO.UI.Modals;
 
 namespace Host
 {
@@ -20,6 +23,15 @@ namespace Host
             SceneTable.Add(Scenes.MAP, Map);
             SceneTable.Add(Scenes.MENU, Menu);
             SceneTable.Add(Scenes.MODAL, Modal);
+            SceneTable.Prefab(typeof(MenuPanel), "menuItemPrefab", typeof(MenuItemRenderer));
+            SceneTable.Prefab(typeof(MenuPanel), "campaignItemPrefab", typeof(CampaignMenuItemRenderer));
+            SceneTable.Prefab(typeof(RanksPanel), "rankPrefab", typeof(RankItemRenderer));
+            SceneTable.Prefab(typeof(SettingsPanel), "togglePrefab", typeof(Toggle));
+            SceneTable.Prefab(typeof(SettingsPanel), "sliderPrefab", typeof(Slider));
+            SceneTable.Prefab(typeof(SettingsPanel), "buttonPrefab", typeof(Button));
+            SceneTable.Prefab(typeof(LeaderboardPanel), "itemRenderer", typeof(LeaderboardItemRenderer));
+            SceneTable.Prefab(typeof(NewsPanel), "itemRenderer", typeof(NewsPageItemRenderer));
+            SceneTable.Prefab(typeof(StoryPanel), "storyItemRenderer", typeof(StoryItemRenderer));
         }
 
         /// <summary>The app root: the app and its startup panels.</summary>
@@ -68,12 +80,26 @@ namespace Host
         private static void Menu(SceneBuilder b)
         {
             b.Add(Scenes.MENU, typeof(ScenePage));
+            foreach (Type page in new[] { typeof(MenuPanel), typeof(ProfilePanel), typeof(RanksPanel), typeof(ArmorPanel), typeof(AccountEditPanel),
+                typeof(ContractUnlockedPanel), typeof(SettingsPanel), typeof(LeaderboardPanel), typeof(NewsPanel), typeof(StoryPanel), typeof(StoryDetailPanel) })
+            {
+                b.Add(Scenes.MENU + "/" + page.Name, page).SetActive(false);
+            }
+            ProfilePanel profile = b.Add(Scenes.MENU + "/ProfilePanel").GetComponent<ProfilePanel>();
+            profile.maleSprite = Resources.Load<Sprite>("AvatarMale");
+            profile.femaleSprite = Resources.Load<Sprite>("AvatarFemale");
+            // The stories the scene gives StoryPanel (their art is absent: blank sprites).
+            b.Add(Scenes.MENU + "/StoryPanel").GetComponent<StoryPanel>().stories = new List<Story> {
+                new Story { name = "Chapter One", thumbImage = Resources.Load<Sprite>("ChapterOne") },
+                new Story { name = "Chapter Two", thumbImage = Resources.Load<Sprite>("ChapterTwo") } };
         }
 
         private static void Modal(SceneBuilder b)
         {
             b.Add(Scenes.MODAL, typeof(ScenePage));
             b.Add(Scenes.MODAL + "/AlertModal", typeof(AlertModalPage)).SetActive(false);
+            b.Add(Scenes.MODAL + "/ConfirmModal", typeof(ConfirmModalPage)).SetActive(false);
+            b.Add(Scenes.MODAL + "/CountrySelectModal", typeof(CountrySelectModalPage)).SetActive(false);
         }
     }
 }

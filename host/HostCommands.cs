@@ -33,11 +33,11 @@ namespace Host
                 switch (words[0])
                 {
                     case "screen": return Screen();
-                    case "tap": return Tap(Find(words[1]));
-                    case "hold": return Hold(Find(words[1]), Number(words[2]));
-                    case "type": return Type(Find(words[1]), string.Join(" ", words.Skip(2)));
-                    case "toggle": return Toggle(Find(words[1]));
-                    case "pick": return Pick(Find(words[1]), (int)Number(words[2]));
+                    case "tap": return Tap(Find(words, words.Length - 1, out _));
+                    case "hold": return Hold(Find(words, words.Length - 2, out _), Number(words[^1]));
+                    case "type": { GameObject input = Find(words, words.Length - 1, out int used); return Type(input, string.Join(" ", words.Skip(1 + used))); }
+                    case "toggle": return Toggle(Find(words, words.Length - 1, out _));
+                    case "pick": return Pick(Find(words, words.Length - 2, out _), (int)Number(words[^1]));
                     case "drag": return Drag(Number(words[1]), Number(words[2]), Number(words[3]), Number(words[4]));
                     case "goto": Device.location = new Vector2(Number(words[1]), Number(words[2])); return Wait(Player.FrameTime);
                     case "heading": Device.heading = Number(words[1]); return Wait(Player.FrameTime);
@@ -66,6 +66,16 @@ namespace Host
         {
             for (float t = 0; t < seconds; t += Player.FrameTime) frame();
             return "";
+        }
+
+        /// <summary>The object at the longest path made of words[1..most] (names may hold spaces); used = the words it took.</summary>
+        private static GameObject Find(string[] words, int most, out int used)
+        {
+            for (used = Math.Max(most, 1); used > 1; used--)
+            {
+                try { return Find(string.Join(" ", words, 1, used)); } catch (ArgumentException) { }
+            }
+            return Find(words[1]);
         }
 
         /// <summary>The object at PATH ("Root/Child/..."), looked up without creating anything.</summary>

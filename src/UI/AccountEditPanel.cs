@@ -125,6 +125,7 @@ namespace CYVANO.UI
             countryDropdown.onValueChanged.AddListener(CountryChangedHandler);
 
             submitEnabledButton.onClick.AddListener(SubmitClickHandler);
+            cancelButton.onClick.AddListener(CloseButtonClickedHandler);
 
             panelFooter.AddMainButtonHandler(CloseButtonClickedHandler);
         }

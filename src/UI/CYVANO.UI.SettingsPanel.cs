@@ -63,7 +63,10 @@ namespace CYVANO.UI {
       CreateToggle("Sound Effects", content, SoundToggleHandler, useSound);
       CreateSlider("Sound Volume", content, VolumeHandler, volume);
       CreateToggle("Vibrations", content, VibrationsToggleHandler, useVibration);
+      CreateToggle("Anti-Aliasing", content, AntiAliasingToggleHandler, !PlayerPrefs.HasKey(Settings.USE_ANTIALIASING) || PlayerPrefs.GetInt(Settings.USE_ANTIALIASING) == 1);
       CreateButton("Help Center", content, HelpCenterClickHandler);
+      CreateButton("Reset Tutorials", content, ResetTutorialsClickHandler);
+      CreateButton("Restore Purchases", content, RestorePurchasesHandler);
 
       CreateButton("Sign Out", content, SignOutClickHandler);
     }
