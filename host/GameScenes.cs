@@ -3,10 +3,16 @@
 using System;
 using EngineHost;
 using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.UI.Extensions;
 using CYVANO;
+using CYVANO.BattleSystem;
+using CYVANO.BattleSystem.Bootcamp;
+using CYVANO.Common.Behaviours;
 using CYVANO.Common.Components;
 using CYVANO.Common.Data;
 using CYVANO.UI;
+using CYVANO.UI.Modals;
 
 namespace Host
 {
@@ -55,9 +61,64 @@ namespace Host
             b.Add(Scenes.AUTH + "/LoginMainPanel", typeof(LoginMainPanel)).SetActive(false);
         }
 
+        /// <summary>The practice battle (target, reticle, attack button on the button wheel) and the bootcamp's panels.</summary>
         private static void Bootcamp(SceneBuilder b)
         {
-            b.Add(Scenes.BOOTCAMP, typeof(ScenePage));
+            const string root = Scenes.BOOTCAMP, battle = root + "/Battle";
+            var page = b.Add(root, typeof(BootcampBattleScenePage)).GetComponent<BootcampBattleScenePage>();
+            var controller = Ref(b, page, "battleController", battle, typeof(BootcampBattleController)).GetComponent<BootcampBattleController>();
+            var target = Ref(b, controller, "targetModel", battle + "/Target", typeof(TargetModel)).GetComponent<TargetModel>();
+            Ref(b, target, "pivot", battle + "/Target/Pivot");
+            b.Add(battle + "/Target/Pivot/Wheel", typeof(TargetWheelRotate));
+            var shots = Ref(b, controller, "shotsIndicator", battle + "/Target/Shots", typeof(ShotsIndicator)).GetComponent<ShotsIndicator>();
+            shots.inactiveSprite = Resources.Load<Sprite>("shot_inactive");
+            shots.activeSprite = Resources.Load<Sprite>("shot_active");
+            for (int i = 1; i <= 5; i++) shots.shots.Add(b.Add(battle + "/Target/Shots/Shot" + i, typeof(Image)).GetComponent<Image>());
+            Ref(b, controller, "reticle", battle + "/Reticle", typeof(Reticle));
+            Ref(b, controller, "battleButtons", battle + "/BattleButtons", typeof(BattleButtons2));
+            Ref(b, controller, "attackButton", battle + "/BattleButtons/Wheel/Attack/Button",
+                typeof(SpriteRenderer), typeof(BoxCollider), typeof(Button), typeof(ButtonLongPress));
+
+            foreach (Type panel in new[] { typeof(Map01Panel), typeof(Map02Panel), typeof(Map03Panel), typeof(Map04Panel), typeof(Map05Panel), typeof(BootcampEndPanel) })
+                b.Add(root + "/" + panel.Name, panel);
+            Ref(b, b.Add(root + "/BootcampBeginPanel", typeof(BootcampBeginPanel)).GetComponent<BootcampBeginPanel>(),
+                "submitButton", root + "/BootcampBeginPanel/Panel/Footer/SubmitButton", typeof(Button));
+            Ref(b, b.Add(root + "/AccountCompletePanel", typeof(AccountCompletePanel)).GetComponent<AccountCompletePanel>(),
+                "submitButton", root + "/AccountCompletePanel/Panel/SubmitButton", typeof(Button));
+
+            string path = root + "/ChoosePathPanel", snap = path + "/Panel/Horizontal Scroll Snap";
+            var choose = b.Add(path, typeof(ChoosePathPanel)).GetComponent<ChoosePathPanel>();
+            Ref(b, choose, "scrollSnap", snap, typeof(HorizontalScrollSnap));
+            Ref(b, choose, "premiumPanel", snap + "/Content/Panel Premium", typeof(PremiumPanel));
+            Ref(b, choose, "freePanel", snap + "/Content/Panel Free", typeof(FreePanel));
+            Ref(b, choose, "submitButton", path + "/Footer/SubmitButton", typeof(Button));
+
+            path = root + "/AccountCreatePanel";
+            string content = path + "/Scroll View/Viewport/Content";
+            var create = b.Add(path, typeof(AccountCreatePanel)).GetComponent<AccountCreatePanel>();
+            Ref(b, create, "content", content, typeof(CanvasGroup));
+            foreach (var (field, child, type) in new[] {
+                ("genderText", "GenderField/Text", typeof(Text)), ("maleToggle", "GenderField/HGroup/MaleToggle", typeof(Toggle)),
+                ("femaleToggle", "GenderField/HGroup/FemaleToggle", typeof(Toggle)), ("nicknameField", "NicknameField", typeof(Transform)),
+                ("nicknameText", "NicknameField/Text", typeof(Text)), ("nicknameInput", "NicknameField/InputField", typeof(InputField)),
+                ("nicknameButton", "NicknameField/CatchFocusButton", typeof(Button)), ("emailField", "EmailField", typeof(Transform)),
+                ("emailText", "EmailField/Text", typeof(Text)), ("emailInput", "EmailField/InputField", typeof(InputField)),
+                ("emailButton", "EmailField/CatchFocusButton", typeof(Button)), ("countryText", "CountryField/Text", typeof(Text)),
+                ("countryDropdown", "CountryField/Dropdown", typeof(Dropdown)), ("submitDisabledButton", "Footer/SubmitButtonDisabled", typeof(Button)),
+                ("submitEnabledButton", "Footer/SubmitButtonEnabled", typeof(Button)) })
+            {
+                Ref(b, create, field, content + "/" + child, type);
+            }
+            create.submitEnabledButton.gameObject.SetActive(false);
+            foreach (CanvasPage panel in page.GetComponentsInChildren<CanvasPage>(true)) panel.gameObject.SetActive(false);
+        }
+
+        /// <summary>Adds the object at PATH with its components and assigns it to the owner's field.</summary>
+        private static GameObject Ref(SceneBuilder b, Component owner, string field, string path, params Type[] components)
+        {
+            GameObject go = b.Add(path, components);
+            b.Set(owner, field, go);
+            return go;
         }
 
         private static void Map(SceneBuilder b)
@@ -74,6 +135,10 @@ namespace Host
         {
             b.Add(Scenes.MODAL, typeof(ScenePage));
             b.Add(Scenes.MODAL + "/AlertModal", typeof(AlertModalPage)).SetActive(false);
+            GameObject dialog = b.Add(Scenes.MODAL + "/DialogModal", typeof(DialogModalPage), typeof(Button));
+            b.Set(dialog.GetComponent<DialogModalPage>(), "dismissButton", dialog);
+            dialog.SetActive(false);
+            b.Add(Scenes.MODAL + "/ConfirmModal", typeof(ConfirmModalPage)).SetActive(false);
         }
     }
 }

@@ -28,16 +28,17 @@ namespace Host
         {
             string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0) return "";
+            string[] rest;
             try
             {
                 switch (words[0])
                 {
                     case "screen": return Screen();
-                    case "tap": return Tap(Find(words[1]));
-                    case "hold": return Hold(Find(words[1]), Number(words[2]));
-                    case "type": return Type(Find(words[1]), string.Join(" ", words.Skip(2)));
-                    case "toggle": return Toggle(Find(words[1]));
-                    case "pick": return Pick(Find(words[1]), (int)Number(words[2]));
+                    case "tap": return Tap(Target(words, out rest));
+                    case "hold": return Hold(Target(words, out rest), Number(rest[0]));
+                    case "type": return Type(Target(words, out rest), string.Join(" ", rest));
+                    case "toggle": return Toggle(Target(words, out rest));
+                    case "pick": return Pick(Target(words, out rest), (int)Number(rest[0]));
                     case "drag": return Drag(Number(words[1]), Number(words[2]), Number(words[3]), Number(words[4]));
                     case "goto": Device.location = new Vector2(Number(words[1]), Number(words[2])); return Wait(Player.FrameTime);
                     case "heading": Device.heading = Number(words[1]); return Wait(Player.FrameTime);
@@ -66,6 +67,23 @@ namespace Host
         {
             for (float t = 0; t < seconds; t += Player.FrameTime) frame();
             return "";
+        }
+
+        /// <summary>The object at the PATH after the command word; names may hold spaces, so the longest run of words naming an object.</summary>
+        private static GameObject Target(string[] words, out string[] rest)
+        {
+            for (int n = words.Length - 1; n > 1; n--)
+            {
+                try
+                {
+                    GameObject found = Find(string.Join(" ", words, 1, n));
+                    rest = words.Skip(1 + n).ToArray();
+                    return found;
+                }
+                catch (ArgumentException) { }
+            }
+            rest = words.Skip(2).ToArray();
+            return Find(words[1]);
         }
 
         /// <summary>The object at PATH ("Root/Child/..."), looked up without creating anything.</summary>
