@@ -76,6 +76,12 @@ namespace UnityEngine.Video
             isPlaying = false;
         }
 
+        // Disabled, the player stops and drops what it prepared.
+        private void OnDisable()
+        {
+            preparing = playWhenPrepared = isPrepared = isPlaying = false;
+        }
+
         private void Update()
         {
             if (preparing)
