@@ -47,8 +47,19 @@ public class OneSignal
     private static readonly List<IdsAvailableCallback> idsCallbacks = new List<IdsAvailableCallback>();
 
     public static OSInFocusDisplayOption inFocusDisplayType;
-    public static event PermissionObservable permissionObserver;
-    public static event SubscriptionObservable subscriptionObserver;
+
+    // An observer added is given the state held now, as the SDK does; here the state never changes after.
+    public static event PermissionObservable permissionObserver
+    {
+        add { value(new OSPermissionStateChanges { to = Permission() }); }
+        remove { }
+    }
+
+    public static event SubscriptionObservable subscriptionObserver
+    {
+        add { value(new OSSubscriptionStateChanges { to = Subscription() }); }
+        remove { }
+    }
 
     static OneSignal()
     {
@@ -62,8 +73,6 @@ public class OneSignal
         tags.Clear();
         idsCallbacks.Clear();
         inFocusDisplayType = OSInFocusDisplayOption.InAppAlert;
-        permissionObserver = null;
-        subscriptionObserver = null;
     }
 
     public static void SetLogLevel(LOG_LEVEL inLogLevel, LOG_LEVEL inVisualLevel)
@@ -79,11 +88,13 @@ public class OneSignal
 
     public static OSPermissionSubscriptionState GetPermissionSubscriptionState()
     {
-        return new OSPermissionSubscriptionState {
-            permissionStatus = new OSPermissionState { status = OSNotificationPermission.NotDetermined },
-            subscriptionStatus = new OSSubscriptionState { subscribed = false, userId = null }
-        };
+        return new OSPermissionSubscriptionState { permissionStatus = Permission(), subscriptionStatus = Subscription() };
     }
+
+    // The device's state: permission never asked, not subscribed, no user id.
+    private static OSPermissionState Permission() => new OSPermissionState { status = OSNotificationPermission.NotDetermined };
+
+    private static OSSubscriptionState Subscription() => new OSSubscriptionState { subscribed = false, userId = null };
 
     public static void SendTag(string tagName, string tagValue)
     {
