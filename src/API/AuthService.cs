@@ -95,7 +95,7 @@ namespace CYVANO.API
 				string _requestEndpoint = changePasswordEndpoint;
 				string _postData = JsonUtility.ToJson(credentials);
 
-				instance.StartCoroutine(Post<TokenResponse>(host, _requestEndpoint, null, _postData, resolve, reject));
+				instance.StartCoroutine(Post<TokenResponse>(host, _requestEndpoint, GetAuthToken(), _postData, resolve, reject));
 			}).Then((response) => { 
 				SetAuthToken(response.token);
 				return response;					
