@@ -3,6 +3,7 @@
 using System;
 using EngineHost;
 using UnityEngine;
+using UnityEngine.UI;
 using CYVANO;
 using CYVANO.Common.Components;
 using CYVANO.Common.Data;
@@ -33,6 +34,10 @@ namespace Host
                 GameObject maintenance = b.Add("App/MaintenancePanel", typeof(MaintenancePanel));
                 b.Set(loading, "introVideoPanel", intro.GetComponent<IntroVideoPanel>());
                 b.Set(loading, "maintenancePanel", maintenance.GetComponent<MaintenancePanel>());
+                // The notices of the panels that have no members of their own.
+                Notice(b, "App/MaintenancePanel", "DOWN FOR MAINTENANCE");
+                Notice(b, "App/DisconnectedPanel", "NO CONNECTION TO THE SERVER");
+                Notice(b, "App/GenuinePanel", "THIS COPY OF THE GAME IS NOT GENUINE");
                 foreach (GameObject panel in new[] {
                     loading.gameObject, intro, maintenance,
                     b.Add("App/DisconnectedPanel", typeof(DisconnectedPanel)),
@@ -41,6 +46,11 @@ namespace Host
                     panel.SetActive(false);
                 }
             });
+        }
+
+        private static void Notice(SceneBuilder b, string panel, string text)
+        {
+            b.Add(panel + "/Notice", typeof(Text)).GetComponent<Text>().text = text;
         }
 
         /// <summary>One build scene alone, without the app (the editor's way of playing one scene).</summary>

@@ -62,6 +62,7 @@ namespace EngineHost
             Input.Reset();
             PlayerPrefs.Forget();
             Application.isFocused = true;
+            genuineAssemblyPath = null;
             UnityEngine.Networking.UnityWebRequest.Forget();
         }
     }

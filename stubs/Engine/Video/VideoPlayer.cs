@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's video player (UnityEngine.Video): no decoding. Prepare takes a
 // frame; playback runs on game time for the clip's length, read from an MP4 header (a blank or
 // unknown file plays 1 s), then raises loopPointReached. A missing local file raises errorReceived.
+// A new url or clip has to be prepared again.
 using System;
 using System.IO;
 
@@ -32,8 +33,10 @@ namespace UnityEngine.Video
         private bool startRaised;
 
         public VideoSource source { get; set; }
-        public string url { get; set; }
-        public VideoClip clip { get; set; }
+        private string urlValue;
+        private VideoClip clipValue;
+        public string url { get => urlValue; set { urlValue = value; isPrepared = isPlaying = false; } }
+        public VideoClip clip { get => clipValue; set { clipValue = value; isPrepared = isPlaying = false; } }
         public bool playOnAwake { get; set; } = true;
         public bool isLooping { get; set; }
         public VideoAudioOutputMode audioOutputMode { get; set; }
