@@ -85,7 +85,12 @@ namespace Game.Tests
             AuthService.SetAuthToken(game.state.NewToken(account));
 
             bool introShown = false;
-            Assert.True(Player.RunUntil(() => (introShown |= game.Screen().Contains("IntroVideoPanel")) | game.Screen().Contains(page)));
+            Assert.True(Player.RunUntil(() =>
+            {
+                string screen = game.Screen();
+                introShown |= screen.Contains("IntroVideoPanel");
+                return screen.Contains(page);
+            }));
             Assert.False(introShown);
             Assert.DoesNotContain("page Auth", game.Screen());
         }
