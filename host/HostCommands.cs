@@ -69,8 +69,15 @@ namespace Host
             return "";
         }
 
-        /// <summary>The object at the PATH after the command word; names may hold spaces, so the longest run of words naming an object.</summary>
+        /// <summary>The object at the PATH after the command word, if it is shown: a hand reaches nothing else.</summary>
         private static GameObject Target(string[] words, out string[] rest)
+        {
+            GameObject found = Lookup(words, out rest);
+            return found.activeInHierarchy ? found : throw new ArgumentException("not shown: " + PathOf(found.transform));
+        }
+
+        /// <summary>Names may hold spaces, so the longest run of words naming an object.</summary>
+        private static GameObject Lookup(string[] words, out string[] rest)
         {
             for (int n = words.Length - 1; n > 1; n--)
             {
