@@ -3,7 +3,10 @@
 using System;
 using EngineHost;
 using UnityEngine;
+using UnityEngine.UI;
 using CYVANO;
+using CYVANO.BeaconSystem;
+using CYVANO.Common.Behaviours;
 using CYVANO.Common.Components;
 using CYVANO.Common.Data;
 using CYVANO.UI;
@@ -20,6 +23,7 @@ namespace Host
             SceneTable.Add(Scenes.MAP, Map);
             SceneTable.Add(Scenes.MENU, Menu);
             SceneTable.Add(Scenes.MODAL, Modal);
+            SceneTable.Add(Scenes.BEACON, Beacon);
         }
 
         /// <summary>The app root: the app and its startup panels.</summary>
@@ -74,6 +78,37 @@ namespace Host
         {
             b.Add(Scenes.MODAL, typeof(ScenePage));
             b.Add(Scenes.MODAL + "/AlertModal", typeof(AlertModalPage)).SetActive(false);
+        }
+
+        private static void Beacon(SceneBuilder b)
+        {
+            string r = Scenes.BEACON + "/", ui = r + "BeaconPanel/";
+            BeaconScenePage page = b.Add(Scenes.BEACON, typeof(BeaconScenePage), typeof(BeaconController)).GetComponent<BeaconScenePage>();
+            BeaconController c = page.GetComponent<BeaconController>();
+            b.Set(page, "beaconController", c);
+            b.Add(r + "BeaconCamera", typeof(Camera));
+            // CameraSystem is internal to the game; it is looked up by name.
+            b.Set(c, "cameraSystem", b.Add(r + "CameraSystem", typeof(Camera), typeof(BeaconController).Assembly.GetType("CYVANO.BeaconSystem.CameraSystem")));
+            b.Set(c, "cameraSystemAR", b.Add(r + "CameraSystemAR", typeof(Camera), typeof(CameraSystemAR)));
+            b.Set(c, "projectorAR", b.Add(r + "CameraSystemAR/Projector", typeof(RawImage)));
+            b.Set(c, "beaconControl", b.Add(r + "BeaconModel", typeof(BeaconModel), typeof(BeaconControl)));
+
+            b.Add(r + "BeaconPanel", typeof(BeaconPanelCtrl));
+            BeaconEnergyBar bar = b.Add(ui + "BeaconEnergyBar", typeof(BeaconEnergyBar)).GetComponent<BeaconEnergyBar>();
+            for (int i = 0; i < 3; i++) bar.energyBarImages.Add(b.Add(ui + "BeaconEnergyBar/Bar" + i, typeof(Image)).GetComponent<Image>());
+            b.Set(c, "beaconEnergyBar", bar);
+            UserEnergyBar user = b.Add(ui + "UserEnergyBar", typeof(UserEnergyBar)).GetComponent<UserEnergyBar>();
+            b.Set(user, "energyBarFill", b.Add(ui + "UserEnergyBar/Fill", typeof(Image)));
+            b.Set(user, "energyBarRectTransform", user.transform);
+            b.Set(user, "energyFillRectTransform", user.transform.Find("Fill"));
+            b.Set(c, "userEnergyBar", user);
+            b.Set(c, "energyResultDisplay", b.Add(ui + "EnergyResultDisplay", typeof(Text), typeof(EnergyResultDisplay)));
+            ArToggle ar = b.Add(ui + "ArToggle", typeof(ArToggle)).GetComponent<ArToggle>();
+            b.Set(ar, "handle", b.Add(ui + "ArToggle/Handle", typeof(Image), typeof(Button)));
+            b.Set(ar, "stateText", b.Add(ui + "ArToggle/StateText", typeof(Text)));
+            ar.stateText.text = "AR";
+            b.Set(c, "arToggle", ar);
+            b.Set(c, "leaveBeaconButton", b.Add(ui + "LeaveButton", typeof(Button)));
         }
     }
 }

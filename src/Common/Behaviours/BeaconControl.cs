@@ -306,6 +306,8 @@ namespace CYVANO.Common.Behaviours {
             incrementor = 1f;
             targetVelocity = 0f;
             currentVelocity = 0f;
+            animationPhase = AnimationPhase.Collapsed;
+            topTransitionValue = shieldTransitionValue = logoTransitionValue = 0f;
 
             logoLightning.localScale = logoStartScale;
             logoLightning.localPosition = logoStartPosition;

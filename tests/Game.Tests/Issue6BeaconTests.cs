@@ -1,0 +1,130 @@
+using System.IO;
+using System.Linq;
+using CYVANO.API.Model;
+using CYVANO.BeaconSystem;
+using CYVANO.Common.Behaviours;
+using CYVANO.Common.Data;
+using CYVANO.Common.Navigation;
+using CYVANO.Common.Services;
+using EngineHost;
+using GameServer;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class Issue6BeaconTests
+    {
+        /// <summary>A device holding the token of an account past bootcamp, started to the map.</summary>
+        private static GameSession OnMap(int energy, out Account account)
+        {
+            var server = ServerApp.Create(new[] { "--urls", "http://127.0.0.1:0" });
+            server.StartAsync().GetAwaiter().GetResult();
+            var state = ServerApp.State(server);
+            account = state.NewAccount("beacon@example.com", "secret1");
+            account.profile.tutorialState = 1;
+            account.stats.energy = energy;
+            string dir = Directory.CreateTempSubdirectory("game-").FullName;
+            File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), "{\"authToken\":\"" + state.NewToken(account) + "\"}");
+            var game = new GameSession(dataPath: dir, server: server);
+            game.WaitFor("page Map (");
+            return game;
+        }
+
+        /// <summary>Opens the beacon of the device's cell as the map does when it is tapped.</summary>
+        private static MapItemCache Open(Account account)
+        {
+            var (x, y) = World.Tile(Device.location.x, Device.location.y);
+            GameServer.Beacon b = World.BeaconAt(account, x, y);
+            var cache = new MapItemCache(b.id, Vector2.zero, new MapItemBeacon { id = b.id, lat = b.lat, lng = b.lng, name = b.name, range = b.range, used = b.used });
+            PageManager.instance.ShowScene(Scenes.BEACON, cache);
+            Assert.True(Player.RunUntil(() => Get<BeaconControl>("Beacon/BeaconModel").active), "the tower never rose");
+            return cache;
+        }
+
+        private static T Get<T>(string path) => HostCommands.Find(path).GetComponents<Component>().OfType<T>().First();
+
+        private static bool LeaveOffered => Get<UnityEngine.UI.Button>("Beacon/BeaconPanel/LeaveButton").interactable;
+
+        private static void Swipe(GameSession game) => game.Run("drag 100 500 900 500");
+
+        [Fact]
+        public void OpenShowsTheBeaconsAndTheUsersEnergy()
+        {
+            using var game = OnMap(40, out Account account);
+            Open(account);
+            Assert.Equal(0.4f, Get<UserEnergyBar>("Beacon/BeaconPanel/UserEnergyBar").energyLevel, 3);
+            Assert.Equal(new[] { 1f }, Get<BeaconEnergyBar>("Beacon/BeaconPanel/BeaconEnergyBar").energyLevels);
+            Assert.True(LeaveOffered);
+        }
+
+        [Fact]
+        public void SwipingTheTowerUsesTheBeacon()
+        {
+            using var game = OnMap(40, out Account account);
+            MapItemCache cache = Open(account);
+            Swipe(game);
+            game.WaitFor(">+25</color>");
+            Assert.False(LeaveOffered);
+            Assert.Equal(65, account.stats.energy);
+            Assert.Contains(cache.id, account.usedBeacons);
+            Assert.True(((MapItemBeacon)cache.mapItem).used);
+            Assert.True(Player.RunUntil(() => Get<UserEnergyBar>("Beacon/BeaconPanel/UserEnergyBar").energyLevel == 0.65f));
+            Assert.Equal(new[] { 0f }, Get<BeaconEnergyBar>("Beacon/BeaconPanel/BeaconEnergyBar").energyLevels);
+        }
+
+        [Fact]
+        public void EnergyGainedIsCappedAtTheMaximum()
+        {
+            using var game = OnMap(90, out Account account);
+            Open(account);
+            Swipe(game);
+            game.WaitFor(">+10</color>");
+            Assert.Equal(100, account.stats.energy);
+            Assert.True(Player.RunUntil(() => Get<UserEnergyBar>("Beacon/BeaconPanel/UserEnergyBar").energyLevel == 1f));
+        }
+
+        [Fact]
+        public void AUsedBeaconIsRefusedAndLeavingOffered()
+        {
+            using var game = OnMap(40, out Account account);
+            MapItemCache cache = Open(account);
+            account.usedBeacons.Add(cache.id);
+            Swipe(game);
+            game.WaitFor("This beacon has already been used");
+            Assert.True(LeaveOffered);
+            Assert.Equal(40, account.stats.energy);
+            Assert.False(((MapItemBeacon)cache.mapItem).used);
+        }
+
+        [Fact]
+        public void LeavingOrAFailureReturnsToTheMap()
+        {
+            using var game = OnMap(40, out Account account);
+            MapItemCache cache = Open(account);
+            Swipe(game);
+            Assert.True(Player.RunUntil(() => LeaveOffered));
+            game.Run("tap Beacon/BeaconPanel/LeaveButton");
+            string screen = game.WaitFor("page Map (");
+            Assert.DoesNotContain("page Beacon", screen);
+            var (x, y) = World.Tile(Device.location.x, Device.location.y);
+            Assert.True(World.BeaconAt(account, x, y).used && ((MapItemBeacon)cache.mapItem).used);
+
+            PageManager.instance.ShowScene(Scenes.BEACON, new MapItemCache("1.2.unknown", Vector2.zero, new MapItemBeacon { id = "1.2.unknown" }));
+            screen = game.WaitFor("The beacon could not be reached");
+            Assert.Contains("page Map (", screen);
+            Assert.DoesNotContain("page Beacon", screen);
+        }
+
+        [Fact]
+        public void ATowerLeftOpenRisesAgainOnTheNextVisit()
+        {
+            using var game = OnMap(40, out Account account);
+            Open(account);
+            game.Run("tap Beacon/BeaconPanel/LeaveButton");
+            game.WaitFor("page Map (");
+            Open(account);
+        }
+    }
+}
