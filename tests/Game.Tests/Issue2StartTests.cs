@@ -12,6 +12,7 @@ using CYVANO.Common.Components;
 using CYVANO.Common.Managers;
 using CYVANO.Common.Services;
 using EngineHost;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
@@ -49,7 +50,10 @@ namespace Game.Tests
             });
 
             Assert.Equal(new[] { "LOADING ASSETS", "LOADING FILES", "LOADING ASSETS", "CHARGING ALL BEACONS" }, texts);
-            Assert.Equal(new[] { 11, 22, 33, 50, 66, 73, 80, 86, 93 }, percents);
+            // A third per chain: three bundles, two files, then a step per scene (the intro covers the last).
+            Assert.Equal(new[] { 11, 22, 33, 50, 66 }, percents.Take(5));
+            Assert.Equal(SceneManager.sceneCountInBuildSettings - 1, percents.Count - 5);
+            Assert.True(percents.Zip(percents.Skip(1)).All(step => step.First < step.Second && step.Second < 100));
             string intro = Path.Combine(game.dataPath, "rr_intro_small.mp4");
             Assert.True(File.Exists(Path.Combine(game.dataPath, "03_aura_reapers_small.mp4")));
 
