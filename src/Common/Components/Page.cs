@@ -22,6 +22,7 @@ namespace CYVANO.Common.Components
 
         protected PageManager pageManager;
         protected internal object data;
+        private bool viewLoaded;
 
         public virtual void Awake()
         {
@@ -29,11 +30,22 @@ namespace CYVANO.Common.Components
             pageManager.Register(this);
 
             OnViewPreLoad();
-            OnViewDidLoad();
         }
 
         public virtual void Start()
         {
+            LoadView();
+        }
+
+        /// <summary>
+        /// OnViewDidLoad runs once the page's children are awake too (they set themselves up in
+        /// their Awake, after the page's): before the page first enters, or at its Start.
+        /// </summary>
+        private void LoadView()
+        {
+            if (viewLoaded) return;
+            viewLoaded = true;
+            OnViewDidLoad();
         }
 
         public virtual IPromise Show()
@@ -81,6 +93,7 @@ namespace CYVANO.Common.Components
         // Each hook level calls the one with fewer arguments, so an override at any level runs.
         protected void ViewWillEnter(object data, NavOptions navOptions)
         {
+            LoadView();
             OnViewWillEnter(data, navOptions);
         }
 
