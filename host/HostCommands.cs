@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using EngineHost;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -33,11 +34,11 @@ namespace Host
                 switch (words[0])
                 {
                     case "screen": return Screen();
-                    case "tap": return Tap(Find(words[1]));
-                    case "hold": return Hold(Find(words[1]), Number(words[2]));
-                    case "type": return Type(Find(words[1]), string.Join(" ", words.Skip(2)));
-                    case "toggle": return Toggle(Find(words[1]));
-                    case "pick": return Pick(Find(words[1]), (int)Number(words[2]));
+                    case "tap": return Tap(Find(words, words.Length - 1, out _));
+                    case "hold": return Hold(Find(words, words.Length - 2, out _), Number(words[^1]));
+                    case "type": { GameObject input = Find(words, words.Length - 1, out int used); return Type(input, string.Join(" ", words.Skip(1 + used))); }
+                    case "toggle": return Toggle(Find(words, words.Length - 1, out _));
+                    case "pick": return Pick(Find(words, words.Length - 2, out _), (int)Number(words[^1]));
                     case "drag": return Drag(Number(words[1]), Number(words[2]), Number(words[3]), Number(words[4]));
                     case "goto": Device.location = new Vector2(Number(words[1]), Number(words[2])); return Wait(Player.FrameTime);
                     case "heading": Device.heading = Number(words[1]); return Wait(Player.FrameTime);
@@ -68,15 +69,29 @@ namespace Host
             return "";
         }
 
+        /// <summary>The object at the longest path made of words[1..most] (names may hold spaces); used = the words it took.</summary>
+        private static GameObject Find(string[] words, int most, out int used)
+        {
+            for (used = Math.Max(most, 1); used > 1; used--)
+            {
+                try { return Find(string.Join(" ", words, 1, used)); } catch (ArgumentException) { }
+            }
+            return Find(words[1]);
+        }
+
         /// <summary>The object at PATH ("Root/Child/..."), looked up without creating anything.</summary>
         public static GameObject Find(string path)
         {
             string[] names = path.Split('/');
             IEnumerable<Transform> level = Player.RootObjects().Select(go => go.transform);
             Transform found = null;
-            foreach (string name in names)
+            foreach (string part in names)
             {
-                found = level.Where(t => t.name == name).OrderBy(t => t.gameObject.activeInHierarchy ? 0 : 1).FirstOrDefault();
+                // "NAME[k]": the k-th of the siblings named NAME (as screen prints repeated names).
+                Match m = Regex.Match(part, @"^(.*)\[(\d+)\]$");
+                string name = m.Success ? m.Groups[1].Value : part;
+                found = m.Success ? level.Where(t => t.name == name).ElementAtOrDefault(int.Parse(m.Groups[2].Value))
+                    : level.Where(t => t.name == name).OrderBy(t => t.gameObject.activeInHierarchy ? 0 : 1).FirstOrDefault();
                 if (found == null) throw new ArgumentException("no object at " + path);
                 level = Children(found);
             }
@@ -96,7 +111,9 @@ namespace Host
 
         private static string PathOf(Transform t)
         {
-            return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+            if (t.parent == null) return t.name;
+            int k = Children(t.parent).Where(c => c.name == t.name).ToList().IndexOf(t);
+            return PathOf(t.parent) + "/" + t.name + (k > 0 ? "[" + k + "]" : "");
         }
 
         private static void Send<T>(GameObject target, Action<T, PointerEventData> call) where T : class
