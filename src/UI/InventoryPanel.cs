@@ -199,7 +199,7 @@ namespace CYVANO.UI
                 this.SetCurrency(userStats);
                 return;
             }
-            UsersService.GetUserStats().Then(delegate (UserStats stats) {
+            UsersService.GetUserStats(false).Then(delegate (UserStats stats) {
                   this.SetCurrency(stats);
               });
         }
