@@ -29,16 +29,17 @@ namespace Host
         {
             string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0) return "";
+            string[] rest;
             try
             {
                 switch (words[0])
                 {
                     case "screen": return Screen();
-                    case "tap": return Tap(Find(words, words.Length - 1, out _));
-                    case "hold": return Hold(Find(words, words.Length - 2, out _), Number(words[^1]));
-                    case "type": { GameObject input = Find(words, words.Length - 1, out int used); return Type(input, string.Join(" ", words.Skip(1 + used))); }
-                    case "toggle": return Toggle(Find(words, words.Length - 1, out _));
-                    case "pick": return Pick(Find(words, words.Length - 2, out _), (int)Number(words[^1]));
+                    case "tap": return Tap(Target(words, out rest));
+                    case "hold": return Hold(Target(words, out rest), Number(rest[0]));
+                    case "type": return Type(Target(words, out rest), string.Join(" ", rest));
+                    case "toggle": return Toggle(Target(words, out rest));
+                    case "pick": return Pick(Target(words, out rest), (int)Number(rest[0]));
                     case "drag": return Drag(Number(words[1]), Number(words[2]), Number(words[3]), Number(words[4]));
                     case "goto": Device.location = new Vector2(Number(words[1]), Number(words[2])); return Wait(Player.FrameTime);
                     case "heading": Device.heading = Number(words[1]); return Wait(Player.FrameTime);
@@ -69,13 +70,20 @@ namespace Host
             return "";
         }
 
-        /// <summary>The object at the longest path made of words[1..most] (names may hold spaces); used = the words it took.</summary>
-        private static GameObject Find(string[] words, int most, out int used)
+        /// <summary>The object at the PATH after the command word; names may hold spaces, so the longest run of words naming an object.</summary>
+        private static GameObject Target(string[] words, out string[] rest)
         {
-            for (used = Math.Max(most, 1); used > 1; used--)
+            for (int n = words.Length - 1; n > 1; n--)
             {
-                try { return Find(string.Join(" ", words, 1, used)); } catch (ArgumentException) { }
+                try
+                {
+                    GameObject found = Find(string.Join(" ", words, 1, n));
+                    rest = words.Skip(1 + n).ToArray();
+                    return found;
+                }
+                catch (ArgumentException) { }
             }
+            rest = words.Skip(2).ToArray();
             return Find(words[1]);
         }
 
@@ -205,8 +213,9 @@ namespace Host
                 sections.Add(new KeyValuePair<string, StringBuilder>("root " + root.name, section));
                 Describe(root.transform, section, sections);
             }
-            return string.Concat(sections.Where(s => s.Value.Length > 0 || s.Key.StartsWith("page"))
+            string screen = string.Concat(sections.Where(s => s.Value.Length > 0 || s.Key.StartsWith("page"))
                 .Select(s => s.Key + "\n" + s.Value)).TrimEnd();
+            return screen.Length > 0 ? screen : "(nothing shown)";
         }
 
         private static void Describe(Transform t, StringBuilder section, List<KeyValuePair<string, StringBuilder>> sections)
