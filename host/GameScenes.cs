@@ -14,6 +14,7 @@ using CYVANO.Common.Components;
 using CYVANO.Common.Data;
 using CYVANO.UI;
 using CYVANO.UI.Modals;
+using Beacons = CYVANO.BeaconSystem;
 
 namespace Host
 {
@@ -27,6 +28,7 @@ namespace Host
             SceneTable.Add(Scenes.MAP, Map);
             SceneTable.Add(Scenes.MENU, Menu);
             SceneTable.Add(Scenes.MODAL, Modal);
+            SceneTable.Add(Scenes.BEACON, Beacon);
             SceneTable.Prefab(typeof(MenuPanel), "menuItemPrefab", typeof(MenuItemRenderer));
             SceneTable.Prefab(typeof(MenuPanel), "campaignItemPrefab", typeof(CampaignMenuItemRenderer));
             SceneTable.Prefab(typeof(RanksPanel), "rankPrefab", typeof(RankItemRenderer));
@@ -209,6 +211,37 @@ namespace Host
             dialog.SetActive(false);
             b.Add(Scenes.MODAL + "/ConfirmModal", typeof(ConfirmModalPage)).SetActive(false);
             b.Add(Scenes.MODAL + "/CountrySelectModal", typeof(CountrySelectModalPage)).SetActive(false);
+        }
+
+        private static void Beacon(SceneBuilder b)
+        {
+            string r = Scenes.BEACON + "/", ui = r + "BeaconPanel/";
+            Beacons.BeaconScenePage page = b.Add(Scenes.BEACON, typeof(Beacons.BeaconScenePage), typeof(Beacons.BeaconController)).GetComponent<Beacons.BeaconScenePage>();
+            Beacons.BeaconController c = page.GetComponent<Beacons.BeaconController>();
+            b.Set(page, "beaconController", c);
+            b.Add(r + "BeaconCamera", typeof(Camera));
+            // CameraSystem is internal to the game; it is looked up by name.
+            b.Set(c, "cameraSystem", b.Add(r + "CameraSystem", typeof(Camera), typeof(Beacons.BeaconController).Assembly.GetType("CYVANO.BeaconSystem.CameraSystem")));
+            b.Set(c, "cameraSystemAR", b.Add(r + "CameraSystemAR", typeof(Camera), typeof(Beacons.CameraSystemAR)));
+            b.Set(c, "projectorAR", b.Add(r + "CameraSystemAR/Projector", typeof(RawImage)));
+            b.Set(c, "beaconControl", b.Add(r + "BeaconModel", typeof(Beacons.BeaconModel), typeof(BeaconControl)));
+
+            b.Add(r + "BeaconPanel", typeof(Beacons.BeaconPanelCtrl));
+            Beacons.BeaconEnergyBar bar = b.Add(ui + "BeaconEnergyBar", typeof(Beacons.BeaconEnergyBar)).GetComponent<Beacons.BeaconEnergyBar>();
+            for (int i = 0; i < 3; i++) bar.energyBarImages.Add(b.Add(ui + "BeaconEnergyBar/Bar" + i, typeof(Image)).GetComponent<Image>());
+            b.Set(c, "beaconEnergyBar", bar);
+            Beacons.UserEnergyBar user = b.Add(ui + "UserEnergyBar", typeof(Beacons.UserEnergyBar)).GetComponent<Beacons.UserEnergyBar>();
+            b.Set(user, "energyBarFill", b.Add(ui + "UserEnergyBar/Fill", typeof(Image)));
+            b.Set(user, "energyBarRectTransform", user.transform);
+            b.Set(user, "energyFillRectTransform", user.transform.Find("Fill"));
+            b.Set(c, "userEnergyBar", user);
+            b.Set(c, "energyResultDisplay", b.Add(ui + "EnergyResultDisplay", typeof(Text), typeof(Beacons.EnergyResultDisplay)));
+            Beacons.ArToggle ar = b.Add(ui + "ArToggle", typeof(Beacons.ArToggle)).GetComponent<Beacons.ArToggle>();
+            b.Set(ar, "handle", b.Add(ui + "ArToggle/Handle", typeof(Image), typeof(Button)));
+            b.Set(ar, "stateText", b.Add(ui + "ArToggle/StateText", typeof(Text)));
+            ar.stateText.text = "AR";
+            b.Set(c, "arToggle", ar);
+            b.Set(c, "leaveBeaconButton", b.Add(ui + "LeaveButton", typeof(Button)));
         }
     }
 }
