@@ -38,6 +38,10 @@ namespace Host
             SceneTable.Prefab(typeof(LeaderboardPanel), "itemRenderer", typeof(LeaderboardItemRenderer));
             SceneTable.Prefab(typeof(NewsPanel), "itemRenderer", typeof(NewsPageItemRenderer));
             SceneTable.Prefab(typeof(StoryPanel), "storyItemRenderer", typeof(StoryItemRenderer));
+            SceneTable.Prefab(typeof(PanelHeader), "tabPrefab", typeof(Tab), typeof(Button));
+            SceneTable.Prefab(typeof(BadgesPanel), "categoryRenderer", typeof(CollectionCategoryRenderer));
+            SceneTable.Prefab(typeof(StoreIAPPage), "itemRenderer", typeof(StoreItemRenderer));
+            SceneTable.Prefab(typeof(AchievementsPanel), "itemRenderer", typeof(AchievementGroupItemRenderer));
         }
 
         /// <summary>The app root: the app and its startup panels.</summary>
@@ -162,6 +166,49 @@ namespace Host
             b.Add(Scenes.MENU + "/StoryPanel").GetComponent<StoryPanel>().stories = new List<Story> {
                 new Story { name = "Chapter One", thumbImage = Resources.Load<Sprite>("ChapterOne") },
                 new Story { name = "Chapter Two", thumbImage = Resources.Load<Sprite>("ChapterTwo") } };
+
+            // Row prefabs whose buttons and labels the filler would split from the objects the rows show and hide.
+            b.Add(Scenes.MENU + "/Prefabs").SetActive(false);
+            const string row = Scenes.MENU + "/Prefabs/InventoryItemRenderer", badge = Scenes.MENU + "/Prefabs/CollectionItemRenderer";
+            var inventoryRow = b.Add(row, typeof(InventoryItemRenderer)).GetComponent<InventoryItemRenderer>();
+            GameObject purchase = b.Add(row + "/ItemPurchase", typeof(Button)), consume = b.Add(row + "/ItemConsume", typeof(Button));
+            b.Set(inventoryRow, "purchaseButtonGO", purchase);
+            b.Set(inventoryRow, "purchaseButton", purchase);
+            b.Set(inventoryRow, "consumeButtonGO", consume);
+            b.Set(inventoryRow, "consumeButton", consume);
+            var badgeRow = b.Add(badge, typeof(CollectionItemRenderer)).GetComponent<CollectionItemRenderer>();
+            Ref(b, badgeRow, "inventoryLabel", badge + "/LabelArrowSolid", typeof(Image));
+            Ref(b, badgeRow, "inventoryAmount", badge + "/LabelArrowSolid/InventoryAmount", typeof(Text));
+
+            string view = Scenes.MENU + "/InventoryPanel/PanelContent/Scroll View";
+            InventoryPanel inventory = Panel<InventoryPanel>(b, "InventoryPanel");
+            Ref(b, inventory, "scrollView", view, typeof(ScrollRect));
+            Ref(b, inventory, "scrollRect", view);
+            Ref(b, inventory, "currencyText", Scenes.MENU + "/InventoryPanel/Wallet/CurrencyText", typeof(Text));
+            foreach (var (field, tab) in new[] { ("energyPanel", "Energy"), ("luresPanel", "Lures") })
+                b.Set(Ref(b, inventory, field, view + "/Viewport/" + tab, typeof(InventorySubPanel)).GetComponent<InventorySubPanel>(), "itemRenderer", inventoryRow);
+
+            view = Scenes.MENU + "/CollectionPanel/PanelContent/Scroll View";
+            CollectionPanel collection = Panel<CollectionPanel>(b, "CollectionPanel");
+            Ref(b, collection, "scrollView", view, typeof(ScrollRect));
+            Ref(b, collection, "scrollRect", view);
+            b.Set(Ref(b, collection, "badgesPanel", view + "/Viewport/Badges", typeof(BadgesPanel)).GetComponent<BadgesPanel>(), "itemRenderer", badgeRow);
+            b.Set(Ref(b, collection, "exclusivesPanel", view + "/Viewport/Exclusives", typeof(ExclusivesPanel)).GetComponent<ExclusivesPanel>(), "itemRenderer", badgeRow);
+
+            b.Add(Scenes.MENU + "/StorePanel", typeof(StoreIAPPage)).SetActive(false);
+            Ref(b, Panel<AchievementsPanel>(b, "AchievementsPanel"), "content", Scenes.MENU + "/AchievementsPanel/PanelContent/Scroll View/Viewport/Content");
+            Ref(b, Panel<AchievementDetailPanel>(b, "AchievementDetailPanel"), "content", Scenes.MENU + "/AchievementDetailPanel/PanelContent/Scroll View/Viewport/Content");
+        }
+
+        /// <summary>An inactive menu page with the content and footer its OnViewPreLoad looks up (its header it makes itself, awake at once).</summary>
+        private static T Panel<T>(SceneBuilder b, string name) where T : Component
+        {
+            string path = Scenes.MENU + "/" + name;
+            T page = b.Add(path, typeof(T)).GetComponent<T>();
+            page.gameObject.SetActive(false);
+            Ref(b, page, "panelContent", path + "/PanelContent");
+            Ref(b, page, "panelFooter", path + "/PanelFooter", typeof(PanelFooter));
+            return page;
         }
 
         private static void Modal(SceneBuilder b)

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using EngineHost;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -99,9 +100,13 @@ namespace Host
             string[] names = path.Split('/');
             IEnumerable<Transform> level = Player.RootObjects().Select(go => go.transform);
             Transform found = null;
-            foreach (string name in names)
+            foreach (string part in names)
             {
-                found = level.Where(t => t.name == name).OrderBy(t => t.gameObject.activeInHierarchy ? 0 : 1).FirstOrDefault();
+                // "NAME[k]": the k-th of the siblings named NAME (as screen prints repeated names).
+                Match m = Regex.Match(part, @"^(.*)\[(\d+)\]$");
+                string name = m.Success ? m.Groups[1].Value : part;
+                found = m.Success ? level.Where(t => t.name == name).ElementAtOrDefault(int.Parse(m.Groups[2].Value))
+                    : level.Where(t => t.name == name).OrderBy(t => t.gameObject.activeInHierarchy ? 0 : 1).FirstOrDefault();
                 if (found == null) throw new ArgumentException("no object at " + path);
                 level = Children(found);
             }
@@ -121,7 +126,9 @@ namespace Host
 
         private static string PathOf(Transform t)
         {
-            return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+            if (t.parent == null) return t.name;
+            int k = Children(t.parent).Where(c => c.name == t.name).ToList().IndexOf(t);
+            return PathOf(t.parent) + "/" + t.name + (k > 0 ? "[" + k + "]" : "");
         }
 
         private static void Send<T>(GameObject target, Action<T, PointerEventData> call) where T : class
