@@ -14,6 +14,7 @@ using CYVANO.Common.Components;
 using CYVANO.Common.Data;
 using CYVANO.UI;
 using CYVANO.UI.Modals;
+using Beacons = CYVANO.BeaconSystem;
 
 namespace Host
 {
@@ -27,6 +28,7 @@ namespace Host
             SceneTable.Add(Scenes.MAP, Map);
             SceneTable.Add(Scenes.MENU, Menu);
             SceneTable.Add(Scenes.MODAL, Modal);
+            SceneTable.Add(Scenes.BEACON, Beacon);
             SceneTable.Prefab(typeof(MenuPanel), "menuItemPrefab", typeof(MenuItemRenderer));
             SceneTable.Prefab(typeof(MenuPanel), "campaignItemPrefab", typeof(CampaignMenuItemRenderer));
             SceneTable.Prefab(typeof(RanksPanel), "rankPrefab", typeof(RankItemRenderer));
@@ -36,6 +38,10 @@ namespace Host
             SceneTable.Prefab(typeof(LeaderboardPanel), "itemRenderer", typeof(LeaderboardItemRenderer));
             SceneTable.Prefab(typeof(NewsPanel), "itemRenderer", typeof(NewsPageItemRenderer));
             SceneTable.Prefab(typeof(StoryPanel), "storyItemRenderer", typeof(StoryItemRenderer));
+            SceneTable.Prefab(typeof(PanelHeader), "tabPrefab", typeof(Tab), typeof(Button));
+            SceneTable.Prefab(typeof(BadgesPanel), "categoryRenderer", typeof(CollectionCategoryRenderer));
+            SceneTable.Prefab(typeof(StoreIAPPage), "itemRenderer", typeof(StoreItemRenderer));
+            SceneTable.Prefab(typeof(AchievementsPanel), "itemRenderer", typeof(AchievementGroupItemRenderer));
         }
 
         /// <summary>The app root: the app and its startup panels.</summary>
@@ -49,6 +55,10 @@ namespace Host
                 GameObject maintenance = b.Add("App/MaintenancePanel", typeof(MaintenancePanel));
                 b.Set(loading, "introVideoPanel", intro.GetComponent<IntroVideoPanel>());
                 b.Set(loading, "maintenancePanel", maintenance.GetComponent<MaintenancePanel>());
+                // The notices of the panels that have no members of their own.
+                Notice(b, "App/MaintenancePanel", "DOWN FOR MAINTENANCE");
+                Notice(b, "App/DisconnectedPanel", "NO CONNECTION TO THE SERVER");
+                Notice(b, "App/GenuinePanel", "THIS COPY OF THE GAME IS NOT GENUINE");
                 foreach (GameObject panel in new[] {
                     loading.gameObject, intro, maintenance,
                     b.Add("App/DisconnectedPanel", typeof(DisconnectedPanel)),
@@ -57,6 +67,11 @@ namespace Host
                     panel.SetActive(false);
                 }
             });
+        }
+
+        private static void Notice(SceneBuilder b, string panel, string text)
+        {
+            b.Add(panel + "/Notice", typeof(Text)).GetComponent<Text>().text = text;
         }
 
         /// <summary>One build scene alone, without the app (the editor's way of playing one scene); the name is a
@@ -154,11 +169,54 @@ namespace Host
             b.Add(Scenes.MENU + "/StoryPanel").GetComponent<StoryPanel>().stories = new List<Story> {
                 new Story { name = "Chapter One", thumbImage = Resources.Load<Sprite>("ChapterOne") },
                 new Story { name = "Chapter Two", thumbImage = Resources.Load<Sprite>("ChapterTwo") } };
+
+            // Row prefabs whose buttons and labels the filler would split from the objects the rows show and hide.
+            b.Add(Scenes.MENU + "/Prefabs").SetActive(false);
+            const string row = Scenes.MENU + "/Prefabs/InventoryItemRenderer", badge = Scenes.MENU + "/Prefabs/CollectionItemRenderer";
+            var inventoryRow = b.Add(row, typeof(InventoryItemRenderer)).GetComponent<InventoryItemRenderer>();
+            GameObject purchase = b.Add(row + "/ItemPurchase", typeof(Button)), consume = b.Add(row + "/ItemConsume", typeof(Button));
+            b.Set(inventoryRow, "purchaseButtonGO", purchase);
+            b.Set(inventoryRow, "purchaseButton", purchase);
+            b.Set(inventoryRow, "consumeButtonGO", consume);
+            b.Set(inventoryRow, "consumeButton", consume);
+            var badgeRow = b.Add(badge, typeof(CollectionItemRenderer)).GetComponent<CollectionItemRenderer>();
+            Ref(b, badgeRow, "inventoryLabel", badge + "/LabelArrowSolid", typeof(Image));
+            Ref(b, badgeRow, "inventoryAmount", badge + "/LabelArrowSolid/InventoryAmount", typeof(Text));
+
+            string view = Scenes.MENU + "/InventoryPanel/PanelContent/Scroll View";
+            InventoryPanel inventory = Panel<InventoryPanel>(b, "InventoryPanel");
+            Ref(b, inventory, "scrollView", view, typeof(ScrollRect));
+            Ref(b, inventory, "scrollRect", view);
+            Ref(b, inventory, "currencyText", Scenes.MENU + "/InventoryPanel/Wallet/CurrencyText", typeof(Text));
+            foreach (var (field, tab) in new[] { ("energyPanel", "Energy"), ("luresPanel", "Lures") })
+                b.Set(Ref(b, inventory, field, view + "/Viewport/" + tab, typeof(InventorySubPanel)).GetComponent<InventorySubPanel>(), "itemRenderer", inventoryRow);
+
+            view = Scenes.MENU + "/CollectionPanel/PanelContent/Scroll View";
+            CollectionPanel collection = Panel<CollectionPanel>(b, "CollectionPanel");
+            Ref(b, collection, "scrollView", view, typeof(ScrollRect));
+            Ref(b, collection, "scrollRect", view);
+            b.Set(Ref(b, collection, "badgesPanel", view + "/Viewport/Badges", typeof(BadgesPanel)).GetComponent<BadgesPanel>(), "itemRenderer", badgeRow);
+            b.Set(Ref(b, collection, "exclusivesPanel", view + "/Viewport/Exclusives", typeof(ExclusivesPanel)).GetComponent<ExclusivesPanel>(), "itemRenderer", badgeRow);
+
+            b.Add(Scenes.MENU + "/StorePanel", typeof(StoreIAPPage)).SetActive(false);
+            Ref(b, Panel<AchievementsPanel>(b, "AchievementsPanel"), "content", Scenes.MENU + "/AchievementsPanel/PanelContent/Scroll View/Viewport/Content");
+            Ref(b, Panel<AchievementDetailPanel>(b, "AchievementDetailPanel"), "content", Scenes.MENU + "/AchievementDetailPanel/PanelContent/Scroll View/Viewport/Content");
             SellLayout(b, Scenes.MENU + "/SellPanel", typeof(SellPanelController));
             GameObject detail = b.Add(Scenes.MENU + "/StoreDetailPanel", typeof(StoreDetailPanelController));
             b.Add(Scenes.MENU + "/StoreDetailPanel/Wallet/Text", typeof(Text)).GetComponent<Text>().text = "250";
             b.Set(detail.GetComponent<StoreDetailPanelController>(), "goBuyButton", b.Add(Scenes.MENU + "/StoreDetailPanel/ButtonBuy", typeof(Button)));
             detail.SetActive(false);
+        }
+
+        /// <summary>An inactive menu page with the content and footer its OnViewPreLoad looks up (its header it makes itself, awake at once).</summary>
+        private static T Panel<T>(SceneBuilder b, string name) where T : Component
+        {
+            string path = Scenes.MENU + "/" + name;
+            T page = b.Add(path, typeof(T)).GetComponent<T>();
+            page.gameObject.SetActive(false);
+            Ref(b, page, "panelContent", path + "/PanelContent");
+            Ref(b, page, "panelFooter", path + "/PanelFooter", typeof(PanelFooter));
+            return page;
         }
 
         private static void Modal(SceneBuilder b)
@@ -209,6 +267,38 @@ namespace Host
             b.Add(path + "/Wallet/Text", typeof(Text)).GetComponent<Text>().text = "250";
             b.Set(page.GetComponent(type), "goWallet", b.Add(path + "/Wallet"));
             page.SetActive(false);
+        }
+
+        private static void Beacon(SceneBuilder b)
+        {
+            string r = Scenes.BEACON + "/", ui = r + "BeaconPanel/";
+            Beacons.BeaconScenePage page = b.Add(Scenes.BEACON, typeof(Beacons.BeaconScenePage), typeof(Beacons.BeaconController)).GetComponent<Beacons.BeaconScenePage>();
+            Beacons.BeaconController c = page.GetComponent<Beacons.BeaconController>();
+            b.Set(page, "beaconController", c);
+            b.Add(r + "BeaconCamera", typeof(Camera));
+            // CameraSystem is internal to the game; it is looked up by name.
+            b.Set(c, "cameraSystem", b.Add(r + "CameraSystem", typeof(Camera), typeof(Beacons.BeaconController).Assembly.GetType("CYVANO.BeaconSystem.CameraSystem")));
+            b.Set(c, "cameraSystemAR", b.Add(r + "CameraSystemAR", typeof(Camera), typeof(Beacons.CameraSystemAR)));
+            b.Set(c, "projectorAR", b.Add(r + "CameraSystemAR/Projector", typeof(RawImage)));
+            b.Set(c, "beaconControl", b.Add(r + "BeaconModel", typeof(Beacons.BeaconModel), typeof(BeaconControl)));
+            b.Add(r + "BeaconModel/Tower/Top/Rotator", typeof(Hover));
+
+            b.Add(r + "BeaconPanel", typeof(Beacons.BeaconPanelCtrl));
+            Beacons.BeaconEnergyBar bar = b.Add(ui + "BeaconEnergyBar", typeof(Beacons.BeaconEnergyBar)).GetComponent<Beacons.BeaconEnergyBar>();
+            for (int i = 0; i < 3; i++) bar.energyBarImages.Add(b.Add(ui + "BeaconEnergyBar/Bar" + i, typeof(Image)).GetComponent<Image>());
+            b.Set(c, "beaconEnergyBar", bar);
+            Beacons.UserEnergyBar user = b.Add(ui + "UserEnergyBar", typeof(Beacons.UserEnergyBar)).GetComponent<Beacons.UserEnergyBar>();
+            b.Set(user, "energyBarFill", b.Add(ui + "UserEnergyBar/Fill", typeof(Image)));
+            b.Set(user, "energyBarRectTransform", user.transform);
+            b.Set(user, "energyFillRectTransform", user.transform.Find("Fill"));
+            b.Set(c, "userEnergyBar", user);
+            b.Set(c, "energyResultDisplay", b.Add(ui + "EnergyResultDisplay", typeof(Text), typeof(Beacons.EnergyResultDisplay)));
+            Beacons.ArToggle ar = b.Add(ui + "ArToggle", typeof(Beacons.ArToggle)).GetComponent<Beacons.ArToggle>();
+            b.Set(ar, "handle", b.Add(ui + "ArToggle/Handle", typeof(Image), typeof(Button)));
+            b.Set(ar, "stateText", b.Add(ui + "ArToggle/StateText", typeof(Text)));
+            ar.stateText.text = "AR";
+            b.Set(c, "arToggle", ar);
+            b.Set(c, "leaveBeaconButton", b.Add(ui + "LeaveButton", typeof(Button)));
         }
     }
 }
