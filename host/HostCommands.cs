@@ -1,4 +1,4 @@
-// The user's hands and eyes: the host's commands (screen, tap, hold, type, toggle, pick, drag, goto,
+// The user's hands and eyes: the host's commands (screen, tap, hold, type, toggle, pick, drag (one or two fingers), goto,
 // heading, wait, focus, quit), run between frames. Tests drive the game through the same commands.
 using System;
 using System.Collections.Generic;
@@ -33,12 +33,12 @@ namespace Host
                 switch (words[0])
                 {
                     case "screen": return Screen();
-                    case "tap": return Tap(Find(words[1]));
+                    case "tap": return Tap(Find(string.Join(" ", words.Skip(1))));
                     case "hold": return Hold(Find(words[1]), Number(words[2]));
                     case "type": return Type(Find(words[1]), string.Join(" ", words.Skip(2)));
                     case "toggle": return Toggle(Find(words[1]));
                     case "pick": return Pick(Find(words[1]), (int)Number(words[2]));
-                    case "drag": return Drag(Number(words[1]), Number(words[2]), Number(words[3]), Number(words[4]));
+                    case "drag": return words.Length != 5 && words.Length != 9 ? "drag takes 4 or 8 numbers" : Drag(words.Skip(1).Select(Number).ToArray());
                     case "goto": Device.location = new Vector2(Number(words[1]), Number(words[2])); return Wait(Player.FrameTime);
                     case "heading": Device.heading = Number(words[1]); return Wait(Player.FrameTime);
                     case "wait": return Wait(Number(words[1]));
@@ -158,19 +158,22 @@ namespace Host
             return "";
         }
 
-        private string Drag(float x1, float y1, float x2, float y2)
+        /// <summary>Touches moved across the screen over 10 frames: from (w[0],w[1]) to (w[2],w[3]), a second finger from (w[4],w[5]) to (w[6],w[7]).</summary>
+        private string Drag(float[] w)
         {
             for (int i = 0; i <= 10; i++)
             {
-                var position = new Vector2(x1 + (x2 - x1) * i / 10f, y1 + (y2 - y1) * i / 10f);
                 InputState.touches.Clear();
-                InputState.touches.Add(new Touch
+                for (int f = 0; f + 3 < w.Length; f += 4)
                 {
-                    fingerId = 0,
-                    position = position,
-                    deltaPosition = i == 0 ? Vector2.zero : new Vector2((x2 - x1) / 10f, (y2 - y1) / 10f),
-                    phase = i == 0 ? TouchPhase.Began : i == 10 ? TouchPhase.Ended : TouchPhase.Moved
-                });
+                    InputState.touches.Add(new Touch
+                    {
+                        fingerId = f / 4,
+                        position = new Vector2(w[f] + (w[f + 2] - w[f]) * i / 10f, w[f + 1] + (w[f + 3] - w[f + 1]) * i / 10f),
+                        deltaPosition = i == 0 ? Vector2.zero : new Vector2((w[f + 2] - w[f]) / 10f, (w[f + 3] - w[f + 1]) / 10f),
+                        phase = i == 0 ? TouchPhase.Began : i == 10 ? TouchPhase.Ended : TouchPhase.Moved
+                    });
+                }
                 frame();
             }
             InputState.touches.Clear();
@@ -194,7 +197,7 @@ namespace Host
 
         private static void Describe(Transform t, StringBuilder section, List<KeyValuePair<string, StringBuilder>> sections)
         {
-            if (!t.gameObject.activeInHierarchy) return;
+            if (!t.gameObject.activeInHierarchy || t.localScale == Vector3.zero) return;
             CanvasGroup group = Get<CanvasGroup>(t.gameObject);
             if (group != null && group.alpha <= 0f) return;
             Page page = Get<Page>(t.gameObject);
@@ -222,6 +225,7 @@ namespace Host
                 case Dropdown d: return "dropdown " + path + ": " + d.value + " [" + string.Join("|", d.options.Select(o => o.text)) + "]" + (d.interactable ? "" : " (off)");
                 case Slider s: return "slider " + path + ": " + s.value.ToString("0.##", CultureInfo.InvariantCulture);
                 case HorizontalScrollSnap h: return "pages " + path + ": " + h.CurrentPage;
+                case IPointerClickHandler _: return "tappable " + path;
                 default: return null;
             }
         }

@@ -10,6 +10,7 @@ namespace EngineHost
     {
         internal static readonly List<KeyValuePair<string, Action<SceneBuilder>>> scenes = new List<KeyValuePair<string, Action<SceneBuilder>>>();
         internal static readonly Dictionary<(Type, string), Type[]> prefabs = new Dictionary<(Type, string), Type[]>();
+        internal static readonly Dictionary<(Type, string), Action<GameObject>> setups = new Dictionary<(Type, string), Action<GameObject>>();
 
         public static void Add(string sceneName, Action<SceneBuilder> build) => scenes.Add(new KeyValuePair<string, Action<SceneBuilder>>(sceneName, build));
 
@@ -17,10 +18,18 @@ namespace EngineHost
 
         public static void Prefab(Type owner, string field, params Type[] components) => prefabs[(owner, field)] = components;
 
+        // A prefab whose template the scene table sets up further (its transform, as the prefab file had it).
+        public static void Prefab(Type owner, string field, Action<GameObject> setup, params Type[] components)
+        {
+            prefabs[(owner, field)] = components;
+            setups[(owner, field)] = setup;
+        }
+
         public static void Clear()
         {
             scenes.Clear();
             prefabs.Clear();
+            setups.Clear();
         }
 
         // By name or by path ("Scenes/AUTH.unity").

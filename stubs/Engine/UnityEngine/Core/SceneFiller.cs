@@ -54,6 +54,7 @@ namespace UnityEngine
                     template.activeSelfFlag = false;
                     templates[entry.Key] = template;
                     foreach (Type t in components) EngineLoop.AddComponent(template, t, true);
+                    if (EngineHost.SceneTable.setups.TryGetValue(entry.Key, out Action<GameObject> setup)) setup(template);
                 }
                 finally
                 {
