@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using CYVANO.API;
@@ -9,6 +10,7 @@ using CYVANO.Common.Components;
 using CYVANO.Common.Loaders;
 using CYVANO.Common.Navigation;
 using CYVANO.Common.Services;
+using CYVANO.Common.Types;
 using CYVANO.Common.Utilities;
 using CYVANO.MapSystem;
 using CYVANO.UI;
@@ -109,15 +111,31 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ABadgeShowsWithinFiftyMetresAndHidesBeyond()
+        public void ABadgeShowsWithinFiftyMetresAndHidesBeyondVibratingUnlessTurnedOff()
         {
             using var game = OnMap(out Account a);
             Badge badge = NearBadges(game, a)[0];
+            var log = new StringWriter();
+            TextWriter stderr = Console.Error;
+            Console.SetError(log);
+            try
+            {
+                Goto(game, badge.lat + 40 / 111200.0, badge.lng);
+                Assert.True(Player.RunUntil(() => Shown(badge.id)));
+                Assert.Contains("[device] vibrate", log.ToString());
+                Goto(game, badge.lat + 60 / 111200.0, badge.lng);
+                Assert.True(Player.RunUntil(() => !Shown(badge.id)));
 
-            Goto(game, badge.lat + 40 / 111200.0, badge.lng);
-            Assert.True(Player.RunUntil(() => Shown(badge.id)));
-            Goto(game, badge.lat + 60 / 111200.0, badge.lng);
-            Assert.True(Player.RunUntil(() => !Shown(badge.id)));
+                PlayerPrefs.SetInt(Settings.USE_VIBRATIONS, 0);
+                log.GetStringBuilder().Clear();
+                Goto(game, badge.lat + 40 / 111200.0, badge.lng);
+                Assert.True(Player.RunUntil(() => Shown(badge.id)));
+                Assert.DoesNotContain("[device] vibrate", log.ToString());
+            }
+            finally
+            {
+                Console.SetError(stderr);
+            }
         }
 
         [Fact]
