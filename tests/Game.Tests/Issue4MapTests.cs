@@ -8,7 +8,6 @@ using CYVANO.API.Types;
 using CYVANO.BattleSystem;
 using CYVANO.Common.Components;
 using CYVANO.Common.Loaders;
-using CYVANO.Common.Navigation;
 using CYVANO.Common.Services;
 using CYVANO.Common.Types;
 using CYVANO.Common.Utilities;
@@ -216,15 +215,13 @@ namespace Game.Tests
             Player.RunSeconds(60);
             Assert.Equal(0.8f, profile.energySlider.progressBar.fillAmount, 3);
 
-            // The pages the HUD pushes (issue 7) stand in as plain pages under their names.
-            var pages = new[] { "ProfilePanel", "MenuPanel" }.Select(name => new GameObject(name).AddComponent<Page>()).ToArray();
-            foreach (Page page in pages) page.gameObject.SetActive(false);
             game.Run("tap Menu/HUDPanel/UserProfileComponent");
-            Assert.True(Player.RunUntil(() => pages[0].gameObject.activeSelf && !HostCommands.Find("Map").activeSelf), "profile pushed over the map");
-            PageManager.instance.Pop();
-            Assert.True(Player.RunUntil(() => HostCommands.Find("Map").activeSelf), "back on the map");
+            game.WaitFor("page Menu/ProfilePanel (ProfilePanel)");
+            Assert.True(Player.RunUntil(() => !HostCommands.Find("Map").activeSelf), "the map hides under the profile");
+            game.Run("tap Menu/ProfilePanel/PanelFooter/MainButton");
+            game.WaitFor("page Map (MapScenePage)");
             game.Run("tap Menu/HUDPanel/MenuButton");
-            Assert.True(Player.RunUntil(() => pages[1].gameObject.activeSelf));
+            game.WaitFor("page Menu/MenuPanel (MenuPanel)");
         }
 
         [Fact]
