@@ -12,6 +12,7 @@ using CYVANO.BattleSystem.Bootcamp;
 using CYVANO.Common.Behaviours;
 using CYVANO.Common.Components;
 using CYVANO.Common.Data;
+using CYVANO.MapSystem;
 using CYVANO.UI;
 using CYVANO.UI.Modals;
 using Beacons = CYVANO.BeaconSystem;
@@ -28,6 +29,7 @@ namespace Host
             SceneTable.Add(Scenes.MAP, Map);
             SceneTable.Add(Scenes.MENU, Menu);
             SceneTable.Add(Scenes.MODAL, Modal);
+            SceneTable.Add(Scenes.BATTLE, Battle);
             SceneTable.Add(Scenes.BEACON, Beacon);
             SceneTable.Prefab(typeof(MenuPanel), "menuItemPrefab", typeof(MenuItemRenderer));
             SceneTable.Prefab(typeof(MenuPanel), "campaignItemPrefab", typeof(CampaignMenuItemRenderer));
@@ -42,6 +44,13 @@ namespace Host
             SceneTable.Prefab(typeof(BadgesPanel), "categoryRenderer", typeof(CollectionCategoryRenderer));
             SceneTable.Prefab(typeof(StoreIAPPage), "itemRenderer", typeof(StoreItemRenderer));
             SceneTable.Prefab(typeof(AchievementsPanel), "itemRenderer", typeof(AchievementGroupItemRenderer));
+            // A map tile is a quad lying flat, 3 units a side (256 pixels of 0.01171875 units, as MapItem counts).
+            SceneTable.Prefab(typeof(MapController), "mapTilePrefab", tile =>
+            {
+                tile.transform.localRotation = Quaternion.Euler(90f, 0f, 0f);
+                tile.transform.localScale = new Vector3(3f, 3f, 3f);
+            }, typeof(MapTile));
+            SceneTable.Prefab(typeof(MapTile), "mapItemPrefab", typeof(MapItem));
         }
 
         /// <summary>The app root: the app and its startup panels.</summary>
@@ -146,14 +155,34 @@ namespace Host
             return go;
         }
 
+        // The map root moves so the device stays at the world origin, where the player stands (a root of its own).
         private static void Map(SceneBuilder b)
         {
-            b.Add(Scenes.MAP, typeof(ScenePage));
+            MapController map = b.Add(Scenes.MAP, typeof(MapController), typeof(MapScenePage)).GetComponent<MapController>();
+            GameObject player = b.Add("Player", typeof(CompassFollower));
+            GameObject camera = b.Add("Player/MapCamera", typeof(Camera));
+            GameObject avatar = b.Add("Player/Avatar", typeof(CYVANO.MapSystem.Avatar));
+            GameObject radar = b.Add("Player/Avatar/Radar", typeof(SpriteRenderer), typeof(DistanceHiding));
+            GameObject compass = b.Add(Scenes.MAP + "/Compass", typeof(CYVANO.MapSystem.Compass));
+            b.Add(Scenes.MAP + "/MapNotification", typeof(MapNotificationBehaviour));
+            map.transform.position = player.transform.position = Vector3.zero;
+            player.tag = "Player";
+            camera.tag = "MapCamera";
+            b.Set(map, "mapCamera", camera);
+            b.Set(map, "player", player);
+            b.Set(player.GetComponent<CompassFollower>(), "avatar", avatar);
+            b.Set(player.GetComponent<CompassFollower>(), "compass", compass);
+            b.Set(avatar.GetComponent<CYVANO.MapSystem.Avatar>(), "radar", radar);
+            b.Set(radar.GetComponent<DistanceHiding>(), "referenceObject", camera);
         }
 
         private static void Menu(SceneBuilder b)
         {
             b.Add(Scenes.MENU, typeof(ScenePage));
+            HUDPanel hud = b.Add(Scenes.MENU + "/HUDPanel", typeof(HUDPanel)).GetComponent<HUDPanel>();
+            b.Set(hud, "userProfileComponent", b.Add(Scenes.MENU + "/HUDPanel/UserProfileComponent", typeof(UserProfileComponent), typeof(Button)));
+            b.Set(hud, "menuButton", b.Add(Scenes.MENU + "/HUDPanel/MenuButton", typeof(Button)));
+            hud.gameObject.SetActive(false);
             foreach (Type page in new[] { typeof(MenuPanel), typeof(ProfilePanel), typeof(RanksPanel), typeof(ArmorPanel), typeof(AccountEditPanel),
                 typeof(ContractUnlockedPanel), typeof(SettingsPanel), typeof(LeaderboardPanel), typeof(NewsPanel), typeof(StoryPanel), typeof(StoryDetailPanel) })
             {
@@ -251,6 +280,11 @@ namespace Host
             ar.stateText.text = "AR";
             b.Set(c, "arToggle", ar);
             b.Set(c, "leaveBeaconButton", b.Add(ui + "LeaveButton", typeof(Button)));
+        }
+
+        private static void Battle(SceneBuilder b)
+        {
+            b.Add(Scenes.BATTLE, typeof(BattleScenePage));
         }
     }
 }

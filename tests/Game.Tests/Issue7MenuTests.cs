@@ -33,7 +33,7 @@ namespace Game.Tests
             account = NewPlayer(game, "hunter@example.com", "Hunter", 200);
             account.stats.level = level;
             AuthService.SetAuthToken(game.state.NewToken(account));
-            game.WaitFor("page Map ");
+            game.WaitFor("page Menu/HUDPanel ");
             PageManager.instance.Push(page);
             game.WaitFor("page Menu/" + page + " ");
             return game;
@@ -103,22 +103,23 @@ namespace Game.Tests
         {
             using var game = Start("ProfilePanel", out var account);
             game.WaitFor("Title: \"Hunter\"");
-            string screen = game.WaitFor("rankText: \"RECRUIT\"");
+            string screen = game.WaitFor("rankInfo/rankText: \"RECRUIT\"");
             Assert.Contains("experienceInfo/maxValueText: \"/ 100 XP\"", screen);
             Assert.Contains("energyInfo/maxValueText: \"/ 100 ENERGY\"", screen);
             Assert.Equal("AvatarFemale", Get<ProfilePanel>("Menu/ProfilePanel").avatar.sprite.name);
 
-            foreach (var (button, page, close) in new[] {
-                ("armorButton", "ArmorPanel", "Menu/ArmorPanel/PanelFooter/MainButton"),
-                ("rankInfo/rankButton", "RanksPanel", "Menu/RanksPanel/PanelFooter/MainButton"),
-                ("accountButton", "AccountEditPanel", Edit + "cancelButton"),
-                ("contractButton", "ContractUnlockedPanel", "Menu/ContractUnlockedPanel/declineButton") })
-            {
-                TapTo(game, Profile + button, page);
-                TapTo(game, close, "ProfilePanel");
-            }
             game.Run("tap " + Profile + "craftingButton");
             Assert.Equal("ProfilePanel", PageManager.instance.GetActive().name);
+            // The contract page goes back to the root page, the HUD on the map.
+            foreach (var (button, page, close, back) in new[] {
+                ("armorButton", "ArmorPanel", "Menu/ArmorPanel/PanelFooter/MainButton", "ProfilePanel"),
+                ("rankInfo/rankButton", "RanksPanel", "Menu/RanksPanel/PanelFooter/MainButton", "ProfilePanel"),
+                ("accountButton", "AccountEditPanel", Edit + "cancelButton", "ProfilePanel"),
+                ("contractButton", "ContractUnlockedPanel", "Menu/ContractUnlockedPanel/declineButton", "HUDPanel") })
+            {
+                TapTo(game, Profile + button, page);
+                TapTo(game, close, back);
+            }
         }
 
         [Fact]
@@ -189,10 +190,11 @@ namespace Game.Tests
             using var game = Start("ProfilePanel", out var account);
             string screen = TapTo(game, Profile + "contractButton", "ContractUnlockedPanel");
             Assert.Contains("amountText: \"€ 6.99\"", screen);
-            TapTo(game, "Menu/ContractUnlockedPanel/declineButton", "ProfilePanel");
+            TapTo(game, "Menu/ContractUnlockedPanel/declineButton", "HUDPanel");
 
+            TapTo(game, "Menu/HUDPanel/UserProfileComponent", "ProfilePanel");
             TapTo(game, Profile + "contractButton", "ContractUnlockedPanel");
-            string log = Stderr(() => TapTo(game, "Menu/ContractUnlockedPanel/acceptButton", "ProfilePanel"));
+            string log = Stderr(() => TapTo(game, "Menu/ContractUnlockedPanel/acceptButton", "HUDPanel"));
             Assert.Contains("[device] open url " + ServerApp.BaseUrl(game.server).TrimEnd('/') + "/webstore/" + account.id, log);
         }
 
