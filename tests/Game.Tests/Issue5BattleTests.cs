@@ -1,0 +1,283 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using System.Text.RegularExpressions;
+using CYVANO.API;
+using CYVANO.API.Model;
+using CYVANO.API.Types;
+using CYVANO.BattleSystem;
+using CYVANO.Common.Behaviours;
+using CYVANO.Common.Data;
+using CYVANO.Common.Navigation;
+using CYVANO.Common.Services;
+using EngineHost;
+using GameServer;
+using Host;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+using Account = GameServer.Account;
+using Badge = GameServer.Badge;
+
+namespace Game.Tests
+{
+    public class Issue5BattleTests
+    {
+        const string Ui = "Battle/BattlePanel/BattleInterface/";
+        static readonly string[] Wheel = { "Low", "Mid", "High" };
+
+        static T Get<T>(string path) => HostCommands.Find(path).GetComponents<Component>().OfType<T>().Single();
+
+        static void Run(GameSession game, string command) => Assert.Equal("", game.Run(command));
+
+        static BattleController Controller => Get<BattleController>("Battle/BattleController");
+
+        /// <summary>
+        /// A device whose stored token belongs to an account past bootcamp (tutorialState 3: past the
+        /// battle tutorial too), loaded to the map; then a badge near the device opened as the map opens it.
+        /// </summary>
+        static GameSession Battle(out Account account, out Badge badge, int tutorialState = 3, Action<Account> setup = null)
+        {
+            var server = ServerApp.Create(new[] { "--urls", "http://127.0.0.1:0" });
+            server.StartAsync().GetAwaiter().GetResult();
+            State state = ServerApp.State(server);
+            account = state.NewAccount("fighter@example.com", "secret1");
+            account.profile.tutorialState = tutorialState;
+            setup?.Invoke(account);
+            string dir = Directory.CreateTempSubdirectory("game-").FullName;
+            File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), JsonSerializer.Serialize(new { authToken = state.NewToken(account) }));
+            var game = new GameSession(dataPath: dir, server: server);
+            game.WaitFor("page Map (ScenePage)", 60);
+            var (x, y) = World.Tile(Device.location.x, Device.location.y);
+            badge = World.Badges(state, account, x, y).First(b => !b.positional);
+            Open(badge);
+            Assert.True(Player.RunUntil(() => HostCommands.Find("Battle").activeSelf && Controller.battleLifecycle == BattleLifecycle.STARTED));
+            Player.RunFrames(1);
+            return game;
+        }
+
+        static MapItemCache Open(Badge badge)
+        {
+            var item = JsonSerializer.Deserialize<MapItemBadge>(JsonSerializer.Serialize(badge, Http.Json), Http.Json);
+            var cache = new MapItemCache(badge.id, Vector2.zero, item);
+            PageManager.instance.ShowScene(Scenes.BATTLE, cache);
+            return cache;
+        }
+
+        static float Energy(BattleController c, string type) =>
+            type == "low" ? c.badgeState.energy.low : type == "mid" ? c.badgeState.energy.mid : c.badgeState.energy.high;
+
+        /// <summary>Waits until the reticle's accuracy is in [min, max), holds the front wheel button and waits for the answer.</summary>
+        static string Attack(GameSession game, float min, float max, float seconds = 0)
+        {
+            BattleController c = Controller;
+            Assert.True(Player.RunUntil(() => c.battleButtons.buttonsEnabled && c.reticle.GetAccuracy() >= min && c.reticle.GetAccuracy() < max));
+            var before = c.badgeState;
+            Run(game, "hold Battle/BattleButtons2/Wheel/" + Wheel[c.battleButtons.activeButton] + "/Button " + seconds);
+            Assert.True(Player.RunUntil(() => c.badgeState != before));
+            Player.RunFrames(2);
+            return game.Screen();
+        }
+
+        static void TurnWheel(GameSession game)
+        {
+            BattleButtons2 buttons = Controller.battleButtons;
+            int target = (buttons.activeButton + 1) % 3;
+            Run(game, "drag 800 960 200 960");
+            Assert.True(Player.RunUntil(() => buttons.activeButton == target && buttons.buttonsEnabled));
+        }
+
+        [Fact]
+        public void StartShowsTheBadgeItsBarsByDescendingSizeAndTheTutorial()
+        {
+            using var game = Battle(out Account account, out Badge badge, tutorialState: 1);
+            game.WaitFor("Wait! Check out these features before you start the BATTLE.");
+            BattleController c = Controller;
+            Assert.Equal(1, account.stats.games);
+            Assert.NotNull(HostCommands.Find("Battle/BadgePivot/BadgeContainer/Badge: " + badge.name.Replace(' ', '_')));
+            float[] max = { badge.energy.low, badge.energy.mid, badge.energy.high };
+            float[] ordered = c.badgeEnergyOrder.Select(t => max[(int)t - 1]).ToArray();
+            Assert.Equal(ordered.OrderByDescending(e => e), ordered);
+            Assert.Equal(ordered.Select(e => e / max.Sum()), c.badgeEnergyBar.energyLevels);
+            Assert.Equal(1f, c.userEnergyBar.energyLevel);
+            Run(game, "tap Modal/DialogModal/dismissButton");
+            game.WaitFor("You can choose one of three SOUNDWAVES by swiping..");
+        }
+
+        [Fact]
+        public void HorizontalDragTurnsTheWheelToTheNextEnergyType()
+        {
+            using var game = Battle(out _, out Badge badge);
+            Assert.Equal(EnergyType.mid, (EnergyType)(Controller.battleButtons.activeButton + 1));
+            TurnWheel(game);
+            string screen = Attack(game, 0, 1);
+            Assert.Contains("<color=#28D0E9FF>-", screen);
+            Assert.True(Controller.badgeState.energy.high < badge.energy.high);
+            Assert.Equal(badge.energy.mid, Controller.badgeState.energy.mid);
+        }
+
+        [Fact]
+        public void HoldAndReleaseAttacksTheBadgeAndCostsTheUserEnergy()
+        {
+            using var game = Battle(out Account account, out Badge badge);
+            string screen = Attack(game, 0, 1, 0.5f);
+            Match hit = Regex.Match(screen, @"AttackResultDisplay: "".*(WEAK|MEDIUM|BRUTAL) HIT</color>  <color=#ADF328FF>-(\d+)<");
+            Assert.True(hit.Success, screen);
+            Assert.Equal(badge.energy.mid - int.Parse(hit.Groups[2].Value), Controller.badgeState.energy.mid);
+            Assert.Equal(97, account.stats.energy);
+            Assert.Contains(">-3</color>", screen);
+            Assert.True(Player.RunUntil(() => Controller.userEnergyBar.energyLevel == 0.97f));
+        }
+
+        [Fact]
+        public void AttackResultFollowsTheAccuracyBand()
+        {
+            using var game = Battle(out _, out _);
+            foreach (var (min, max, label, damage) in new[] { (0f, 0.3f, "WEAK", 50), (0.4f, 0.6f, "MEDIUM", 150), (0.7f, 1f, "BRUTAL", 400) })
+            {
+                if (Energy(Controller, Wheel[Controller.battleButtons.activeButton].ToLower()) < damage) TurnWheel(game);
+                string type = Wheel[Controller.battleButtons.activeButton].ToLower();
+                float before = Energy(Controller, type);
+                Match hit = Regex.Match(Attack(game, min, max), @"AttackResultDisplay: "".*>(\w+) HIT<.*>-(\d+)<");
+                Assert.Equal(label, hit.Groups[1].Value);
+                int shown = int.Parse(hit.Groups[2].Value);
+                Assert.Equal(before - Energy(Controller, type), shown);
+                Assert.InRange(shown, Math.Min(before, damage), Math.Min(before, damage + 30));
+            }
+        }
+
+        [Fact]
+        public void PointerLeavingTheHeldButtonCancelsWithoutAHit()
+        {
+            using var game = Battle(out Account account, out Badge badge);
+            ButtonLongPress button = Get<ButtonLongPress>("Battle/BattleButtons2/Wheel/Mid/Button");
+            Assert.True(Player.RunUntil(() => Controller.battleButtons.buttonsEnabled));
+            int actions = BattleService.instance.state.actions;
+            button.OnPointerDown(new PointerEventData(EventSystem.current));
+            Player.RunSeconds(0.5f);
+            button.OnPointerExit(new PointerEventData(EventSystem.current));
+            Assert.True(Player.RunUntil(() => BattleService.instance.state.actions == actions + 1 && Controller.battleButtons.buttonsEnabled));
+            Assert.Equal("ATTACKING", BattleService.instance.state.state);
+            Assert.DoesNotContain("HIT", game.Screen());
+            Assert.Equal(badge.energy.mid, Controller.badgeState.energy.mid);
+            Assert.Equal(100, account.stats.energy);
+        }
+
+        [Fact]
+        public void DefeatShowsTheRewardsThenTheFirstWinVideoThenTheMap()
+        {
+            using var game = Battle(out Account account, out Badge badge, tutorialState: 1);
+            while (Controller.battleLifecycle != BattleLifecycle.DEFEATED)
+            {
+                if (Energy(Controller, Wheel[Controller.battleButtons.activeButton].ToLower()) == 0) TurnWheel(game);
+                Attack(game, 0.7f, 1);
+            }
+            string screen = game.WaitFor("text Modal/RewardModal/body/itemRenderer(Clone)/titleText");
+            int tier = World.Tier(badge.category);
+            Assert.Contains("text Modal/RewardModal/body/itemRenderer(Clone)/amountText: \"" + 50 * tier + "\"", screen);
+            Assert.Contains(badge.id, account.defeated);
+            Assert.Equal(1000 + 50 * tier, account.stats.credits);
+            MapItemCache cache = Get<BattleScenePage>("Battle").activeMapItemCache;
+            Run(game, "tap Modal/RewardModal/dismissButton");
+            game.WaitFor("page Modal/VideoModal");
+            game.WaitFor("page Map (ScenePage)");
+            Assert.DoesNotContain("page Battle", game.Screen());
+            Assert.True(((MapItemBadge)cache.mapItem).defeated);
+            Assert.Equal(3, account.profile.tutorialState);
+
+            Open(badge);
+            game.WaitFor("The badge was already defeated");
+            Assert.Contains("page Map (ScenePage)", game.Screen());
+        }
+
+        [Fact]
+        public void LeaveButtonFleesToTheMap()
+        {
+            using var game = Battle(out _, out _);
+            Run(game, "tap " + Ui + "LeaveButton");
+            game.WaitFor("page Map (ScenePage)");
+            Assert.Equal(BattleLifecycle.FLED, Controller.battleLifecycle);
+            Assert.DoesNotContain("page Battle", game.Screen());
+        }
+
+        [Fact]
+        public void ItemUsedFromTheInventoryRestoresEnergyInBattle()
+        {
+            using var game = Battle(out Account account, out _, setup: a => { a.stats.energy = 50; a.items["energy_01"] = 1; });
+            Assert.Equal(0.5f, Controller.userEnergyBar.energyLevel);
+            Run(game, "tap " + Ui + "InventoryButton");
+            const string item = "Menu/InventoryPanel/PanelContent/Scroll View/Viewport/Energy/itemRenderer(Clone)/";
+            game.WaitFor("text " + item + "itemAmount: \"1x\"");
+            Run(game, "wait 0.5");
+            // The host's tap takes no path with a space ("Scroll View"): the click is sent to the button itself.
+            Get<UnityEngine.UI.Button>(item + "consumeButton").OnPointerClick(new PointerEventData(EventSystem.current));
+            game.WaitFor("Use item?");
+            Run(game, "tap Modal/ConfirmModal/okButton");
+            game.WaitFor("'Small Energy Pack' has been applied!");
+            Assert.Equal(75, account.stats.energy);
+            Assert.Equal(0, account.items["energy_01"]);
+            Assert.Equal(0.75f, Controller.userEnergyBar.energyLevel);
+            Assert.True(Player.RunUntil(() => game.Screen().Contains("text " + item + "itemPrice: \"100\"")));
+        }
+
+        [Fact]
+        public void OutOfEnergyOffersLeavingOrTheInventory()
+        {
+            using var game = Battle(out _, out Badge badge, setup: a => a.stats.energy = 0);
+            game.WaitFor("You have run out of energy!");
+            Run(game, "tap Modal/ConfirmModal/cancelButton");
+            game.WaitFor("page Map (ScenePage)");
+            Assert.True(Player.RunUntil(() => !game.Screen().Contains("page Modal/ConfirmModal")));
+
+            Open(badge);
+            game.WaitFor("You have run out of energy!");
+            Assert.Contains("text Modal/ConfirmModal/okButton: \"INVENTORY\"", game.Screen());
+            Run(game, "tap Modal/ConfirmModal/okButton");
+            game.WaitFor("page Menu/InventoryPanel");
+        }
+
+        [Fact]
+        public void ArToggleSwitchesCamerasAndRemembersTheChoice()
+        {
+            using var game = Battle(out _, out _);
+            BattleController c = Controller;
+            Assert.True(c.cameraSystem.activeSelf);
+            Run(game, "tap " + Ui + "ArToggle");
+            Assert.True(c.cameraSystemAR.activeSelf && !c.cameraSystem.activeSelf);
+            Assert.True(((WebCamTexture)c.projectorAR.GetComponent<UnityEngine.UI.RawImage>().texture).isPlaying);
+            Assert.Equal(1, PlayerPrefs.GetInt("useAR"));
+            Run(game, "tap " + Ui + "ArToggle");
+            Assert.True(c.cameraSystem.activeSelf && !c.cameraSystemAR.activeSelf);
+            Assert.False(((WebCamTexture)c.projectorAR.GetComponent<UnityEngine.UI.RawImage>().texture).isPlaying);
+            Assert.Equal(0, PlayerPrefs.GetInt("useAR"));
+        }
+
+        [Fact]
+        public void ServerFailureShowsTheErrorModalWhichReturnsToTheMap()
+        {
+            using var game = Battle(out _, out _);
+            game.server.StopAsync().GetAwaiter().GetResult();
+            Run(game, "hold Battle/BattleButtons2/Wheel/Mid/Button 0.2");
+            game.WaitFor("text Modal/ServerErrorModal/dissmissText: \"RETURN TO THE MAP\"");
+            Run(game, "tap Modal/ServerErrorModal/dismissButton");
+            game.WaitFor("page Map (ScenePage)");
+        }
+
+        [Fact]
+        public void ServerRefusesATamperedStateAndAnItemNotHeld()
+        {
+            using var game = Battle(out Account account, out _);
+            Exception refused = null;
+            BattleService.PostUse("energy_02").Catch(e => refused = e);
+            Assert.True(Player.RunUntil(() => refused != null));
+            Assert.Contains("item not held", refused.Message);
+            Assert.Equal(100, account.stats.energy);
+
+            BattleService.instance.state.badge.energy.low = 0;
+            Run(game, "hold Battle/BattleButtons2/Wheel/Mid/Button 0.2");
+            game.WaitFor("page Modal/ServerErrorModal");
+            Assert.Equal(100, account.stats.energy);
+        }
+    }
+}
