@@ -107,7 +107,7 @@ namespace Host
             b.Set(c, "badgePivot", b.Add(r + "BadgePivot"));
             b.Set(c, "badgeContainer", b.Add(r + "BadgePivot/BadgeContainer"));
             b.Set(c, "blastContainer", b.Add(r + "BlastContainer"));
-            b.Add(r + "BlastContainer/Glow", typeof(SpriteRenderer), typeof(SpriteEffect));
+            b.Add(r + "BlastContainer/SpriteEffect", typeof(SpriteRenderer), typeof(SpriteEffect));
             b.Set(c, "reticlePivot", b.Add(r + "ReticlePivot"));
             b.Set(c, "reticle", b.Add(r + "ReticlePivot/Reticle", typeof(Reticle)));
 
