@@ -48,7 +48,7 @@ namespace Game.Tests
             string dir = Directory.CreateTempSubdirectory("game-").FullName;
             File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), JsonSerializer.Serialize(new { authToken = state.NewToken(account) }));
             var game = new GameSession(dataPath: dir, server: server);
-            game.WaitFor("page Map (ScenePage)", 60);
+            game.WaitFor("page Map (MapScenePage)", 60);
             var (x, y) = World.Tile(Device.location.x, Device.location.y);
             badge = World.Badges(state, account, x, y).First(b => !b.positional);
             Open(badge);
@@ -101,7 +101,7 @@ namespace Game.Tests
             Assert.Equal(ordered.OrderByDescending(e => e), ordered);
             Assert.Equal(ordered.Select(e => e / max.Sum()), c.badgeEnergyBar.energyLevels);
             Assert.Equal(1f, c.userEnergyBar.energyLevel);
-            Run(game, "tap Modal/DialogModal/dismissButton");
+            Run(game, "tap Modal/DialogModal");
             game.WaitFor("You can choose one of three SOUNDWAVES by swiping..");
         }
 
@@ -175,20 +175,20 @@ namespace Game.Tests
             }
             string screen = game.WaitFor("text Modal/RewardModal/body/itemRenderer(Clone)/titleText");
             int tier = World.Tier(badge.category);
-            Assert.Contains("text Modal/RewardModal/body/itemRenderer(Clone)/amountText: \"" + 50 * tier + "\"", screen);
+            Assert.Matches(@"text Modal/RewardModal/body/itemRenderer\(Clone\)(\[\d\])?/amountText: """ + 50 * tier + "\"", screen);
             Assert.Contains(badge.id, account.defeated);
             Assert.Equal(1000 + 50 * tier, account.stats.credits);
             MapItemCache cache = Get<BattleScenePage>("Battle").activeMapItemCache;
             Run(game, "tap Modal/RewardModal/dismissButton");
             game.WaitFor("page Modal/VideoModal");
-            game.WaitFor("page Map (ScenePage)");
+            game.WaitFor("page Map (MapScenePage)");
             Assert.DoesNotContain("page Battle", game.Screen());
             Assert.True(((MapItemBadge)cache.mapItem).defeated);
             Assert.Equal(3, account.profile.tutorialState);
 
             Open(badge);
             game.WaitFor("The badge was already defeated");
-            Assert.Contains("page Map (ScenePage)", game.Screen());
+            Assert.Contains("page Map (MapScenePage)", game.Screen());
         }
 
         [Fact]
@@ -196,7 +196,7 @@ namespace Game.Tests
         {
             using var game = Battle(out _, out _);
             Run(game, "tap " + Ui + "LeaveButton");
-            game.WaitFor("page Map (ScenePage)");
+            game.WaitFor("page Map (MapScenePage)");
             Assert.Equal(BattleLifecycle.FLED, Controller.battleLifecycle);
             Assert.DoesNotContain("page Battle", game.Screen());
         }
@@ -207,11 +207,10 @@ namespace Game.Tests
             using var game = Battle(out Account account, out _, setup: a => { a.stats.energy = 50; a.items["energy_01"] = 1; });
             Assert.Equal(0.5f, Controller.userEnergyBar.energyLevel);
             Run(game, "tap " + Ui + "InventoryButton");
-            const string item = "Menu/InventoryPanel/PanelContent/Scroll View/Viewport/Energy/itemRenderer(Clone)/";
+            const string item = "Menu/InventoryPanel/PanelContent/Scroll View/Viewport/Energy/InventoryItemRenderer(Clone)/";
             game.WaitFor("text " + item + "itemAmount: \"1x\"");
             Run(game, "wait 0.5");
-            // The host's tap takes no path with a space ("Scroll View"): the click is sent to the button itself.
-            Get<UnityEngine.UI.Button>(item + "consumeButton").OnPointerClick(new PointerEventData(EventSystem.current));
+            Run(game, "tap " + item + "ItemConsume");
             game.WaitFor("Use item?");
             Run(game, "tap Modal/ConfirmModal/okButton");
             game.WaitFor("'Small Energy Pack' has been applied!");
@@ -227,7 +226,7 @@ namespace Game.Tests
             using var game = Battle(out _, out Badge badge, setup: a => a.stats.energy = 0);
             game.WaitFor("You have run out of energy!");
             Run(game, "tap Modal/ConfirmModal/cancelButton");
-            game.WaitFor("page Map (ScenePage)");
+            game.WaitFor("page Map (MapScenePage)");
             Assert.True(Player.RunUntil(() => !game.Screen().Contains("page Modal/ConfirmModal")));
 
             Open(badge);
@@ -261,7 +260,7 @@ namespace Game.Tests
             Run(game, "hold Battle/BattleButtons2/Wheel/Mid/Button 0.2");
             game.WaitFor("text Modal/ServerErrorModal/dissmissText: \"RETURN TO THE MAP\"");
             Run(game, "tap Modal/ServerErrorModal/dismissButton");
-            game.WaitFor("page Map (ScenePage)");
+            game.WaitFor("page Map (MapScenePage)");
         }
 
         [Fact]
