@@ -12,6 +12,7 @@ using CYVANO.BattleSystem.Bootcamp;
 using CYVANO.Common.Behaviours;
 using CYVANO.Common.Components;
 using CYVANO.Common.Data;
+using CYVANO.MapSystem;
 using CYVANO.UI;
 using CYVANO.UI.Modals;
 using Beacons = CYVANO.BeaconSystem;
@@ -28,6 +29,7 @@ namespace Host
             SceneTable.Add(Scenes.MAP, Map);
             SceneTable.Add(Scenes.MENU, Menu);
             SceneTable.Add(Scenes.MODAL, Modal);
+            SceneTable.Add(Scenes.BATTLE, Battle);
             SceneTable.Add(Scenes.BEACON, Beacon);
             SceneTable.Prefab(typeof(MenuPanel), "menuItemPrefab", typeof(MenuItemRenderer));
             SceneTable.Prefab(typeof(MenuPanel), "campaignItemPrefab", typeof(CampaignMenuItemRenderer));
@@ -42,6 +44,14 @@ namespace Host
             SceneTable.Prefab(typeof(BadgesPanel), "categoryRenderer", typeof(CollectionCategoryRenderer));
             SceneTable.Prefab(typeof(StoreIAPPage), "itemRenderer", typeof(StoreItemRenderer));
             SceneTable.Prefab(typeof(AchievementsPanel), "itemRenderer", typeof(AchievementGroupItemRenderer));
+            // A map tile is a quad lying flat, 3 units a side (256 pixels of 0.01171875 units, as MapItem counts).
+            SceneTable.Prefab(typeof(MapController), "mapTilePrefab", tile =>
+            {
+                tile.transform.localRotation = Quaternion.Euler(90f, 0f, 0f);
+                tile.transform.localScale = new Vector3(3f, 3f, 3f);
+            }, typeof(MapTile));
+            SceneTable.Prefab(typeof(MapTile), "mapItemPrefab", typeof(MapItem));
+            SceneTable.Prefab(typeof(RewardModalPage), "itemRenderer", typeof(RewardItemRenderer));
         }
 
         /// <summary>The app root: the app and its startup panels.</summary>
@@ -149,14 +159,34 @@ namespace Host
             return go;
         }
 
+        // The map root moves so the device stays at the world origin, where the player stands (a root of its own).
         private static void Map(SceneBuilder b)
         {
-            b.Add(Scenes.MAP, typeof(ScenePage));
+            MapController map = b.Add(Scenes.MAP, typeof(MapController), typeof(MapScenePage)).GetComponent<MapController>();
+            GameObject player = b.Add("Player", typeof(CompassFollower));
+            GameObject camera = b.Add("Player/MapCamera", typeof(Camera));
+            GameObject avatar = b.Add("Player/Avatar", typeof(CYVANO.MapSystem.Avatar));
+            GameObject radar = b.Add("Player/Avatar/Radar", typeof(SpriteRenderer), typeof(DistanceHiding));
+            GameObject compass = b.Add(Scenes.MAP + "/Compass", typeof(CYVANO.MapSystem.Compass));
+            b.Add(Scenes.MAP + "/MapNotification", typeof(MapNotificationBehaviour));
+            map.transform.position = player.transform.position = Vector3.zero;
+            player.tag = "Player";
+            camera.tag = "MapCamera";
+            b.Set(map, "mapCamera", camera);
+            b.Set(map, "player", player);
+            b.Set(player.GetComponent<CompassFollower>(), "avatar", avatar);
+            b.Set(player.GetComponent<CompassFollower>(), "compass", compass);
+            b.Set(avatar.GetComponent<CYVANO.MapSystem.Avatar>(), "radar", radar);
+            b.Set(radar.GetComponent<DistanceHiding>(), "referenceObject", camera);
         }
 
         private static void Menu(SceneBuilder b)
         {
             b.Add(Scenes.MENU, typeof(ScenePage));
+            HUDPanel hud = b.Add(Scenes.MENU + "/HUDPanel", typeof(HUDPanel)).GetComponent<HUDPanel>();
+            b.Set(hud, "userProfileComponent", b.Add(Scenes.MENU + "/HUDPanel/UserProfileComponent", typeof(UserProfileComponent), typeof(Button)));
+            b.Set(hud, "menuButton", b.Add(Scenes.MENU + "/HUDPanel/MenuButton", typeof(Button)));
+            hud.gameObject.SetActive(false);
             foreach (Type page in new[] { typeof(MenuPanel), typeof(ProfilePanel), typeof(RanksPanel), typeof(ArmorPanel), typeof(AccountEditPanel),
                 typeof(ContractUnlockedPanel), typeof(SettingsPanel), typeof(LeaderboardPanel), typeof(NewsPanel), typeof(StoryPanel), typeof(StoryDetailPanel) })
             {
@@ -228,6 +258,12 @@ namespace Host
             dialog.SetActive(false);
             b.Add(Scenes.MODAL + "/ConfirmModal", typeof(ConfirmModalPage)).SetActive(false);
             b.Add(Scenes.MODAL + "/CountrySelectModal", typeof(CountrySelectModalPage)).SetActive(false);
+            b.Add(Scenes.MODAL + "/RewardModal", typeof(RewardModalPage)).SetActive(false);
+            ServerErrorModalPage error = b.Add(Scenes.MODAL + "/ServerErrorModal", typeof(ServerErrorModalPage)).GetComponent<ServerErrorModalPage>();
+            b.Set(error, "alertText", b.Add(Scenes.MODAL + "/ServerErrorModal/alertText", typeof(Text)));
+            error.alertText.text = "Server error";
+            error.gameObject.SetActive(false);
+            b.Add(Scenes.MODAL + "/VideoModal", typeof(VideoModalPage)).SetActive(false);
             foreach (Type page in new[] { typeof(LevelUpModalPage), typeof(LoadingModalPage), typeof(ProductModalPage) })
             {
                 b.Add(Scenes.MODAL + "/" + page.Name.Replace("Page", ""), page).SetActive(false);
@@ -299,6 +335,61 @@ namespace Host
             ar.stateText.text = "AR";
             b.Set(c, "arToggle", ar);
             b.Set(c, "leaveBeaconButton", b.Add(ui + "LeaveButton", typeof(Button)));
+        }
+
+        /// <summary>The battle: its controller, cameras, badge pivots, reticle, attack wheel and interface.</summary>
+        private static void Battle(SceneBuilder b)
+        {
+            string r = Scenes.BATTLE + "/";
+            BattleScenePage page = b.Add(Scenes.BATTLE, typeof(BattleScenePage)).GetComponent<BattleScenePage>();
+            BattleController c = b.Add(r + "BattleController", typeof(BattleController)).GetComponent<BattleController>();
+            b.Set(page, "battleController", c);
+            b.Set(c, "cameraSystem", b.Add(r + "CameraSystem", typeof(Camera), typeof(CameraSystem)));
+            b.Set(c, "cameraSystemAR", b.Add(r + "CameraSystemAR", typeof(Camera), typeof(CameraSystemAR)));
+            b.Set(c, "cameraSystemARScript", c.cameraSystemAR);
+            b.Set(c, "projectorAR", b.Add(r + "CameraSystemAR/Projector", typeof(RawImage)));
+            b.Set(c, "badgePivot", b.Add(r + "BadgePivot"));
+            b.Set(c, "badgeContainer", b.Add(r + "BadgePivot/BadgeContainer"));
+            b.Set(c, "blastContainer", b.Add(r + "BlastContainer"));
+            b.Add(r + "BlastContainer/SpriteEffect", typeof(SpriteRenderer), typeof(SpriteEffect));
+            b.Set(c, "reticlePivot", b.Add(r + "ReticlePivot"));
+            b.Set(c, "reticle", b.Add(r + "ReticlePivot/Reticle", typeof(Reticle)));
+
+            string wheel = r + "BattleButtons2/Wheel/";
+            BattleButtons2 buttons = b.Add(r + "BattleButtons2", typeof(BattleButtons2)).GetComponent<BattleButtons2>();
+            b.Set(c, "battleButtons", buttons);
+            b.Set(buttons, "buttonsCamera", b.Add(r + "BattleButtons2/BattleButton2Camera", typeof(Camera)));
+            b.Set(buttons, "wheel", b.Add(r + "BattleButtons2/Wheel"));
+            foreach (string type in new[] { "low", "mid", "high" })
+            {
+                string button = wheel + char.ToUpper(type[0]) + type.Substring(1);
+                b.Set(c, type + "Button", b.Add(button + "/Button", typeof(SpriteRenderer), typeof(BoxCollider), typeof(Button), typeof(ButtonLongPress)));
+                b.Set(c, type + "ButtonCharge", b.Add(button + "/Charge", typeof(SpriteRenderer), typeof(BattleButtons2Charge)));
+                b.Add(button + "/Charge/ChargeAdd", typeof(SpriteRenderer), typeof(BattleButtons2Charge));
+            }
+
+            string ui = r + "BattlePanel/BattleInterface/";
+            b.Add(r + "BattlePanel", typeof(BattlePanelCtrl));
+            b.Set(c, "battleInterface", b.Add(r + "BattlePanel/BattleInterface", typeof(CanvasGroup), typeof(BattleInterfaceManager)));
+            BadgeEnergyBar bar = b.Add(ui + "BadgeEnergyBar", typeof(BadgeEnergyBar)).GetComponent<BadgeEnergyBar>();
+            for (int i = 0; i < 3; i++) bar.energyBarImages.Add(b.Add(ui + "BadgeEnergyBar/Bar" + i, typeof(Image)).GetComponent<Image>());
+            b.Set(c, "badgeEnergyBar", bar);
+            UserEnergyBar user = b.Add(ui + "UserEnergyBar", typeof(UserEnergyBar)).GetComponent<UserEnergyBar>();
+            b.Set(user, "energyBarFill", b.Add(ui + "UserEnergyBar/Fill", typeof(Image)));
+            b.Set(user, "energyBarRectTransform", user.transform);
+            b.Set(user, "energyFillRectTransform", user.transform.Find("Fill"));
+            b.Set(c, "userEnergyBar", user);
+            b.Set(c, "attackResultDisplay", b.Add(ui + "AttackResultDisplay", typeof(Text), typeof(AttackResultDisplay)));
+            b.Set(c, "energyResultDisplay", b.Add(ui + "EnergyResultDisplay", typeof(Text), typeof(EnergyResultDisplay)));
+            b.Set(c, "badgeDirectionalIndictator", b.Add(ui + "BadgeDirectionIndicator", typeof(BadgeDirectionIndicator)));
+            ArToggle ar = b.Add(ui + "ArToggle", typeof(Button), typeof(ArToggle)).GetComponent<ArToggle>();
+            b.Set(ar, "button", ar.gameObject);
+            b.Set(ar, "handle", b.Add(ui + "ArToggle/CameraToggle", typeof(Image)));
+            b.Set(ar, "stateText", b.Add(ui + "ArToggle/ARStateText", typeof(Text)));
+            ar.stateText.text = "AR";
+            b.Set(c, "toggleARButton", ar.gameObject);
+            b.Set(c, "leaveBattleButton", b.Add(ui + "LeaveButton", typeof(Button)));
+            b.Set(c, "inventoryOpenButton", b.Add(ui + "InventoryButton", typeof(Button)));
         }
     }
 }
