@@ -1,4 +1,6 @@
 using CYVANO;
+using CYVANO.API;
+using CYVANO.API.Types;
 using CYVANO.Common.Components;
 using EngineHost;
 using Host;
@@ -10,12 +12,15 @@ namespace Game.Tests
     public class Issue9PauseTests
     {
         [Fact]
-        public void FocusOffFreezesTimeAndAnAbsenceLongerThanMaxPauseTimeReloads()
+        public void FocusOffFreezesTimeAndAnAbsenceLongerThanMaxPauseTimeReloadsToTheMap()
         {
             using var game = new GameSession();
-            game.WaitFor("page Auth/LoginMainPanel");
+            var account = game.state.NewAccount("pause@example.com", "secret1");
+            account.profile.tutorialState = (int)VisitType.BOOTCAMP;
+            AuthService.SetAuthToken(game.state.NewToken(account));
+            game.WaitFor("page Menu/HUDPanel");
             ((RadicalRedemptionApp)App.instance).maxPauseTime = 1;
-            GameObject auth = HostCommands.Find("Auth");
+            GameObject map = HostCommands.Find("Map");
 
             // Leaving late in a second: 59.5 s away is still under the minute.
             Player.RunUntil(() => Time.realtimeSinceStartup % 1f > 0.8f);
@@ -25,14 +30,14 @@ namespace Game.Tests
             game.Run("focus on");
             Assert.Equal(1f, Time.timeScale);
             game.Run("wait 2");
-            Assert.True(auth != null);
+            Assert.True(map != null);
 
             game.Run("focus off");
             game.Run("wait 61");
             game.Run("focus on");
             Assert.True(HostCommands.Find("App/LoadingPanel").activeSelf);
-            game.WaitFor("page Auth/LoginMainPanel");
-            Assert.True(auth == null);
+            Assert.True(Player.RunUntil(() => map == null));
+            game.WaitFor("page Menu/HUDPanel");
         }
     }
 }
