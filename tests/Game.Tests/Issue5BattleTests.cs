@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
@@ -35,7 +36,8 @@ namespace Game.Tests
 
         /// <summary>
         /// A device whose stored token belongs to an account past bootcamp (tutorialState 3: past the
-        /// battle tutorial too), loaded to the map; then a badge near the device opened as the map opens it.
+        /// battle tutorial too), loaded to the map; then a badge near the device opened as the map opens it,
+        /// once the map is up with its HUD (a badge is tapped on a map that has been shown for a while).
         /// </summary>
         static GameSession Battle(out Account account, out Badge badge, int tutorialState = 3, Action<Account> setup = null)
         {
@@ -48,7 +50,7 @@ namespace Game.Tests
             string dir = Directory.CreateTempSubdirectory("game-").FullName;
             File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), JsonSerializer.Serialize(new { authToken = state.NewToken(account) }));
             var game = new GameSession(dataPath: dir, server: server);
-            game.WaitFor("page Map (MapScenePage)", 60);
+            game.WaitFor("page Menu/HUDPanel", 60);
             var (x, y) = World.Tile(Device.location.x, Device.location.y);
             badge = World.Badges(state, account, x, y).First(b => !b.positional);
             Open(badge);
@@ -125,9 +127,11 @@ namespace Game.Tests
             Match hit = Regex.Match(screen, @"AttackResultDisplay: "".*(WEAK|MEDIUM|BRUTAL) HIT</color>  <color=#ADF328FF>-(\d+)<");
             Assert.True(hit.Success, screen);
             Assert.Equal(badge.energy.mid - int.Parse(hit.Groups[2].Value), Controller.badgeState.energy.mid);
-            Assert.Equal(97, account.stats.energy);
-            Assert.Contains(">-3</color>", screen);
-            Assert.True(Player.RunUntil(() => Controller.userEnergyBar.energyLevel == 0.97f));
+            // The charge time is the button's wall-clock time, so the server's cost is 3 plus what it adds for it.
+            int cost = int.Parse(Regex.Match(screen, @"EnergyResultDisplay: "".*>-(\d+)</color>").Groups[1].Value);
+            Assert.True(cost >= 3, screen);
+            Assert.Equal(100 - cost, account.stats.energy);
+            Assert.True(Player.RunUntil(() => Controller.userEnergyBar.energyLevel == (100 - cost) / 100f));
         }
 
         [Fact]
@@ -168,6 +172,11 @@ namespace Game.Tests
         public void DefeatShowsTheRewardsThenTheFirstWinVideoThenTheMap()
         {
             using var game = Battle(out Account account, out Badge badge, tutorialState: 1);
+            foreach (string step in new[] { "Wait! Check out", "You can choose", "..decide which", "Attack the BADGE" })
+            {
+                game.WaitFor(step);
+                Run(game, "tap Modal/DialogModal");
+            }
             while (Controller.battleLifecycle != BattleLifecycle.DEFEATED)
             {
                 if (Energy(Controller, Wheel[Controller.battleButtons.activeButton].ToLower()) == 0) TurnWheel(game);
@@ -185,7 +194,9 @@ namespace Game.Tests
             Assert.DoesNotContain("page Battle", game.Screen());
             Assert.True(((MapItemBadge)cache.mapItem).defeated);
             Assert.Equal(3, account.profile.tutorialState);
+            Assert.True(Player.RunUntil(() => !game.Screen().Contains("page Modal/")), game.Screen());
 
+            game.WaitFor("page Menu/HUDPanel");
             Open(badge);
             game.WaitFor("The badge was already defeated");
             Assert.Contains("page Map (MapScenePage)", game.Screen());
@@ -204,7 +215,15 @@ namespace Game.Tests
         [Fact]
         public void ItemUsedFromTheInventoryRestoresEnergyInBattle()
         {
-            using var game = Battle(out Account account, out _, setup: a => { a.stats.energy = 50; a.items["energy_01"] = 1; });
+            // The first "energy packs used" tier is already unlocked and announced: this use unlocks nothing, whose
+            // INFO alert would take the one AlertModal over the SUCCESS alert.
+            using var game = Battle(out Account account, out _, setup: a =>
+            {
+                a.stats.energy = 50;
+                a.items["energy_01"] = a.counters["item.energy.use"] = 1;
+                a.unlocked["item.energy.use.1"] = DateTime.UtcNow;
+                a.profile.lastAchievement = a.unlocked["item.energy.use.1"].ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture);
+            });
             Assert.Equal(0.5f, Controller.userEnergyBar.energyLevel);
             Run(game, "tap " + Ui + "InventoryButton");
             const string item = "Menu/InventoryPanel/PanelContent/Scroll View/Viewport/Energy/InventoryItemRenderer(Clone)/";
@@ -229,6 +248,7 @@ namespace Game.Tests
             game.WaitFor("page Map (MapScenePage)");
             Assert.True(Player.RunUntil(() => !game.Screen().Contains("page Modal/ConfirmModal")));
 
+            game.WaitFor("page Menu/HUDPanel");
             Open(badge);
             game.WaitFor("You have run out of energy!");
             Assert.Contains("text Modal/ConfirmModal/okButton: \"INVENTORY\"", game.Screen());
