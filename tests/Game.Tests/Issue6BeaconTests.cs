@@ -28,7 +28,7 @@ namespace Game.Tests
             string dir = Directory.CreateTempSubdirectory("game-").FullName;
             File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), "{\"authToken\":\"" + state.NewToken(account) + "\"}");
             var game = new GameSession(dataPath: dir, server: server);
-            game.WaitFor("page Map (");
+            game.WaitFor("page Menu/HUDPanel");
             return game;
         }
 
@@ -40,6 +40,7 @@ namespace Game.Tests
             var cache = new MapItemCache(b.id, Vector2.zero, new MapItemBeacon { id = b.id, lat = b.lat, lng = b.lng, name = b.name, range = b.range, used = b.used });
             PageManager.instance.ShowScene(Scenes.BEACON, cache);
             Assert.True(Player.RunUntil(() => Get<BeaconControl>("Beacon/BeaconModel").active), "the tower never rose");
+            Assert.DoesNotContain("page Map (", HostCommands.Screen());
             return cache;
         }
 
@@ -106,7 +107,8 @@ namespace Game.Tests
             Swipe(game);
             Assert.True(Player.RunUntil(() => LeaveOffered));
             game.Run("tap Beacon/BeaconPanel/LeaveButton");
-            string screen = game.WaitFor("page Map (");
+            string screen = game.WaitFor("page Menu/HUDPanel");
+            Assert.Contains("page Map (", screen);
             Assert.DoesNotContain("page Beacon", screen);
             var (x, y) = World.Tile(Device.location.x, Device.location.y);
             Assert.True(World.BeaconAt(account, x, y).used && ((MapItemBeacon)cache.mapItem).used);
@@ -123,7 +125,7 @@ namespace Game.Tests
             using var game = OnMap(40, out Account account);
             Open(account);
             game.Run("tap Beacon/BeaconPanel/LeaveButton");
-            game.WaitFor("page Map (");
+            game.WaitFor("page Menu/HUDPanel");
             Open(account);
         }
     }
