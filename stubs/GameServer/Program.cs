@@ -15,7 +15,8 @@ public static class ServerApp
     /// <summary>Builds the server (args as for any ASP.NET Core program, e.g. --urls http://127.0.0.1:5080).</summary>
     public static WebApplication Create(string[] args)
     {
-        var builder = WebApplication.CreateBuilder(args);
+        // No settings files are watched: the tests start many servers in one process.
+        var builder = WebApplication.CreateBuilder(args.Append("--hostBuilder:reloadConfigOnChange=false").ToArray());
         builder.Logging.SetMinimumLevel(LogLevel.Warning).AddFilter("Microsoft.Hosting.Lifetime", LogLevel.Information);
         builder.Services.ConfigureHttpJsonOptions(o => Http.Configure(o.SerializerOptions));
         builder.Services.AddSingleton<State>();

@@ -54,7 +54,9 @@ namespace Game.Tests
         public void Stop(bool keepServer = false)
         {
             Player.Reset();
-            if (!keepServer) server.StopAsync().GetAwaiter().GetResult();
+            if (keepServer) return;
+            server.StopAsync().GetAwaiter().GetResult();
+            server.DisposeAsync().AsTask().GetAwaiter().GetResult();
         }
 
         public void Dispose() => Stop();
