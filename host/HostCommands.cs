@@ -36,7 +36,7 @@ namespace Host
                 {
                     case "screen": return Screen();
                     case "tap": return Tap(Target(words, out rest));
-                    case "hold": return Hold(Target(words, out rest), Number(rest[0]));
+                    case "hold": return Hold(Target(words, out rest), Number(rest[0]), rest.Length > 1 && rest[1] == "away");
                     case "type": return Type(Target(words, out rest), string.Join(" ", rest));
                     case "toggle": return Toggle(Target(words, out rest));
                     case "pick": return Pick(Target(words, out rest), (int)Number(rest[0]));
@@ -153,10 +153,12 @@ namespace Host
             return "";
         }
 
-        private string Hold(GameObject target, float seconds)
+        /// <summary>Pointer down, frames, pointer up; "away": the finger slides off the object before it lifts.</summary>
+        private string Hold(GameObject target, float seconds, bool away)
         {
             Send<IPointerDownHandler>(target, (h, d) => h.OnPointerDown(d));
             Wait(seconds);
+            if (away) Send<IPointerExitHandler>(target, (h, d) => h.OnPointerExit(d));
             Send<IPointerUpHandler>(target, (h, d) => h.OnPointerUp(d));
             frame();
             return "";

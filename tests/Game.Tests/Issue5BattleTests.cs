@@ -155,12 +155,9 @@ namespace Game.Tests
         public void PointerLeavingTheHeldButtonCancelsWithoutAHit()
         {
             using var game = Battle(out Account account, out Badge badge);
-            ButtonLongPress button = Get<ButtonLongPress>("Battle/BattleButtons2/Wheel/Mid/Button");
             Assert.True(Player.RunUntil(() => Controller.battleButtons.buttonsEnabled));
             int actions = BattleService.instance.state.actions;
-            button.OnPointerDown(new PointerEventData(EventSystem.current));
-            Player.RunSeconds(0.5f);
-            button.OnPointerExit(new PointerEventData(EventSystem.current));
+            Run(game, "hold Battle/BattleButtons2/Wheel/Mid/Button 0.5 away");
             Assert.True(Player.RunUntil(() => BattleService.instance.state.actions == actions + 1 && Controller.battleButtons.buttonsEnabled));
             Assert.Equal("ATTACKING", BattleService.instance.state.state);
             Assert.DoesNotContain("HIT", game.Screen());
