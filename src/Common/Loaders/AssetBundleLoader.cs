@@ -56,7 +56,7 @@ namespace CYVANO.Common.Loaders
         private IEnumerator LoadBundles(string[] bundleNames, Action resolve, Action<Exception> reject)
         {
             var failed = new List<string>();
-            Raise(onStart, null, 0f);
+            ProgressArgs.Raise(onStart, this, null, 0f);
 
             for (int i = 0; i < bundleNames.Length; i++)
             {
@@ -64,7 +64,7 @@ namespace CYVANO.Common.Loaders
 
                 if (!bundles.ContainsKey(bundleNames[i]))
                 {
-                    Raise(onLoad, url, (float)i / bundleNames.Length);
+                    ProgressArgs.Raise(onLoad, this, url, (float)i / bundleNames.Length);
 
                     using (var request = UnityWebRequestAssetBundle.GetAssetBundle(url))
                     {
@@ -78,23 +78,18 @@ namespace CYVANO.Common.Loaders
                         else
                         {
                             failed.Add(bundleNames[i]);
-                            Raise(onError, url, (float)i / bundleNames.Length);
+                            ProgressArgs.Raise(onError, this, url, (float)i / bundleNames.Length);
                         }
                     }
                 }
 
-                Raise(onProgress, url, (float)(i + 1) / bundleNames.Length);
+                ProgressArgs.Raise(onProgress, this, url, (float)(i + 1) / bundleNames.Length);
             }
 
-            Raise(onFinish, null, 1f);
+            ProgressArgs.Raise(onFinish, this, null, 1f);
 
             if (failed.Count > 0) reject(new Exception("Asset bundles failed to load: " + string.Join(", ", failed)));
             else resolve();
-        }
-
-        private void Raise(EventHandler<ProgressArgs> handler, string path, float totalProgress)
-        {
-            if (handler != null) handler(this, new ProgressArgs(path, totalProgress));
         }
     }
 }

@@ -26,7 +26,7 @@ namespace CYVANO.Common.Loaders
         /// <summary>
         /// The files the game plays from the cache.
         /// </summary>
-        public static readonly string[] fileNames = { "rr_intro_small.mp4", "03_aura_reapers_small.mp4" };
+        private static readonly string[] fileNames = { "rr_intro_small.mp4", "03_aura_reapers_small.mp4" };
 
         /// <summary>
         /// Caches the named files; null caches all of fileNames.
@@ -55,7 +55,7 @@ namespace CYVANO.Common.Loaders
         {
             var failed = new List<string>();
             Directory.CreateDirectory(Application.persistentDataPath);
-            Raise(onStart, null, 0f);
+            ProgressArgs.Raise(onStart, this, null, 0f);
 
             for (int i = 0; i < names.Length; i++)
             {
@@ -63,7 +63,7 @@ namespace CYVANO.Common.Loaders
 
                 if (!File.Exists(path))
                 {
-                    Raise(onLoad, path, (float)i / names.Length);
+                    ProgressArgs.Raise(onLoad, this, path, (float)i / names.Length);
 
                     using (var request = UnityWebRequest.Get(ExternalUrls.ASSETS + "/files/" + names[i]))
                     {
@@ -76,24 +76,19 @@ namespace CYVANO.Common.Loaders
                         else
                         {
                             failed.Add(names[i]);
-                            Raise(onError, path, (float)i / names.Length);
+                            ProgressArgs.Raise(onError, this, path, (float)i / names.Length);
                         }
                     }
                 }
 
-                if (File.Exists(path)) Raise(onComplete, path, (float)(i + 1) / names.Length);
-                Raise(onProgress, path, (float)(i + 1) / names.Length);
+                if (File.Exists(path)) ProgressArgs.Raise(onComplete, this, path, (float)(i + 1) / names.Length);
+                ProgressArgs.Raise(onProgress, this, path, (float)(i + 1) / names.Length);
             }
 
-            Raise(onFinish, null, 1f);
+            ProgressArgs.Raise(onFinish, this, null, 1f);
 
             if (failed.Count > 0) reject(new Exception("Files failed to cache: " + string.Join(", ", failed)));
             else resolve();
-        }
-
-        private void Raise(EventHandler<ProgressArgs> handler, string path, float totalProgress)
-        {
-            if (handler != null) handler(this, new ProgressArgs(path, totalProgress));
         }
     }
 }

@@ -15,5 +15,13 @@ namespace CYVANO.Common.Loaders
             this.path = path;
             this.totalProgress = totalProgress;
         }
+
+        /// <summary>
+        /// Raises a loader event, if it has handlers.
+        /// </summary>
+        internal static void Raise(EventHandler<ProgressArgs> handler, object sender, string path, float totalProgress)
+        {
+            if (handler != null) handler(sender, new ProgressArgs(path, totalProgress));
+        }
     }
 }

@@ -46,19 +46,19 @@ namespace CYVANO.Common.Loaders
 
         private IEnumerator LoadScenes(string[] sceneNames, Action resolve)
         {
-            Raise(onStart, null, 0f);
+            ProgressArgs.Raise(onStart, this, null, 0f);
 
             for (int i = 0; i < sceneNames.Length; i++)
             {
                 if (!SceneManager.GetSceneByName(sceneNames[i]).isLoaded)
                 {
-                    Raise(onLoad, sceneNames[i], (float)i / sceneNames.Length);
+                    ProgressArgs.Raise(onLoad, this, sceneNames[i], (float)i / sceneNames.Length);
                     yield return SceneManager.LoadSceneAsync(sceneNames[i], LoadSceneMode.Additive);
                 }
-                Raise(onProgress, sceneNames[i], (float)(i + 1) / sceneNames.Length);
+                ProgressArgs.Raise(onProgress, this, sceneNames[i], (float)(i + 1) / sceneNames.Length);
             }
 
-            Raise(onFinish, null, 1f);
+            ProgressArgs.Raise(onFinish, this, null, 1f);
             resolve();
         }
 
@@ -72,11 +72,6 @@ namespace CYVANO.Common.Loaders
                 }
             }
             resolve();
-        }
-
-        private void Raise(EventHandler<ProgressArgs> handler, string path, float totalProgress)
-        {
-            if (handler != null) handler(this, new ProgressArgs(path, totalProgress));
         }
     }
 }
