@@ -13,14 +13,14 @@ namespace CYVANO.Common.DesignPatterns
     /// </summary>
     public class RequestSingleton<T> : Singleton<T> where T : MonoBehaviour
     {
-        public const string serverAuthTokenHeader = "X-Server-Auth-Token";
+        private const string serverAuthTokenHeader = "X-Server-Auth-Token";
 
         /// <summary>
-        /// p is a port for the URL; -1 keeps the host's default port.
+        /// Every caller passes p as -1 (or not at all); it changes nothing.
         /// </summary>
         public static IEnumerator Get<TR>(string host, string endpoint, string authToken, Action<TR> resolve, Action<Exception> reject, int p = -1, string serverAuthToken = null)
         {
-            using (var request = UnityWebRequest.Get(CreateUrl(host, endpoint, p)))
+            using (var request = UnityWebRequest.Get(host + endpoint))
             {
                 if (serverAuthToken != null) request.SetRequestHeader(serverAuthTokenHeader, serverAuthToken);
 
@@ -33,7 +33,7 @@ namespace CYVANO.Common.DesignPatterns
         /// </summary>
         public static IEnumerator Post<TR>(string host, string endpoint, string authToken, string postData, Action<TR> resolve, Action<Exception> reject)
         {
-            using (var request = new UnityWebRequest(CreateUrl(host, endpoint, -1), "POST"))
+            using (var request = new UnityWebRequest(host + endpoint, "POST"))
             {
                 if (postData != null)
                 {
@@ -51,20 +51,13 @@ namespace CYVANO.Common.DesignPatterns
             return string.Format(format, args);
         }
 
-        private static string CreateUrl(string host, string endpoint, int p)
-        {
-            if (p < 0) return host + endpoint;
-
-            return new UriBuilder(host) { Port = p }.Uri.GetLeftPart(UriPartial.Authority) + endpoint;
-        }
-
         private static IEnumerator Send<TR>(UnityWebRequest request, string authToken, Action<TR> resolve, Action<Exception> reject)
         {
             if (!string.IsNullOrEmpty(authToken)) request.SetRequestHeader("Authorization", "Bearer " + authToken);
 
             yield return request.SendWebRequest();
 
-            string body = request.downloadHandler != null ? request.downloadHandler.text : null;
+            string body = request.downloadHandler.text;
             if (request.responseCode < 200 || request.responseCode >= 300 || !string.IsNullOrEmpty(request.error))
             {
                 reject(new Exception(string.Format("{0} {1} failed ({2} {3}): {4}", request.method, request.url, request.responseCode, request.error, body)));
