@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using RSG;
 using CYVANO.API;
 using CYVANO.API.Model;
 using CYVANO.Common.DataStores;
@@ -26,45 +27,36 @@ namespace CYVANO.Common.Services
 
         public void RenewBadges(Vector2 originTile, Action<List<CellCache>> done)
         {
-            float start, end;
-            GetGrid(out start, out end);
-
-            BadgeService.GetBadges(originTile + new Vector2(start, start), originTile + new Vector2(end, end)).Done(collection => {
-                Renew(originTile, collection, typeof(MapItemBadge), cell => cell.badges.ConvertAll(badge => new MapItemCache(badge.id, GetOffset(badge.relX, badge.relY), badge)));
-                done(cellCaches);
-            });
+            Renew(originTile, BadgeService.GetBadges, typeof(MapItemBadge), cell => cell.badges.ConvertAll(badge => new MapItemCache(badge.id, GetOffset(badge.relX, badge.relY), badge)), done);
         }
 
         public void RenewBeacons(Vector2 originTile, Action<List<CellCache>> done)
         {
-            float start, end;
-            GetGrid(out start, out end);
-
-            BeaconService.GetBeacons(originTile + new Vector2(start, start), originTile + new Vector2(end, end)).Done(collection => {
-                Renew(originTile, collection, typeof(MapItemBeacon), cell => cell.beacons.ConvertAll(beacon => new MapItemCache(beacon.id, GetOffset(beacon.relX, beacon.relY), beacon)));
-                done(cellCaches);
-            });
+            Renew(originTile, BeaconService.GetBeacons, typeof(MapItemBeacon), cell => cell.beacons.ConvertAll(beacon => new MapItemCache(beacon.id, GetOffset(beacon.relX, beacon.relY), beacon)), done);
         }
 
         /// <summary>
         /// Every cell of the grid is renewed; a cell missing from the answer has no items of that
         /// type left.
         /// </summary>
-        private void Renew(Vector2 originTile, MapItemCellCollection collection, Type mapItemType, Func<MapItemCell, List<MapItemCache>> read)
+        private void Renew(Vector2 originTile, Func<Vector2, Vector2, IPromise<MapItemCellCollection>> request, Type mapItemType, Func<MapItemCell, List<MapItemCache>> read, Action<List<CellCache>> done)
         {
             float start, end;
             GetGrid(out start, out end);
 
-            for (float y = start; y <= end; y++)
-            {
-                for (float x = start; x <= end; x++)
+            request(originTile + new Vector2(start, start), originTile + new Vector2(end, end)).Done(collection => {
+                for (float y = start; y <= end; y++)
                 {
-                    Vector2 tile = originTile + new Vector2(x, y);
-                    MapItemCell cell = collection.cells.Find(entry => entry.x == tile.x && entry.y == tile.y);
+                    for (float x = start; x <= end; x++)
+                    {
+                        Vector2 tile = originTile + new Vector2(x, y);
+                        MapItemCell cell = collection.cells.Find(entry => entry.x == tile.x && entry.y == tile.y);
 
-                    RenewCell(tile, mapItemType, cell != null ? read(cell) : new List<MapItemCache>());
+                        RenewCell(tile, mapItemType, cell != null ? read(cell) : new List<MapItemCache>());
+                    }
                 }
-            }
+                done(cellCaches);
+            });
         }
 
         private void RenewCell(Vector2 tile, Type mapItemType, List<MapItemCache> received)
