@@ -3,8 +3,6 @@ namespace CYVANO.API.Types
     public enum CampaignDetailIcon
     {
         INFO,
-        TIME,
-        LOCATION,
-        REWARD
+        TIME
     }
 }

@@ -2,7 +2,6 @@ namespace CYVANO.API.Types
 {
     public enum CampaignImageType
     {
-        BANNER,
         THUMBNAIL
     }
 }
