@@ -1,3 +1,5 @@
+using System;
+using RSG;
 using CYVANO.API;
 using CYVANO.API.Model;
 using CYVANO.Common.Audio;
@@ -83,25 +85,23 @@ namespace CYVANO.UI
 
         private void LoginClickHandler()
         {
-            AudioManager.instance.PlayOneShot(Sounds.BTN_DEFAULT);
-            SetBusy(true);
-
-            AuthService.Login(GetCredentials()).Done(response => {
-                LoggedIn();
-            }, e => {
-                ShowError("Unable to log in: check your email and password");
-            });
+            SignIn(AuthService.Login, "Unable to log in: check your email and password");
         }
 
         private void RegisterClickHandler()
         {
+            SignIn(AuthService.Register, "Unable to register with this email");
+        }
+
+        private void SignIn(Func<LoginCredentials, IPromise<TokenResponse>> request, string errorMessage)
+        {
             AudioManager.instance.PlayOneShot(Sounds.BTN_DEFAULT);
             SetBusy(true);
 
-            AuthService.Register(GetCredentials()).Done(response => {
+            request(GetCredentials()).Done(response => {
                 LoggedIn();
             }, e => {
-                ShowError("Unable to register with this email");
+                ShowError(errorMessage);
             });
         }
 
