@@ -17,7 +17,7 @@ namespace DG.Tweening
 
         public static Tweener To(DOSetter<float> setter, float startValue, float endValue, float duration)
         {
-            return new ValueTweener<float>(v => setter(v), (a, b, f) => a + (b - a) * f, startValue, endValue, duration);
+            return new ValueTweener<float>(v => setter(v), UnityEngine.Mathf.LerpUnclamped, startValue, endValue, duration);
         }
 
         internal static void Add(Tween tween)

@@ -7,27 +7,17 @@ namespace DG.Tweening
     {
         public static Tweener DOFade(this CanvasGroup target, float endValue, float duration)
         {
-            return new ValueTweener<float>(() => target.alpha, v => target.alpha = v, LerpFloat, endValue, duration);
+            return new ValueTweener<float>(() => target.alpha, v => target.alpha = v, Mathf.LerpUnclamped, endValue, duration);
         }
 
         public static Tweener DOScale(this Transform target, float endValue, float duration)
         {
-            return new ValueTweener<Vector3>(() => target.localScale, v => target.localScale = v, LerpVector3, new Vector3(endValue, endValue, endValue), duration);
+            return new ValueTweener<Vector3>(() => target.localScale, v => target.localScale = v, Vector3.LerpUnclamped, new Vector3(endValue, endValue, endValue), duration);
         }
 
         public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration)
         {
-            return new ValueTweener<Vector3>(() => target.localPosition, v => target.localPosition = v, LerpVector3, endValue, duration);
-        }
-
-        private static float LerpFloat(float a, float b, float f)
-        {
-            return a + (b - a) * f;
-        }
-
-        private static Vector3 LerpVector3(Vector3 a, Vector3 b, float f)
-        {
-            return a + (b - a) * f;
+            return new ValueTweener<Vector3>(() => target.localPosition, v => target.localPosition = v, Vector3.LerpUnclamped, endValue, duration);
         }
     }
 }

@@ -8,15 +8,15 @@ namespace EngineHost
     {
         public static List<Touch> touches = new List<Touch>();
         public static Vector3 mousePosition;
-        public static readonly HashSet<int> mouseHeld = new HashSet<int>(), mouseDown = new HashSet<int>(), mouseUp = new HashSet<int>();
-        public static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
+        public static readonly HashSet<int> mouseHeld = new HashSet<int>();
+        public static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>();
 
         internal static void Clear()
         {
             touches.Clear();
             mousePosition = Vector3.zero;
-            mouseHeld.Clear(); mouseDown.Clear(); mouseUp.Clear();
-            keysHeld.Clear(); keysDown.Clear(); keysUp.Clear();
+            mouseHeld.Clear();
+            keysHeld.Clear();
         }
     }
 }

@@ -21,7 +21,6 @@ namespace EngineHost
         {
             if (waitForNetwork) UnityEngine.Networking.UnityWebRequest.WaitForAll(TimeSpan.FromSeconds(15));
             UnityEngine.Networking.UnityWebRequest.Publish();
-            SceneManager.RunPending();
             EngineLoop.Frame();
         }
 
@@ -44,7 +43,6 @@ namespace EngineHost
 
         public static void SetFocus(bool focused)
         {
-            Application.isFocused = focused;
             foreach (MonoBehaviour mb in EngineLoop.behaviours.ToArray())
                 if (!mb.destroyed && mb.isActiveAndEnabled) Messages.Send(mb, "OnApplicationFocus", focused);
         }
@@ -55,6 +53,7 @@ namespace EngineHost
         {
             EngineLoop.Reset();
             UnityEngine.Events.PackageRunner.ResetAll();
+            Resources.Clear();
             SceneFiller.Clear();
             SceneManager.Init();
             Time.Reset();
@@ -62,7 +61,6 @@ namespace EngineHost
             Device.Reset();
             Input.Reset();
             PlayerPrefs.Forget();
-            Application.isFocused = true;
             genuineAssemblyPath = null;
             UnityEngine.Networking.UnityWebRequest.Forget();
         }

@@ -14,7 +14,7 @@ namespace EngineHost
 
         public static void Add(string sceneName, Action<SceneBuilder> build) => scenes.Add(new KeyValuePair<string, Action<SceneBuilder>>(sceneName, build));
 
-        public static Scene Open(string sceneName, Action<SceneBuilder> build) => new Scene(SceneManager.Build(sceneName, -1, build));
+        public static Scene Open(string sceneName, Action<SceneBuilder> build) => new Scene(SceneManager.Build(sceneName, build));
 
         public static void Prefab(Type owner, string field, params Type[] components) => prefabs[(owner, field)] = components;
 
@@ -30,13 +30,6 @@ namespace EngineHost
             scenes.Clear();
             prefabs.Clear();
             setups.Clear();
-        }
-
-        // By name or by path ("Scenes/AUTH.unity").
-        internal static int IndexOf(string nameOrPath)
-        {
-            string name = System.IO.Path.GetFileNameWithoutExtension(nameOrPath ?? "");
-            return scenes.FindIndex(s => s.Key == name);
         }
     }
 }

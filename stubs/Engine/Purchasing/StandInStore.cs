@@ -29,13 +29,13 @@ namespace UnityEngine.Purchasing
                 if (products.WithID(definition.id) != null) continue;
                 decimal price = products.all.Length + 0.99m;
                 string priceString = "$" + price.ToString("0.00", CultureInfo.InvariantCulture);
-                products.Add(new Product(definition, new ProductMetadata(priceString, definition.id, definition.id, "USD", price)));
+                products.Add(new Product(definition, new ProductMetadata(priceString, definition.id, definition.id, price)));
             }
         }
 
         public void InitiatePurchase(Product product)
         {
-            Events.PackageRunner.NextFrame(() => {
+            EngineLoop.NextFrame(() => {
                 if (product == null || !product.availableToPurchase)
                 {
                     listener.OnPurchaseFailed(product, PurchaseFailureReason.ProductUnavailable);
@@ -57,7 +57,7 @@ namespace UnityEngine.Purchasing
         public void FetchAdditionalProducts(HashSet<ProductDefinition> additional, Action successCallback, Action<InitializationFailureReason> failCallback)
         {
             Add(additional);
-            Events.PackageRunner.NextFrame(successCallback);
+            EngineLoop.NextFrame(successCallback);
         }
 
         public void ConfirmPendingPurchase(Product product)
@@ -72,7 +72,7 @@ namespace UnityEngine.Purchasing
         // Nothing was bought before on this device: restoring succeeds with nothing to hand back.
         public void RestoreTransactions(Action<bool> callback)
         {
-            Events.PackageRunner.NextFrame(() => callback(true));
+            EngineLoop.NextFrame(() => callback(true));
         }
 
         // Deferred (Ask to Buy) purchases never happen here.

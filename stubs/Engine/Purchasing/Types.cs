@@ -41,19 +41,17 @@ namespace UnityEngine.Purchasing
 
     public class ProductMetadata
     {
-        public ProductMetadata(string priceString, string title, string description, string currencyCode, decimal price)
+        public ProductMetadata(string priceString, string title, string description, decimal price)
         {
             localizedPriceString = priceString;
             localizedTitle = title;
             localizedDescription = description;
-            isoCurrencyCode = currencyCode;
             localizedPrice = price;
         }
 
         public string localizedPriceString { get; private set; }
         public string localizedTitle { get; private set; }
         public string localizedDescription { get; private set; }
-        public string isoCurrencyCode { get; private set; }
         public decimal localizedPrice { get; private set; }
     }
 
@@ -71,7 +69,6 @@ namespace UnityEngine.Purchasing
         public bool availableToPurchase { get; internal set; }
         public string transactionID { get; internal set; }
         public string receipt { get; internal set; }
-        public bool hasReceipt => !string.IsNullOrEmpty(receipt);
     }
 
     public class PurchaseEventArgs

@@ -43,7 +43,7 @@ namespace UnityEngine.Purchasing
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
             var store = new StandInStore(listener, builder.definitionsInOrder);
-            Events.PackageRunner.NextFrame(() => {
+            EngineLoop.NextFrame(() => {
                 if (store.products.all.Length == 0) listener.OnInitializeFailed(InitializationFailureReason.NoProductsAvailable);
                 else listener.OnInitialized(store, store);
             });

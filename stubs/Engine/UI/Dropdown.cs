@@ -11,13 +11,10 @@ namespace UnityEngine.UI
 
         public class OptionData
         {
-            public OptionData() { }
-            public OptionData(string text) { this.text = text; }
-            public OptionData(Sprite image) { this.image = image; }
             public OptionData(string text, Sprite image) { this.text = text; this.image = image; }
 
-            public string text { get; set; }
-            public Sprite image { get; set; }
+            public string text { get; }
+            public Sprite image { get; }
         }
 
         private Text m_CaptionText;
@@ -31,11 +28,10 @@ namespace UnityEngine.UI
                 if (m_CaptionText == null) m_CaptionText = transform.Find("Label")?.GetComponent<Text>();
                 return m_CaptionText;
             }
-            set => m_CaptionText = value;
         }
 
-        public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
-        public List<OptionData> options { get; set; } = new List<OptionData>();
+        public DropdownEvent onValueChanged { get; } = new DropdownEvent();
+        public List<OptionData> options { get; } = new List<OptionData>();
 
         public int value
         {

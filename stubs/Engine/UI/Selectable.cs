@@ -1,5 +1,5 @@
 // Stand-in for Unity UI: the base of the controls. A control takes input when it is interactable,
-// active, and no CanvasGroup above it (up to one that ignores its parents) turns interaction off.
+// active, and no CanvasGroup on it or above it turns interaction off.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -13,10 +13,8 @@ namespace UnityEngine.UI
             if (!interactable) return false;
             for (Transform t = transform; t != null; t = t.parent)
             {
-                var group = t.GetComponent<CanvasGroup>();
-                if (group == null) continue;
-                if (!group.interactable) return false;
-                if (group.ignoreParentGroups) break;
+                var group = (CanvasGroup)t.gameObject.Find(typeof(CanvasGroup));
+                if (group != null && !group.interactable) return false;
             }
             return true;
         }

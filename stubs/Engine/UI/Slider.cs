@@ -1,4 +1,4 @@
-// Stand-in for Unity UI: a slider; value stays within min..max and every change invokes
+// Stand-in for Unity UI: a slider; value stays within 0..1 and every change invokes
 // onValueChanged.
 using UnityEngine.Events;
 
@@ -10,16 +10,14 @@ namespace UnityEngine.UI
 
         private float m_Value;
 
-        public SliderEvent onValueChanged { get; set; } = new SliderEvent();
-        public float minValue { get; set; } = 0f;
-        public float maxValue { get; set; } = 1f;
+        public SliderEvent onValueChanged { get; } = new SliderEvent();
 
         public float value
         {
             get => m_Value;
             set
             {
-                float clamped = Mathf.Clamp(value, minValue, maxValue);
+                float clamped = Mathf.Clamp01(value);
                 if (m_Value == clamped) return;
                 m_Value = clamped;
                 onValueChanged.Invoke(clamped);

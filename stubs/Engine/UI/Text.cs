@@ -12,7 +12,7 @@ namespace UnityEngine.UI
             set => m_Text = value ?? "";
         }
 
-        public int fontSize { get; set; } = 14;
+        private const int FontSize = 14;
 
         public float preferredWidth => new TextGenerator().GetPreferredWidth(m_Text, GetGenerationSettings(Vector2.zero));
 
@@ -28,7 +28,7 @@ namespace UnityEngine.UI
         public TextGenerationSettings GetGenerationSettings(Vector2 extents)
         {
             return new TextGenerationSettings {
-                fontSize = fontSize,
+                fontSize = FontSize,
                 lineSpacing = 1f,
                 scaleFactor = 1f,
                 generationExtents = extents,

@@ -13,7 +13,7 @@ namespace UnityEngine.Video
 
     public class VideoClip : Object
     {
-        public double length { get; set; } = 1.0;
+        public double length { get; } = 1.0;
     }
 
     public class VideoPlayer : MonoBehaviour
@@ -38,9 +38,8 @@ namespace UnityEngine.Video
         public string url { get => urlValue; set { urlValue = value; isPrepared = isPlaying = false; } }
         public VideoClip clip { get => clipValue; set { clipValue = value; isPrepared = isPlaying = false; } }
         public bool playOnAwake { get; set; } = true;
-        public bool isLooping { get; set; }
         public VideoAudioOutputMode audioOutputMode { get; set; }
-        public RenderTexture targetTexture { get; set; }
+        public RenderTexture targetTexture { get; }
         public Texture texture { get; private set; }
         public bool isPrepared { get; private set; }
         public bool isPlaying { get; private set; }
@@ -95,8 +94,8 @@ namespace UnityEngine.Video
             }
             time += Time.deltaTime;
             if (time < length) return;
-            time = isLooping ? 0.0 : length;
-            isPlaying = isLooping;
+            time = length;
+            isPlaying = false;
             loopPointReached?.Invoke(this);
         }
 

@@ -2,7 +2,6 @@
 // asset asked for by name is a blank placeholder of that name (a prefab is an inactive template object).
 using System;
 using System.Collections.Generic;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -18,24 +17,11 @@ namespace UnityEngine
             string key = type.Name + ":" + name;
             if (assets.TryGetValue(key, out Object asset) && asset != null) return asset;
             asset = Resources.Art(name, type);
-            if (asset == null && type == typeof(GameObject)) asset = Template(name);
+            if (asset == null && type == typeof(GameObject)) asset = EngineLoop.NewTemplate(name);
             if (asset != null) assets[key] = asset;
             return asset;
         }
 
         public T[] LoadAssetWithSubAssets<T>(string name) where T : Object => new[] { LoadAsset<T>(name) };
-
-        static GameObject Template(string name)
-        {
-            SceneData previous = EngineLoop.targetScene;
-            EngineLoop.targetScene = SceneManager.templateData;
-            try
-            {
-                GameObject go = EngineLoop.NewSceneObject(name, null);
-                go.activeSelfFlag = false;
-                return go;
-            }
-            finally { EngineLoop.targetScene = previous; }
-        }
     }
 }

@@ -15,17 +15,12 @@ namespace UnityEngine
             this.height = height;
         }
 
-        public bool LoadImage(byte[] data) => LoadImage(data, false);
-        public bool LoadImage(byte[] data, bool markNonReadable) => data != null && data.Length > 0;
+        public bool LoadImage(byte[] data) => data != null && data.Length > 0;
     }
 
     public sealed class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-
-        internal static Sprite Blank(string name) => new Sprite { texture = new Texture2D(4, 4) { name = name }, rect = new Rect(0f, 0f, 4f, 4f), name = name };
+        internal static Sprite Blank(string name) => new Sprite { name = name };
     }
 
     public sealed class AudioClip : Object

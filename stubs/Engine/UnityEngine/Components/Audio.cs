@@ -7,21 +7,11 @@ namespace UnityEngine
 
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
 
-        float Length => clip != null ? clip.length / Mathf.Max(0.01f, Mathf.Abs(pitch)) : 0f;
-
         public bool isPlaying =>
-            startTime >= 0f && pausedAt < 0f && (loop || Time.time < startTime + Length) || Time.time < oneShotUntil;
-
-        public float time
-        {
-            get => startTime < 0f || Length <= 0f ? 0f : ((pausedAt >= 0f ? pausedAt : Time.time) - startTime) % Length;
-            set { if (startTime >= 0f) startTime = (pausedAt >= 0f ? pausedAt : Time.time) - value; }
-        }
+            startTime >= 0f && pausedAt < 0f && (loop || Time.time < startTime + (clip != null ? clip.length : 0f)) || Time.time < oneShotUntil;
 
         public void Play()
         {
@@ -32,7 +22,6 @@ namespace UnityEngine
         public void Play(ulong delay) { Play(); startTime += delay / 44100f; }
         public void Stop() { startTime = -1f; pausedAt = -1f; oneShotUntil = -1f; }
         public void Pause() { if (startTime >= 0f && pausedAt < 0f) pausedAt = Time.time; }
-        public void PlayOneShot(AudioClip shot) => PlayOneShot(shot, 1f);
         public void PlayOneShot(AudioClip shot, float volumeScale)
         {
             if (shot != null) oneShotUntil = Mathf.Max(oneShotUntil, Time.time + shot.length);

@@ -9,8 +9,7 @@ namespace UnityEngine
         public static int vSyncCount { get; set; } = 1;
         public static int antiAliasing { get; set; }
         public static int GetQualityLevel() => level;
-        public static void SetQualityLevel(int index) => SetQualityLevel(index, true);
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) => level = Mathf.Clamp(index, 0, names.Length - 1);
+        public static void SetQualityLevel(int index) => level = Mathf.Clamp(index, 0, names.Length - 1);
         public static void IncreaseLevel(bool applyExpensiveChanges = false) => SetQualityLevel(level + 1);
         public static void DecreaseLevel(bool applyExpensiveChanges = false) => SetQualityLevel(level - 1);
     }

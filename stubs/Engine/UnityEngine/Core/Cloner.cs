@@ -13,7 +13,7 @@ namespace UnityEngine
         static readonly object Skip = new object();
         static readonly Dictionary<Type, FieldInfo[]> engineFields = new Dictionary<Type, FieldInfo[]>();
 
-        internal static Object Instantiate(Object original, Transform parent, bool worldStays, Vector3? position, Quaternion? rotation)
+        internal static Object Instantiate(Object original, Transform parent, bool worldStays)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject source = original as GameObject ?? (original as Component)?.gameObject;
@@ -32,14 +32,12 @@ namespace UnityEngine
                 if (parent != null)
                 {
                     root.transform.SetParent(parent, false);
-                    if (worldStays && position == null)
+                    if (worldStays)
                     {
                         root.transform.position = source.transform.position;
                         root.transform.rotation = source.transform.rotation;
                     }
                 }
-                if (position != null) root.transform.position = position.Value;
-                if (rotation != null) root.transform.rotation = rotation.Value;
             }
             finally { EngineLoop.building--; }
             EngineLoop.WakeTree(root);

@@ -10,8 +10,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal IEnumerator routine;
-        internal string methodName;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done;
         internal object wait;
@@ -25,32 +23,12 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
         public object Current => null;
         public bool MoveNext() => keepWaiting;
         public virtual void Reset() { }
-    }
-
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        float until;
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-        public float waitTime { get; set; }
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (until == 0f) until = Time.realtimeSinceStartup + waitTime;
-                if (Time.realtimeSinceStartup < until) return true;
-                until = 0f;
-                return false;
-            }
-        }
     }
 
     public sealed class WaitUntil : CustomYieldInstruction
@@ -60,40 +38,18 @@ namespace UnityEngine
         public override bool keepWaiting => !predicate();
     }
 
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => predicate();
-    }
-
     public class AsyncOperation : YieldInstruction
     {
-        Action<AsyncOperation> onCompleted;
-        public bool isDone { get; private set; }
-        public float progress { get; internal set; }
-        public int priority { get; set; }
-        public event Action<AsyncOperation> completed
-        {
-            add { if (isDone) value(this); else onCompleted += value; }
-            remove => onCompleted -= value;
-        }
-        internal void Complete()
-        {
-            if (isDone) return;
-            progress = 1f;
-            isDone = true;
-            onCompleted?.Invoke(this);
-        }
+        public bool isDone { get; internal set; }
     }
 
     internal static class Coroutines
     {
         static readonly List<Coroutine> running = new List<Coroutine>();
 
-        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
-            var c = new Coroutine { owner = owner, routine = routine, methodName = methodName };
+            var c = new Coroutine { owner = owner };
             c.stack.Push(routine);
             running.Add(c);
             Step(c);
@@ -125,10 +81,9 @@ namespace UnityEngine
             }
         }
 
-        static bool Ready(Coroutine c, bool endOfFrame)
+        static bool Ready(Coroutine c)
         {
-            if (c.wait is WaitForEndOfFrame) return endOfFrame;
-            if (endOfFrame || Time.frameCount <= c.waitFrame) return false;
+            if (Time.frameCount <= c.waitFrame) return false;
             switch (c.wait)
             {
                 case WaitForSeconds _: return Time.time >= c.resumeTime;
@@ -138,13 +93,13 @@ namespace UnityEngine
             }
         }
 
-        internal static void Resume(bool endOfFrame)
+        internal static void Resume()
         {
             foreach (Coroutine c in running.ToArray())
             {
                 if (c.done) continue;
                 if (!Object.Alive(c.owner) || !c.owner.gameObject.activeInHierarchy) { c.done = true; continue; }
-                if (Ready(c, endOfFrame)) Step(c);
+                if (Ready(c)) Step(c);
             }
             running.RemoveAll(c => c.done);
         }

@@ -12,10 +12,8 @@ namespace UnityEngine
         internal static SceneData targetScene;             // where new root objects go while a scene is built
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
-        static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
-
-        // Other stand-ins clear their static state here when the host resets the engine.
-        internal static event Action reset;
+        static readonly List<Object> destroyQueue = new List<Object>();
+        static readonly List<Action> nextFrame = new List<Action>();
 
         internal static void Register(GameObject go)
         {
@@ -43,6 +41,20 @@ namespace UnityEngine
             AddRoot(root, scene);
         }
 
+        // Objects made by build (and the lifecycle held back) go to scene, as its own.
+        internal static void BuildIn(SceneData scene, Action build)
+        {
+            SceneData previous = targetScene;
+            targetScene = scene;
+            building++;
+            try { build(); }
+            finally
+            {
+                building--;
+                targetScene = previous;
+            }
+        }
+
         internal static IEnumerable<GameObject> AllObjects() => objects.Where(g => !g.destroyed && g.sceneData != SceneManager.templateData).ToArray();
         internal static IEnumerable<GameObject> LiveRoots() => AllObjects().Where(g => g.transform.m_Parent == null);
 
@@ -67,6 +79,18 @@ namespace UnityEngine
             return go;
         }
 
+        // An inactive prefab template, kept in the hidden prefab scene.
+        internal static GameObject NewTemplate(string name)
+        {
+            GameObject go = null;
+            BuildIn(SceneManager.templateData, () =>
+            {
+                go = NewSceneObject(name, null);
+                go.activeSelfFlag = false;
+            });
+            return go;
+        }
+
         // ---- components
         internal static Component AddComponent(GameObject go, Type type, bool partOfScene)
         {
@@ -81,10 +105,8 @@ namespace UnityEngine
                 Debug.LogError("AddComponent: cannot add " + type.Name);
                 return null;
             }
-            if (type.IsDefined(typeof(DisallowMultipleComponent), true) && go.Find(type) != null) return null;
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type t in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (t != null && go.Find(t) == null) AddComponent(go, t, partOfScene);
+                if (go.Find(rc.m_Type0) == null) AddComponent(go, rc.m_Type0, partOfScene);
             var c = (Component)Activator.CreateInstance(type, true);
             c.m_GameObject = go;
             go.components.Add(c);
@@ -133,7 +155,7 @@ namespace UnityEngine
             if (building > 0 || !go.activeInHierarchy) return;
             foreach (Component c in go.components.ToArray())
             {
-                if (c is MonoBehaviour mb && mb.gameObject == go) Wake(mb);
+                if (c is MonoBehaviour mb) Wake(mb);
                 else if (c is AudioSource audio && audio.playOnAwake && audio.enabled) audio.Play();
                 if (!go.activeInHierarchy) return;
             }
@@ -164,9 +186,19 @@ namespace UnityEngine
             else if (!mb.enabledFlag && mb.lifeEnabled) { mb.lifeEnabled = false; Messages.Send(mb, "OnDisable"); }
         }
 
+        // Work asked for during a frame that the engine does at the start of the next (scene loads, store answers).
+        internal static void NextFrame(Action action) => nextFrame.Add(action);
+
         // ---- one frame, in the engine's order
         internal static void Frame()
         {
+            Action[] asked = nextFrame.ToArray();
+            nextFrame.Clear();
+            foreach (Action action in asked)
+            {
+                try { action(); }
+                catch (Exception e) { Debug.LogException(e); }
+            }
             Time.Advance();
             foreach (MonoBehaviour mb in behaviours.ToArray())
                 if (!mb.destroyed && mb.lifeEnabled && !mb.lifeStarted)
@@ -175,16 +207,12 @@ namespace UnityEngine
                     Messages.Send(mb, "Start");
                 }
             Send("Update");
-            Coroutines.Resume(false);
+            Coroutines.Resume();
             Invoker.Run();
             Send("LateUpdate");
-            Coroutines.Resume(true);
-            foreach (var item in destroyQueue.ToArray())
-                if (item.Value <= Time.time)
-                {
-                    destroyQueue.Remove(item);
-                    DestroyNow(item.Key);
-                }
+            Object[] due = destroyQueue.ToArray();
+            destroyQueue.Clear();
+            foreach (Object obj in due) DestroyNow(obj);
         }
 
         static void Send(string message)
@@ -194,7 +222,7 @@ namespace UnityEngine
         }
 
         // ---- destruction
-        internal static void QueueDestroy(Object obj, float time) => destroyQueue.Add(new KeyValuePair<Object, float>(obj, time));
+        internal static void QueueDestroy(Object obj) => destroyQueue.Add(obj);
 
         internal static void DestroyNow(Object obj)
         {
@@ -259,11 +287,11 @@ namespace UnityEngine
             objects.Clear();
             behaviours.Clear();
             destroyQueue.Clear();
+            nextFrame.Clear();
             Coroutines.Clear();
             Invoker.Clear();
             building = 0;
             targetScene = null;
-            reset?.Invoke();
         }
     }
 }

@@ -21,7 +21,7 @@ namespace UnityEngine
             timers.RemoveAll(t => t.owner == (object)owner && (method == null || t.method == method));
 
         internal static bool IsInvoking(MonoBehaviour owner, string method) =>
-            timers.Exists(t => t.owner == (object)owner && (method == null || t.method == method));
+            timers.Exists(t => t.owner == (object)owner && t.method == method);
 
         internal static void Run()
         {

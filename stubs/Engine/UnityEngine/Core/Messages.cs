@@ -36,7 +36,7 @@ namespace UnityEngine
             try
             {
                 object result = m.Invoke(target, args);
-                if (result is IEnumerator routine && target is MonoBehaviour mb && mb.gameObject.activeInHierarchy) Coroutines.Start(mb, routine, name);
+                if (result is IEnumerator routine && target is MonoBehaviour mb && mb.gameObject.activeInHierarchy) Coroutines.Start(mb, routine);
             }
             catch (TargetInvocationException e)
             {

@@ -45,22 +45,12 @@ namespace UnityEngine
             if (!templates.TryGetValue(entry.Key, out GameObject template) || template == null)
             {
                 Type[] components = entry.Value.Length > 0 || f.FieldType == typeof(GameObject) ? entry.Value : new[] { f.FieldType };
-                SceneData previous = EngineLoop.targetScene;
-                EngineLoop.targetScene = SceneManager.templateData;
-                EngineLoop.building++;
-                try
+                template = templates[entry.Key] = EngineLoop.NewTemplate(f.Name);
+                EngineLoop.BuildIn(SceneManager.templateData, () =>
                 {
-                    template = EngineLoop.NewSceneObject(f.Name, null).gameObject;
-                    template.activeSelfFlag = false;
-                    templates[entry.Key] = template;
                     foreach (Type t in components) EngineLoop.AddComponent(template, t, true);
                     if (EngineHost.SceneTable.setups.TryGetValue(entry.Key, out Action<GameObject> setup)) setup(template);
-                }
-                finally
-                {
-                    EngineLoop.building--;
-                    EngineLoop.targetScene = previous;
-                }
+                });
             }
             return f.FieldType == typeof(GameObject) ? template : (Object)template.GetComponent(f.FieldType);
         }

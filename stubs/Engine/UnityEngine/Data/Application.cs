@@ -11,7 +11,6 @@ namespace UnityEngine
     public static class Application
     {
         public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static bool isFocused { get; internal set; } = true;
         public static int targetFrameRate { get; set; } = 30;
 
         public static string persistentDataPath

@@ -11,7 +11,7 @@ namespace UnityEngine
     {
         static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
 
-        static Resources() => EngineLoop.reset += loaded.Clear;
+        internal static void Clear() => loaded.Clear();
 
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
         public static Object Load(string path) => Load(path, typeof(Object));

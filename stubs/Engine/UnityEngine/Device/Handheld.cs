@@ -11,12 +11,10 @@ namespace UnityEngine
     public sealed class WebCamTexture : Texture
     {
         public WebCamTexture() { width = 640; height = 480; }
-        public WebCamTexture(int requestedWidth, int requestedHeight) { width = requestedWidth; height = requestedHeight; }
         public bool isPlaying { get; private set; }
         public int videoRotationAngle => 0;
         public bool videoVerticallyMirrored => false;
         public void Play() { isPlaying = true; Console.Error.WriteLine("[device] camera on"); }
         public void Pause() { isPlaying = false; }
-        public void Stop() { isPlaying = false; Console.Error.WriteLine("[device] camera off"); }
     }
 }

@@ -13,7 +13,6 @@ namespace UnityEngine
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -23,32 +22,19 @@ namespace UnityEngine
     {
         public float latitude { get; internal set; }
         public float longitude { get; internal set; }
-        public float horizontalAccuracy { get; internal set; }
-        public float verticalAccuracy { get; internal set; }
-        public double timestamp { get; internal set; }
     }
 
     public class LocationService
     {
-        public bool isEnabledByUser => true;
         public LocationServiceStatus status { get; private set; } = LocationServiceStatus.Stopped;
-        public LocationInfo lastData => status != LocationServiceStatus.Running ? default : new LocationInfo
-        {
-            latitude = Device.location.x, longitude = Device.location.y, horizontalAccuracy = 5f, verticalAccuracy = 5f,
-            timestamp = (System.DateTime.UtcNow - new System.DateTime(1970, 1, 1)).TotalSeconds
-        };
+        public LocationInfo lastData => status != LocationServiceStatus.Running ? default : new LocationInfo { latitude = Device.location.x, longitude = Device.location.y };
         public void Start() => status = LocationServiceStatus.Running;
-        public void Start(float desiredAccuracyInMeters) => Start();
-        public void Start(float desiredAccuracyInMeters, float updateDistanceInMeters) => Start();
-        public void Stop() => status = LocationServiceStatus.Stopped;
     }
 
     public class Compass
     {
         public bool enabled { get; set; }
         public float trueHeading => Device.heading;
-        public float magneticHeading => Device.heading;
-        public double timestamp => Time.realtimeSinceStartup;
     }
 
     public class Gyroscope
@@ -74,11 +60,7 @@ namespace UnityEngine
         public static bool mousePresent => false;
         public static Vector3 mousePosition => InputState.mousePosition;
         public static bool GetMouseButton(int button) => InputState.mouseHeld.Contains(button);
-        public static bool GetMouseButtonDown(int button) => InputState.mouseDown.Contains(button);
-        public static bool GetMouseButtonUp(int button) => InputState.mouseUp.Contains(button);
         public static bool GetKey(KeyCode key) => InputState.keysHeld.Contains(key);
-        public static bool GetKeyDown(KeyCode key) => InputState.keysDown.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => InputState.keysUp.Contains(key);
 
         internal static void Reset()
         {

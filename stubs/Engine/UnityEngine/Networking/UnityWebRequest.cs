@@ -11,10 +11,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequestAsyncOperation : AsyncOperation
-    {
-        public UnityWebRequest webRequest { get; internal set; }
-    }
+    public class UnityWebRequestAsyncOperation : AsyncOperation { }
 
     public class UnityWebRequest : IDisposable
     {
@@ -62,7 +59,7 @@ namespace UnityEngine.Networking
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             if (operation != null) throw new InvalidOperationException("UnityWebRequest has already been sent; its field cannot be changed");
-            operation = new UnityWebRequestAsyncOperation { webRequest = this };
+            operation = new UnityWebRequestAsyncOperation();
             cancel = new CancellationTokenSource();
             lock (inFlight) inFlight.Add(this);
             byte[] body = uploadHandler?.data;
@@ -167,7 +164,7 @@ namespace UnityEngine.Networking
                 }
             }
             isDone = true;
-            operation.Complete();
+            operation.isDone = true;
         }
 
         internal static void WaitForAll(TimeSpan limit)

@@ -5,20 +5,18 @@ using System.Linq;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Additive = 1 }
 
     public static class SceneManager
     {
         internal static readonly List<SceneData> loaded = new List<SceneData>();
         internal static SceneData activeData, dontDestroyScene, templateData;
-        static readonly List<Action> pending = new List<Action>();
 
         static SceneManager() => Init();
 
         internal static void Init()
         {
             loaded.Clear();
-            pending.Clear();
             activeData = Untitled();
             dontDestroyScene = new SceneData { name = "DontDestroyOnLoad", isLoaded = true };
             templateData = new SceneData { name = "Prefabs", isLoaded = true };
@@ -32,47 +30,35 @@ namespace UnityEngine.SceneManagement
             return s;
         }
 
-        public static int sceneCount => loaded.Count;
         public static int sceneCountInBuildSettings => EngineHost.SceneTable.scenes.Count;
-        public static Scene GetSceneAt(int index) => new Scene(loaded[index]);
-        public static Scene GetSceneByName(string name) => new Scene(loaded.FirstOrDefault(s => s.name == name || s.path == name));
-        public static Scene GetSceneByBuildIndex(int index) => new Scene(loaded.FirstOrDefault(s => s.buildIndex == index));
+        public static Scene GetSceneByName(string name) => new Scene(loaded.FirstOrDefault(s => s.name == name));
 
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => LoadSceneAsync(EngineHost.SceneTable.IndexOf(sceneName), mode, sceneName);
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single);
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) => LoadSceneAsync(sceneBuildIndex, mode, "#" + sceneBuildIndex);
-
-        static AsyncOperation LoadSceneAsync(int index, LoadSceneMode mode, string asked)
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
-            if (index < 0 || index >= EngineHost.SceneTable.scenes.Count)
+            var entry = EngineHost.SceneTable.scenes.FirstOrDefault(s => s.Key == sceneName);
+            if (entry.Key == null)
             {
-                Debug.LogError("Scene '" + asked + "' couldn't be loaded because it has not been added to the build settings");
+                Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings");
                 return null;
             }
             var op = new AsyncOperation();
-            var entry = EngineHost.SceneTable.scenes[index];
-            pending.Add(() =>
+            EngineLoop.NextFrame(() =>
             {
-                if (mode == LoadSceneMode.Single)
-                    foreach (SceneData s in loaded.ToArray()) Unload(s);
-                SceneData data = Build(entry.Key, index, entry.Value);
-                if (mode == LoadSceneMode.Single || activeData == null) activeData = data;
-                op.Complete();
+                Build(entry.Key, entry.Value);
+                op.isDone = true;
             });
             return op;
         }
 
-        public static AsyncOperation UnloadSceneAsync(string sceneName) => UnloadSceneAsync(GetSceneByName(sceneName));
-        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) => UnloadSceneAsync(GetSceneByBuildIndex(sceneBuildIndex));
-        public static AsyncOperation UnloadSceneAsync(Scene scene)
+        public static AsyncOperation UnloadSceneAsync(string sceneName)
         {
-            if (scene.data == null || !scene.data.isLoaded) throw new ArgumentException("Scene to unload is invalid");
+            SceneData scene = loaded.FirstOrDefault(s => s.name == sceneName);
+            if (scene == null) throw new ArgumentException("Scene to unload is invalid");
             var op = new AsyncOperation();
-            pending.Add(() =>
+            EngineLoop.NextFrame(() =>
             {
-                Unload(scene.data);
-                op.Complete();
+                Unload(scene);
+                op.isDone = true;
             });
             return op;
         }
@@ -85,36 +71,20 @@ namespace UnityEngine.SceneManagement
             if (activeData == s) activeData = loaded.FirstOrDefault() ?? Untitled();
         }
 
-        // Loads and unloads asked for during a frame take effect at the start of the next one.
-        internal static void RunPending()
-        {
-            var now = pending.ToArray();
-            pending.Clear();
-            foreach (Action a in now) a();
-        }
-
         // Builds a scene: the builder's objects (scene objects), their unassigned references filled, then awake.
-        internal static SceneData Build(string name, int buildIndex, Action<EngineHost.SceneBuilder> build)
+        internal static SceneData Build(string name, Action<EngineHost.SceneBuilder> build)
         {
-            var data = new SceneData { name = name, buildIndex = buildIndex };
+            var data = new SceneData { name = name };
             loaded.Add(data);
             if (activeData != null && activeData.name == "Untitled" && activeData.roots.Count == 0) { loaded.Remove(activeData); activeData = null; }
-            SceneData previous = EngineLoop.targetScene;
-            EngineLoop.targetScene = data;
-            EngineLoop.building++;
-            try
+            EngineLoop.BuildIn(data, () =>
             {
                 build(new EngineHost.SceneBuilder());
                 foreach (GameObject go in EngineLoop.objects.ToArray())
                     if (go.sceneData == data && !go.destroyed)
                         foreach (Component c in go.components.ToArray())
                             if (c is MonoBehaviour mb) SceneFiller.Fill(mb);
-            }
-            finally
-            {
-                EngineLoop.building--;
-                EngineLoop.targetScene = previous;
-            }
+            });
             data.isLoaded = true;
             if (activeData == null) activeData = data;
             foreach (Transform root in data.roots.ToArray()) EngineLoop.WakeTree(root.gameObject);
