@@ -9,12 +9,6 @@ namespace RSG
         IPromise Then(Action onResolved);
         IPromise Then(Func<IPromise> onResolved);
         IPromise<ConvertedT> Then<ConvertedT>(Func<IPromise<ConvertedT>> onResolved);
-        IPromise Then(Action onResolved, Action<Exception> onRejected);
-        IPromise Then(Func<IPromise> onResolved, Action<Exception> onRejected);
-        IPromise<ConvertedT> Then<ConvertedT>(Func<IPromise<ConvertedT>> onResolved, Action<Exception> onRejected);
-        void Done(Action onResolved, Action<Exception> onRejected);
-        void Done(Action onResolved);
-        void Done();
     }
 
     public interface IPromise<PromisedT>
@@ -24,11 +18,7 @@ namespace RSG
         IPromise Then(Func<PromisedT, IPromise> onResolved);
         IPromise<ConvertedT> Then<ConvertedT>(Func<PromisedT, IPromise<ConvertedT>> onResolved);
         IPromise<ConvertedT> Then<ConvertedT>(Func<PromisedT, ConvertedT> transform);
-        IPromise Then(Action<PromisedT> onResolved, Action<Exception> onRejected);
-        IPromise Then(Func<PromisedT, IPromise> onResolved, Action<Exception> onRejected);
-        IPromise<ConvertedT> Then<ConvertedT>(Func<PromisedT, IPromise<ConvertedT>> onResolved, Action<Exception> onRejected);
         void Done(Action<PromisedT> onResolved, Action<Exception> onRejected);
         void Done(Action<PromisedT> onResolved);
-        void Done();
     }
 }

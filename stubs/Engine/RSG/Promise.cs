@@ -1,6 +1,5 @@
 // Stand-in for the RSG promise library (1.x API): the promise without a value.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 
 namespace RSG
@@ -32,7 +31,7 @@ namespace RSG
 
         public void Resolve()
         {
-            core.Resolve();
+            core.Resolve(null);
         }
 
         public void Reject(Exception ex)
@@ -55,11 +54,6 @@ namespace RSG
         }
 
         public static IPromise All(params IPromise[] promises)
-        {
-            return All((IEnumerable<IPromise>)promises);
-        }
-
-        public static IPromise All(IEnumerable<IPromise> promises)
         {
             var cores = promises.Select(PromiseCore.Of).ToList();
             var result = new Promise();
@@ -88,112 +82,31 @@ namespace RSG
 
         public IPromise Catch(Action<Exception> onRejected)
         {
-            return Then((Action)null, onRejected);
+            var result = new Promise();
+            core.Catch(result.core, onRejected);
+            return result;
         }
 
         public IPromise Then(Action onResolved)
         {
-            return Then(onResolved, null);
+            return Then(() => {
+                onResolved();
+                return Resolved();
+            });
         }
 
         public IPromise Then(Func<IPromise> onResolved)
         {
-            return Then(onResolved, null);
+            var result = new Promise();
+            core.Follow(result.core, onResolved);
+            return result;
         }
 
         public IPromise<ConvertedT> Then<ConvertedT>(Func<IPromise<ConvertedT>> onResolved)
         {
-            return Then(onResolved, null);
-        }
-
-        public IPromise Then(Action onResolved, Action<Exception> onRejected)
-        {
-            var result = new Promise();
-            core.Subscribe(() => {
-                if (core.state == PromiseCore.State.Rejected)
-                {
-                    core.PassOn(result.core, onRejected);
-                    return;
-                }
-                try
-                {
-                    onResolved?.Invoke();
-                }
-                catch (Exception ex)
-                {
-                    result.Reject(ex);
-                    return;
-                }
-                result.Resolve();
-            });
-            return result;
-        }
-
-        public IPromise Then(Func<IPromise> onResolved, Action<Exception> onRejected)
-        {
-            var result = new Promise();
-            core.Subscribe(() => {
-                if (core.state == PromiseCore.State.Rejected)
-                {
-                    core.PassOn(result.core, onRejected);
-                    return;
-                }
-                PromiseCore inner;
-                try
-                {
-                    inner = PromiseCore.Of(onResolved());
-                }
-                catch (Exception ex)
-                {
-                    result.Reject(ex);
-                    return;
-                }
-                inner.Subscribe(() => {
-                    if (inner.state == PromiseCore.State.Rejected) inner.PassOn(result.core, null);
-                    else result.Resolve();
-                });
-            });
-            return result;
-        }
-
-        public IPromise<ConvertedT> Then<ConvertedT>(Func<IPromise<ConvertedT>> onResolved, Action<Exception> onRejected)
-        {
             var result = new Promise<ConvertedT>();
-            core.Subscribe(() => {
-                if (core.state == PromiseCore.State.Rejected)
-                {
-                    core.PassOn(result.core, onRejected);
-                    return;
-                }
-                IPromise<ConvertedT> inner;
-                try
-                {
-                    inner = onResolved();
-                    PromiseCore.Of(inner);
-                }
-                catch (Exception ex)
-                {
-                    result.Reject(ex);
-                    return;
-                }
-                result.Adopt(inner);
-            });
+            core.Follow(result.core, onResolved);
             return result;
-        }
-
-        public void Done(Action onResolved, Action<Exception> onRejected)
-        {
-            PromiseCore.Of(Then(onResolved, onRejected)).Terminate();
-        }
-
-        public void Done(Action onResolved)
-        {
-            Done(onResolved, null);
-        }
-
-        public void Done()
-        {
-            Done(null, null);
         }
     }
 }

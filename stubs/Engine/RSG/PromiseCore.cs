@@ -19,6 +19,7 @@ namespace RSG
 
         internal readonly object owner;
         internal State state;
+        internal object value;
         internal Exception error;
         internal bool handled;
         private List<Action> waiting = new List<Action>();
@@ -40,9 +41,10 @@ namespace RSG
                 throw new InvalidOperationException("Attempt to settle a promise that is already in state: " + state + ", a promise can only be settled when it is still in state: Pending");
         }
 
-        internal void Resolve()
+        internal void Resolve(object result)
         {
             EnsurePending();
+            value = result;
             state = State.Resolved;
             RunWaiting();
         }
@@ -70,6 +72,42 @@ namespace RSG
             }
             unhandled.Remove(this);
             onSettled();
+        }
+
+        // Once this settles: a rejection passes on to target; a resolution makes target follow the promise next
+        // returns (an exception from next rejects target).
+        internal void Follow(PromiseCore target, Func<object> next)
+        {
+            Subscribe(() => {
+                if (state == State.Rejected)
+                {
+                    PassOn(target, null);
+                    return;
+                }
+                PromiseCore inner;
+                try
+                {
+                    inner = Of(next());
+                }
+                catch (Exception ex)
+                {
+                    target.Reject(ex, false);
+                    return;
+                }
+                inner.Subscribe(() => {
+                    if (inner.state == State.Rejected) inner.PassOn(target, null);
+                    else target.Resolve(inner.value);
+                });
+            });
+        }
+
+        // Once this settles: a rejection runs onRejected and passes on to target; a resolution passes its value on.
+        internal void Catch(PromiseCore target, Action<Exception> onRejected)
+        {
+            Subscribe(() => {
+                if (state == State.Rejected) PassOn(target, onRejected);
+                else target.Resolve(value);
+            });
         }
 
         // Passes this rejection to target, through onRejected when there is one.

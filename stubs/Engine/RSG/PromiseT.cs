@@ -6,7 +6,6 @@ namespace RSG
     public class Promise<PromisedT> : IPromise<PromisedT>, IPromiseCore
     {
         internal readonly PromiseCore core;
-        private PromisedT value;
 
         PromiseCore IPromiseCore.Core => core;
 
@@ -29,9 +28,7 @@ namespace RSG
 
         public void Resolve(PromisedT value)
         {
-            core.EnsurePending();
-            this.value = value;
-            core.Resolve();
+            core.Resolve(value);
         }
 
         public void Reject(Exception ex)
@@ -53,119 +50,51 @@ namespace RSG
             return promise;
         }
 
-        // Settles this promise as the given one settles.
-        internal void Adopt(IPromise<PromisedT> other)
-        {
-            var source = (Promise<PromisedT>)other;
-            source.core.Subscribe(() => {
-                if (source.core.state == PromiseCore.State.Rejected) source.core.PassOn(core, null);
-                else Resolve(source.value);
-            });
-        }
+        private PromisedT Value => (PromisedT)core.value;
 
         public IPromise<PromisedT> Catch(Action<Exception> onRejected)
         {
             var result = new Promise<PromisedT>();
-            core.Subscribe(() => {
-                if (core.state == PromiseCore.State.Rejected) core.PassOn(result.core, onRejected);
-                else result.Resolve(value);
-            });
+            core.Catch(result.core, onRejected);
             return result;
         }
 
         public IPromise Then(Action<PromisedT> onResolved)
         {
-            return Then(onResolved, null);
+            return Then(v => {
+                onResolved(v);
+                return Promise.Resolved();
+            });
         }
 
         public IPromise Then(Func<PromisedT, IPromise> onResolved)
         {
-            return Then(onResolved, null);
+            var result = new Promise();
+            core.Follow(result.core, () => onResolved(Value));
+            return result;
         }
 
         public IPromise<ConvertedT> Then<ConvertedT>(Func<PromisedT, IPromise<ConvertedT>> onResolved)
         {
-            return Then(onResolved, null);
+            var result = new Promise<ConvertedT>();
+            core.Follow(result.core, () => onResolved(Value));
+            return result;
         }
 
         public IPromise<ConvertedT> Then<ConvertedT>(Func<PromisedT, ConvertedT> transform)
         {
-            return Then(v => Promise<ConvertedT>.Resolved(transform(v)), null);
+            return Then(v => Promise<ConvertedT>.Resolved(transform(v)));
         }
 
-        public IPromise Then(Action<PromisedT> onResolved, Action<Exception> onRejected)
-        {
-            return Then(v => {
-                onResolved(v);
-                return Promise.Resolved();
-            }, onRejected);
-        }
-
-        public IPromise Then(Func<PromisedT, IPromise> onResolved, Action<Exception> onRejected)
-        {
-            var result = new Promise();
-            core.Subscribe(() => {
-                if (core.state == PromiseCore.State.Rejected)
-                {
-                    core.PassOn(result.core, onRejected);
-                    return;
-                }
-                PromiseCore inner;
-                try
-                {
-                    inner = PromiseCore.Of(onResolved(value));
-                }
-                catch (Exception ex)
-                {
-                    result.Reject(ex);
-                    return;
-                }
-                inner.Subscribe(() => {
-                    if (inner.state == PromiseCore.State.Rejected) inner.PassOn(result.core, null);
-                    else result.Resolve();
-                });
-            });
-            return result;
-        }
-
-        public IPromise<ConvertedT> Then<ConvertedT>(Func<PromisedT, IPromise<ConvertedT>> onResolved, Action<Exception> onRejected)
-        {
-            var result = new Promise<ConvertedT>();
-            core.Subscribe(() => {
-                if (core.state == PromiseCore.State.Rejected)
-                {
-                    core.PassOn(result.core, onRejected);
-                    return;
-                }
-                IPromise<ConvertedT> inner;
-                try
-                {
-                    inner = onResolved(value);
-                    PromiseCore.Of(inner);
-                }
-                catch (Exception ex)
-                {
-                    result.Reject(ex);
-                    return;
-                }
-                result.Adopt(inner);
-            });
-            return result;
-        }
-
+        // The end of a chain: a rejection that no handler saw is reported as unhandled.
         public void Done(Action<PromisedT> onResolved, Action<Exception> onRejected)
         {
-            PromiseCore.Of(Then(onResolved ?? (v => { }), onRejected)).Terminate();
+            PromiseCore.Of(Catch(onRejected).Then(onResolved)).Terminate();
         }
 
         public void Done(Action<PromisedT> onResolved)
         {
-            Done(onResolved, null);
-        }
-
-        public void Done()
-        {
-            Done(null, null);
+            PromiseCore.Of(Then(onResolved)).Terminate();
         }
     }
 }
