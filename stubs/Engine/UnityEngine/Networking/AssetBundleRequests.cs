@@ -6,7 +6,7 @@ namespace UnityEngine.Networking
     public sealed class DownloadHandlerAssetBundle : DownloadHandler
     {
         readonly string url;
-        public DownloadHandlerAssetBundle(string url, uint crc) { this.url = url; }
+        internal DownloadHandlerAssetBundle(string url) { this.url = url; }
         public AssetBundle assetBundle { get; private set; }
         internal override void Receive(byte[] received)
         {
@@ -18,9 +18,7 @@ namespace UnityEngine.Networking
 
     public static class UnityWebRequestAssetBundle
     {
-        public static UnityWebRequest GetAssetBundle(string uri) => GetAssetBundle(uri, 0u);
-        public static UnityWebRequest GetAssetBundle(string uri, uint crc) =>
-            new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET, new DownloadHandlerAssetBundle(uri, crc), null);
-        public static UnityWebRequest GetAssetBundle(string uri, uint version, uint crc) => GetAssetBundle(uri, crc);
+        public static UnityWebRequest GetAssetBundle(string uri) =>
+            new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET, new DownloadHandlerAssetBundle(uri), null);
     }
 }

@@ -15,9 +15,7 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequest : IDisposable
     {
-        public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
-
-        public const string kHttpVerbGET = "GET", kHttpVerbPOST = "POST";
+        public const string kHttpVerbGET = "GET";
         const string ApiSuffix = ".app.example";
 
         static readonly HttpClient client = new HttpClient(new HttpClientHandler { UseProxy = false, AllowAutoRedirect = true }) { Timeout = Timeout.InfiniteTimeSpan };
@@ -31,7 +29,6 @@ namespace UnityEngine.Networking
         long pendingCode;
         byte[] pendingData;
         string pendingError;
-        Result pendingResult;
 
         public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
         public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
@@ -47,9 +44,6 @@ namespace UnityEngine.Networking
         public UploadHandler uploadHandler { get; set; }
 
         public bool isDone { get; private set; }
-        public Result result { get; private set; } = Result.InProgress;
-        public bool isNetworkError => result == Result.ConnectionError;
-        public bool isHttpError => result == Result.ProtocolError;
         public string error { get; private set; }
         public long responseCode { get; private set; }
 
@@ -101,23 +95,16 @@ namespace UnityEngine.Networking
                     {
                         pendingData = await response.Content.ReadAsByteArrayAsync(token);
                         pendingCode = (long)response.StatusCode;
-                        if (pendingCode >= 400)
-                        {
-                            pendingResult = Result.ProtocolError;
-                            pendingError = "HTTP/1.1 " + pendingCode + " " + response.ReasonPhrase;
-                        }
-                        else pendingResult = Result.Success;
+                        if (pendingCode >= 400) pendingError = "HTTP/1.1 " + pendingCode + " " + response.ReasonPhrase;
                     }
                 }
             }
             catch (OperationCanceledException)
             {
-                pendingResult = Result.ConnectionError;
                 pendingError = "Request aborted";
             }
             catch (Exception e) when (e is HttpRequestException || e is IOException)
             {
-                pendingResult = Result.ConnectionError;
                 pendingError = e is HttpRequestException && e.Message == "Cannot resolve destination host" ? e.Message : "Cannot connect to destination host";
             }
         }
@@ -128,13 +115,8 @@ namespace UnityEngine.Networking
             {
                 pendingData = File.ReadAllBytes(path);
                 pendingCode = 200;
-                pendingResult = Result.Success;
             }
-            else
-            {
-                pendingResult = Result.ConnectionError;
-                pendingError = "Cannot connect to destination host";
-            }
+            else pendingError = "Cannot connect to destination host";
         }
 
         // Start of a frame: finished requests show their results and complete their operations.
@@ -153,15 +135,10 @@ namespace UnityEngine.Networking
         {
             responseCode = pendingCode;
             error = pendingError;
-            result = pendingResult;
             if (pendingData != null && downloadHandler != null)
             {
                 try { downloadHandler.Receive(pendingData); }
-                catch (Exception e)
-                {
-                    result = Result.DataProcessingError;
-                    error = e.Message;
-                }
+                catch (Exception e) { error = e.Message; }
             }
             isDone = true;
             operation.isDone = true;
