@@ -25,7 +25,7 @@ namespace UnityEngine
 
     public sealed class AudioClip : Object
     {
-        public float length { get; private set; } = 1f;
+        public float length { get; } = 1f;
 
         internal static AudioClip Blank(string name) => new AudioClip { name = name };
     }
