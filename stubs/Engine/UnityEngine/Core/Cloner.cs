@@ -11,7 +11,7 @@ namespace UnityEngine
     internal static class Cloner
     {
         static readonly object Skip = new object();
-        static readonly Dictionary<Type, FieldInfo[]> engineFields = new Dictionary<Type, FieldInfo[]>();
+        static readonly Dictionary<Type, FieldInfo[]> fieldsOf = new Dictionary<Type, FieldInfo[]>();
 
         internal static Object Instantiate(Object original, Transform parent, bool worldStays)
         {
@@ -102,7 +102,7 @@ namespace UnityEngine
         // The engine's own classes keep all their state (not their listeners); game classes their serialized fields.
         static FieldInfo[] FieldsOf(Type type)
         {
-            if (engineFields.TryGetValue(type, out FieldInfo[] fields)) return fields;
+            if (fieldsOf.TryGetValue(type, out FieldInfo[] fields)) return fields;
             var list = new List<FieldInfo>();
             for (Type t = type; t != null && t != typeof(object) && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Object); t = t.BaseType)
             {
@@ -110,7 +110,7 @@ namespace UnityEngine
                     list.AddRange(t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic));
                 else list.AddRange(Serialization.DeclaredFields(t));
             }
-            return engineFields[type] = list.ToArray();
+            return fieldsOf[type] = list.ToArray();
         }
 
         static void CopyFields(object src, object dst, Dictionary<object, object> map, int depth)

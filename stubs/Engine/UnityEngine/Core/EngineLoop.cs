@@ -41,7 +41,7 @@ namespace UnityEngine
             AddRoot(root, scene);
         }
 
-        // Objects made by build (and the lifecycle held back) go to scene, as its own.
+        // Runs build with new root objects going to scene and Awake/OnEnable held back until it is done.
         internal static void BuildIn(SceneData scene, Action build)
         {
             SceneData previous = targetScene;
