@@ -61,10 +61,8 @@ namespace Host
             {
                 b.Add("App", typeof(RadicalRedemptionApp));
                 LoadingPanel loading = b.Add("App/LoadingPanel", typeof(LoadingPanel)).GetComponent<LoadingPanel>();
-                GameObject intro = b.Add("App/IntroVideoPanel", typeof(IntroVideoPanel));
-                GameObject maintenance = b.Add("App/MaintenancePanel", typeof(MaintenancePanel));
-                b.Set(loading, "introVideoPanel", intro.GetComponent<IntroVideoPanel>());
-                b.Set(loading, "maintenancePanel", maintenance.GetComponent<MaintenancePanel>());
+                GameObject intro = Ref(b, loading, "introVideoPanel", "App/IntroVideoPanel", typeof(IntroVideoPanel));
+                GameObject maintenance = Ref(b, loading, "maintenancePanel", "App/MaintenancePanel", typeof(MaintenancePanel));
                 // The notices of the panels that have no members of their own.
                 Notice(b, "App/MaintenancePanel", "DOWN FOR MAINTENANCE");
                 Notice(b, "App/DisconnectedPanel", "NO CONNECTION TO THE SERVER");
@@ -163,29 +161,23 @@ namespace Host
         private static void Map(SceneBuilder b)
         {
             MapController map = b.Add(Scenes.MAP, typeof(MapController), typeof(MapScenePage)).GetComponent<MapController>();
-            GameObject player = b.Add("Player", typeof(CompassFollower));
-            GameObject camera = b.Add("Player/MapCamera", typeof(Camera));
-            GameObject avatar = b.Add("Player/Avatar", typeof(CYVANO.MapSystem.Avatar));
-            GameObject radar = b.Add("Player/Avatar/Radar", typeof(SpriteRenderer), typeof(DistanceHiding));
-            GameObject compass = b.Add(Scenes.MAP + "/Compass", typeof(CYVANO.MapSystem.Compass));
+            CompassFollower player = Ref(b, map, "player", "Player", typeof(CompassFollower)).GetComponent<CompassFollower>();
+            GameObject camera = Ref(b, map, "mapCamera", "Player/MapCamera", typeof(Camera));
+            var avatar = Ref(b, player, "avatar", "Player/Avatar", typeof(CYVANO.MapSystem.Avatar)).GetComponent<CYVANO.MapSystem.Avatar>();
+            b.Set(Ref(b, avatar, "radar", "Player/Avatar/Radar", typeof(SpriteRenderer), typeof(DistanceHiding)).GetComponent<DistanceHiding>(), "referenceObject", camera);
+            Ref(b, player, "compass", Scenes.MAP + "/Compass", typeof(CYVANO.MapSystem.Compass));
             b.Add(Scenes.MAP + "/MapNotification", typeof(MapNotificationBehaviour));
             map.transform.position = player.transform.position = Vector3.zero;
             player.tag = "Player";
             camera.tag = "MapCamera";
-            b.Set(map, "mapCamera", camera);
-            b.Set(map, "player", player);
-            b.Set(player.GetComponent<CompassFollower>(), "avatar", avatar);
-            b.Set(player.GetComponent<CompassFollower>(), "compass", compass);
-            b.Set(avatar.GetComponent<CYVANO.MapSystem.Avatar>(), "radar", radar);
-            b.Set(radar.GetComponent<DistanceHiding>(), "referenceObject", camera);
         }
 
         private static void Menu(SceneBuilder b)
         {
             b.Add(Scenes.MENU, typeof(ScenePage));
             HUDPanel hud = b.Add(Scenes.MENU + "/HUDPanel", typeof(HUDPanel)).GetComponent<HUDPanel>();
-            b.Set(hud, "userProfileComponent", b.Add(Scenes.MENU + "/HUDPanel/UserProfileComponent", typeof(UserProfileComponent), typeof(Button)));
-            b.Set(hud, "menuButton", b.Add(Scenes.MENU + "/HUDPanel/MenuButton", typeof(Button)));
+            Ref(b, hud, "userProfileComponent", Scenes.MENU + "/HUDPanel/UserProfileComponent", typeof(UserProfileComponent), typeof(Button));
+            Ref(b, hud, "menuButton", Scenes.MENU + "/HUDPanel/MenuButton", typeof(Button));
             hud.gameObject.SetActive(false);
             foreach (Type page in new[] { typeof(MenuPanel), typeof(ProfilePanel), typeof(RanksPanel), typeof(ArmorPanel), typeof(AccountEditPanel),
                 typeof(ContractUnlockedPanel), typeof(SettingsPanel), typeof(LeaderboardPanel), typeof(NewsPanel), typeof(StoryPanel), typeof(StoryDetailPanel) })
@@ -204,11 +196,8 @@ namespace Host
             b.Add(Scenes.MENU + "/Prefabs").SetActive(false);
             const string row = Scenes.MENU + "/Prefabs/InventoryItemRenderer", badge = Scenes.MENU + "/Prefabs/CollectionItemRenderer";
             var inventoryRow = b.Add(row, typeof(InventoryItemRenderer)).GetComponent<InventoryItemRenderer>();
-            GameObject purchase = b.Add(row + "/ItemPurchase", typeof(Button)), consume = b.Add(row + "/ItemConsume", typeof(Button));
-            b.Set(inventoryRow, "purchaseButtonGO", purchase);
-            b.Set(inventoryRow, "purchaseButton", purchase);
-            b.Set(inventoryRow, "consumeButtonGO", consume);
-            b.Set(inventoryRow, "consumeButton", consume);
+            b.Set(inventoryRow, "purchaseButton", Ref(b, inventoryRow, "purchaseButtonGO", row + "/ItemPurchase", typeof(Button)));
+            b.Set(inventoryRow, "consumeButton", Ref(b, inventoryRow, "consumeButtonGO", row + "/ItemConsume", typeof(Button)));
             var badgeRow = b.Add(badge, typeof(CollectionItemRenderer)).GetComponent<CollectionItemRenderer>();
             Ref(b, badgeRow, "inventoryLabel", badge + "/LabelArrowSolid", typeof(Image));
             Ref(b, badgeRow, "inventoryAmount", badge + "/LabelArrowSolid/InventoryAmount", typeof(Text));
@@ -234,7 +223,7 @@ namespace Host
             SellLayout(b, Scenes.MENU + "/SellPanel", typeof(SellPanelController));
             GameObject detail = b.Add(Scenes.MENU + "/StoreDetailPanel", typeof(StoreDetailPanelController));
             b.Add(Scenes.MENU + "/StoreDetailPanel/Wallet/Text", typeof(Text)).GetComponent<Text>().text = "250";
-            b.Set(detail.GetComponent<StoreDetailPanelController>(), "goBuyButton", b.Add(Scenes.MENU + "/StoreDetailPanel/ButtonBuy", typeof(Button)));
+            Ref(b, detail.GetComponent<StoreDetailPanelController>(), "goBuyButton", Scenes.MENU + "/StoreDetailPanel/ButtonBuy", typeof(Button));
             detail.SetActive(false);
         }
 
@@ -260,7 +249,7 @@ namespace Host
             b.Add(Scenes.MODAL + "/CountrySelectModal", typeof(CountrySelectModalPage)).SetActive(false);
             b.Add(Scenes.MODAL + "/RewardModal", typeof(RewardModalPage)).SetActive(false);
             ServerErrorModalPage error = b.Add(Scenes.MODAL + "/ServerErrorModal", typeof(ServerErrorModalPage)).GetComponent<ServerErrorModalPage>();
-            b.Set(error, "alertText", b.Add(Scenes.MODAL + "/ServerErrorModal/alertText", typeof(Text)));
+            Ref(b, error, "alertText", Scenes.MODAL + "/ServerErrorModal/alertText", typeof(Text));
             error.alertText.text = "Server error";
             error.gameObject.SetActive(false);
             b.Add(Scenes.MODAL + "/VideoModal", typeof(VideoModalPage)).SetActive(false);
@@ -285,12 +274,10 @@ namespace Host
         private static void AlertLayout(SceneBuilder b, string name, Type type, string text)
         {
             string path = Scenes.MODAL + "/" + name;
-            GameObject modal = b.Add(path, type);
-            b.Set(modal.GetComponent(type), "alertImage", b.Add(path + "/AlertContainer/AlertPanel", typeof(Image)));
-            GameObject alert = b.Add(path + "/AlertContainer/AlertPanel/AlertText", typeof(Text));
-            alert.GetComponent<Text>().text = text;
-            b.Set(modal.GetComponent(type), "alertText", alert);
-            modal.SetActive(false);
+            Component modal = b.Add(path, type).GetComponent(type);
+            Ref(b, modal, "alertImage", path + "/AlertContainer/AlertPanel", typeof(Image));
+            Ref(b, modal, "alertText", path + "/AlertContainer/AlertPanel/AlertText", typeof(Text)).GetComponent<Text>().text = text;
+            modal.gameObject.SetActive(false);
         }
 
         /// <summary>The sell/recharge panel: both footers (found by path while it wakes) and the wallet, whose
@@ -301,7 +288,7 @@ namespace Host
             b.Add(path + "/DetailContainer/InfoPanel/PanelFooter/SellFooter");
             b.Add(path + "/DetailContainer/InfoPanel/PanelFooter/RechargeFooter/Text_EnergyPoints", typeof(Text)).GetComponent<Text>().text = "0";
             b.Add(path + "/Wallet/Text", typeof(Text)).GetComponent<Text>().text = "250";
-            b.Set(page.GetComponent(type), "goWallet", b.Add(path + "/Wallet"));
+            Ref(b, page.GetComponent(type), "goWallet", path + "/Wallet");
             page.SetActive(false);
         }
 
@@ -311,30 +298,31 @@ namespace Host
             Beacons.BeaconScenePage page = b.Add(Scenes.BEACON, typeof(Beacons.BeaconScenePage), typeof(Beacons.BeaconController)).GetComponent<Beacons.BeaconScenePage>();
             Beacons.BeaconController c = page.GetComponent<Beacons.BeaconController>();
             b.Set(page, "beaconController", c);
-            b.Add(r + "BeaconCamera", typeof(Camera));
             // CameraSystem is internal to the game; it is looked up by name.
-            b.Set(c, "cameraSystem", b.Add(r + "CameraSystem", typeof(Camera), typeof(Beacons.BeaconController).Assembly.GetType("CYVANO.BeaconSystem.CameraSystem")));
-            b.Set(c, "cameraSystemAR", b.Add(r + "CameraSystemAR", typeof(Camera), typeof(Beacons.CameraSystemAR)));
-            b.Set(c, "projectorAR", b.Add(r + "CameraSystemAR/Projector", typeof(RawImage)));
-            b.Set(c, "beaconControl", b.Add(r + "BeaconModel", typeof(Beacons.BeaconModel), typeof(BeaconControl)));
+            Ref(b, c, "cameraSystem", r + "CameraSystem", typeof(Camera), typeof(Beacons.BeaconController).Assembly.GetType("CYVANO.BeaconSystem.CameraSystem"));
+            Ref(b, c, "cameraSystemAR", r + "CameraSystemAR", typeof(Camera), typeof(Beacons.CameraSystemAR));
+            Ref(b, c, "projectorAR", r + "CameraSystemAR/Projector", typeof(RawImage));
+            Ref(b, c, "beaconControl", r + "BeaconModel", typeof(Beacons.BeaconModel), typeof(BeaconControl));
             b.Add(r + "BeaconModel/Tower/Top/Rotator", typeof(Hover));
 
             b.Add(r + "BeaconPanel", typeof(Beacons.BeaconPanelCtrl));
-            Beacons.BeaconEnergyBar bar = b.Add(ui + "BeaconEnergyBar", typeof(Beacons.BeaconEnergyBar)).GetComponent<Beacons.BeaconEnergyBar>();
+            var bar = Ref(b, c, "beaconEnergyBar", ui + "BeaconEnergyBar", typeof(Beacons.BeaconEnergyBar)).GetComponent<Beacons.BeaconEnergyBar>();
             for (int i = 0; i < 3; i++) bar.energyBarImages.Add(b.Add(ui + "BeaconEnergyBar/Bar" + i, typeof(Image)).GetComponent<Image>());
-            b.Set(c, "beaconEnergyBar", bar);
-            Beacons.UserEnergyBar user = b.Add(ui + "UserEnergyBar", typeof(Beacons.UserEnergyBar)).GetComponent<Beacons.UserEnergyBar>();
-            b.Set(user, "energyBarFill", b.Add(ui + "UserEnergyBar/Fill", typeof(Image)));
-            b.Set(user, "energyBarRectTransform", user.transform);
-            b.Set(user, "energyFillRectTransform", user.transform.Find("Fill"));
-            b.Set(c, "userEnergyBar", user);
-            b.Set(c, "energyResultDisplay", b.Add(ui + "EnergyResultDisplay", typeof(Text), typeof(Beacons.EnergyResultDisplay)));
-            Beacons.ArToggle ar = b.Add(ui + "ArToggle", typeof(Beacons.ArToggle)).GetComponent<Beacons.ArToggle>();
-            b.Set(ar, "handle", b.Add(ui + "ArToggle/Handle", typeof(Image), typeof(Button)));
-            b.Set(ar, "stateText", b.Add(ui + "ArToggle/StateText", typeof(Text)));
+            UserEnergyLayout(b, c, ui + "UserEnergyBar", typeof(Beacons.UserEnergyBar));
+            Ref(b, c, "energyResultDisplay", ui + "EnergyResultDisplay", typeof(Text), typeof(Beacons.EnergyResultDisplay));
+            var ar = Ref(b, c, "arToggle", ui + "ArToggle", typeof(Beacons.ArToggle)).GetComponent<Beacons.ArToggle>();
+            Ref(b, ar, "handle", ui + "ArToggle/Handle", typeof(Image), typeof(Button));
+            Ref(b, ar, "stateText", ui + "ArToggle/StateText", typeof(Text));
             ar.stateText.text = "AR";
-            b.Set(c, "arToggle", ar);
-            b.Set(c, "leaveBeaconButton", b.Add(ui + "LeaveButton", typeof(Button)));
+            Ref(b, c, "leaveBeaconButton", ui + "LeaveButton", typeof(Button));
+        }
+
+        /// <summary>The controller's userEnergyBar (the battle's or the beacon's class): its fill inside its own rect.</summary>
+        private static void UserEnergyLayout(SceneBuilder b, Component controller, string path, Type type)
+        {
+            Component bar = Ref(b, controller, "userEnergyBar", path, type).GetComponent(type);
+            b.Set(bar, "energyBarRectTransform", bar.transform);
+            b.Set(bar, "energyFillRectTransform", Ref(b, bar, "energyBarFill", path + "/Fill", typeof(Image)).transform);
         }
 
         /// <summary>The battle: its controller, cameras, badge pivots, reticle, attack wheel and interface.</summary>
@@ -342,54 +330,46 @@ namespace Host
         {
             string r = Scenes.BATTLE + "/";
             BattleScenePage page = b.Add(Scenes.BATTLE, typeof(BattleScenePage)).GetComponent<BattleScenePage>();
-            BattleController c = b.Add(r + "BattleController", typeof(BattleController)).GetComponent<BattleController>();
-            b.Set(page, "battleController", c);
-            b.Set(c, "cameraSystem", b.Add(r + "CameraSystem", typeof(Camera), typeof(CameraSystem)));
-            b.Set(c, "cameraSystemAR", b.Add(r + "CameraSystemAR", typeof(Camera), typeof(CameraSystemAR)));
+            BattleController c = Ref(b, page, "battleController", r + "BattleController", typeof(BattleController)).GetComponent<BattleController>();
+            Ref(b, c, "cameraSystem", r + "CameraSystem", typeof(Camera), typeof(CameraSystem));
+            Ref(b, c, "cameraSystemAR", r + "CameraSystemAR", typeof(Camera), typeof(CameraSystemAR));
             b.Set(c, "cameraSystemARScript", c.cameraSystemAR);
-            b.Set(c, "projectorAR", b.Add(r + "CameraSystemAR/Projector", typeof(RawImage)));
-            b.Set(c, "badgePivot", b.Add(r + "BadgePivot"));
-            b.Set(c, "badgeContainer", b.Add(r + "BadgePivot/BadgeContainer"));
-            b.Set(c, "blastContainer", b.Add(r + "BlastContainer"));
+            Ref(b, c, "projectorAR", r + "CameraSystemAR/Projector", typeof(RawImage));
+            Ref(b, c, "badgePivot", r + "BadgePivot");
+            Ref(b, c, "badgeContainer", r + "BadgePivot/BadgeContainer");
+            Ref(b, c, "blastContainer", r + "BlastContainer");
             b.Add(r + "BlastContainer/SpriteEffect", typeof(SpriteRenderer), typeof(SpriteEffect));
-            b.Set(c, "reticlePivot", b.Add(r + "ReticlePivot"));
-            b.Set(c, "reticle", b.Add(r + "ReticlePivot/Reticle", typeof(Reticle)));
+            Ref(b, c, "reticlePivot", r + "ReticlePivot");
+            Ref(b, c, "reticle", r + "ReticlePivot/Reticle", typeof(Reticle));
 
             string wheel = r + "BattleButtons2/Wheel/";
-            BattleButtons2 buttons = b.Add(r + "BattleButtons2", typeof(BattleButtons2)).GetComponent<BattleButtons2>();
-            b.Set(c, "battleButtons", buttons);
-            b.Set(buttons, "buttonsCamera", b.Add(r + "BattleButtons2/BattleButton2Camera", typeof(Camera)));
-            b.Set(buttons, "wheel", b.Add(r + "BattleButtons2/Wheel"));
+            BattleButtons2 buttons = Ref(b, c, "battleButtons", r + "BattleButtons2", typeof(BattleButtons2)).GetComponent<BattleButtons2>();
+            Ref(b, buttons, "buttonsCamera", r + "BattleButtons2/BattleButton2Camera", typeof(Camera));
+            Ref(b, buttons, "wheel", r + "BattleButtons2/Wheel");
             foreach (string type in new[] { "low", "mid", "high" })
             {
                 string button = wheel + char.ToUpper(type[0]) + type.Substring(1);
-                b.Set(c, type + "Button", b.Add(button + "/Button", typeof(SpriteRenderer), typeof(BoxCollider), typeof(Button), typeof(ButtonLongPress)));
-                b.Set(c, type + "ButtonCharge", b.Add(button + "/Charge", typeof(SpriteRenderer), typeof(BattleButtons2Charge)));
+                Ref(b, c, type + "Button", button + "/Button", typeof(SpriteRenderer), typeof(BoxCollider), typeof(Button), typeof(ButtonLongPress));
+                Ref(b, c, type + "ButtonCharge", button + "/Charge", typeof(SpriteRenderer), typeof(BattleButtons2Charge));
                 b.Add(button + "/Charge/ChargeAdd", typeof(SpriteRenderer), typeof(BattleButtons2Charge));
             }
 
             string ui = r + "BattlePanel/BattleInterface/";
             b.Add(r + "BattlePanel", typeof(BattlePanelCtrl));
-            b.Set(c, "battleInterface", b.Add(r + "BattlePanel/BattleInterface", typeof(CanvasGroup), typeof(BattleInterfaceManager)));
-            BadgeEnergyBar bar = b.Add(ui + "BadgeEnergyBar", typeof(BadgeEnergyBar)).GetComponent<BadgeEnergyBar>();
+            Ref(b, c, "battleInterface", r + "BattlePanel/BattleInterface", typeof(CanvasGroup), typeof(BattleInterfaceManager));
+            BadgeEnergyBar bar = Ref(b, c, "badgeEnergyBar", ui + "BadgeEnergyBar", typeof(BadgeEnergyBar)).GetComponent<BadgeEnergyBar>();
             for (int i = 0; i < 3; i++) bar.energyBarImages.Add(b.Add(ui + "BadgeEnergyBar/Bar" + i, typeof(Image)).GetComponent<Image>());
-            b.Set(c, "badgeEnergyBar", bar);
-            UserEnergyBar user = b.Add(ui + "UserEnergyBar", typeof(UserEnergyBar)).GetComponent<UserEnergyBar>();
-            b.Set(user, "energyBarFill", b.Add(ui + "UserEnergyBar/Fill", typeof(Image)));
-            b.Set(user, "energyBarRectTransform", user.transform);
-            b.Set(user, "energyFillRectTransform", user.transform.Find("Fill"));
-            b.Set(c, "userEnergyBar", user);
-            b.Set(c, "attackResultDisplay", b.Add(ui + "AttackResultDisplay", typeof(Text), typeof(AttackResultDisplay)));
-            b.Set(c, "energyResultDisplay", b.Add(ui + "EnergyResultDisplay", typeof(Text), typeof(EnergyResultDisplay)));
-            b.Set(c, "badgeDirectionalIndictator", b.Add(ui + "BadgeDirectionIndicator", typeof(BadgeDirectionIndicator)));
-            ArToggle ar = b.Add(ui + "ArToggle", typeof(Button), typeof(ArToggle)).GetComponent<ArToggle>();
+            UserEnergyLayout(b, c, ui + "UserEnergyBar", typeof(UserEnergyBar));
+            Ref(b, c, "attackResultDisplay", ui + "AttackResultDisplay", typeof(Text), typeof(AttackResultDisplay));
+            Ref(b, c, "energyResultDisplay", ui + "EnergyResultDisplay", typeof(Text), typeof(EnergyResultDisplay));
+            Ref(b, c, "badgeDirectionalIndictator", ui + "BadgeDirectionIndicator", typeof(BadgeDirectionIndicator));
+            ArToggle ar = Ref(b, c, "toggleARButton", ui + "ArToggle", typeof(Button), typeof(ArToggle)).GetComponent<ArToggle>();
             b.Set(ar, "button", ar.gameObject);
-            b.Set(ar, "handle", b.Add(ui + "ArToggle/CameraToggle", typeof(Image)));
-            b.Set(ar, "stateText", b.Add(ui + "ArToggle/ARStateText", typeof(Text)));
+            Ref(b, ar, "handle", ui + "ArToggle/CameraToggle", typeof(Image));
+            Ref(b, ar, "stateText", ui + "ArToggle/ARStateText", typeof(Text));
             ar.stateText.text = "AR";
-            b.Set(c, "toggleARButton", ar.gameObject);
-            b.Set(c, "leaveBattleButton", b.Add(ui + "LeaveButton", typeof(Button)));
-            b.Set(c, "inventoryOpenButton", b.Add(ui + "InventoryButton", typeof(Button)));
+            Ref(b, c, "leaveBattleButton", ui + "LeaveButton", typeof(Button));
+            Ref(b, c, "inventoryOpenButton", ui + "InventoryButton", typeof(Button));
         }
     }
 }
