@@ -39,7 +39,7 @@ public static class AuthApi
         auth.MapPost("/facebook", object (HttpContext c) =>
         {
             var b = Http.Body(c);
-            var fb = b.Str("userId") ?? b.Str("accessToken");
+            var fb = b.Str("accessToken");
             if (string.IsNullOrEmpty(fb)) return Http.Err(400, "accessToken required");
             var a = s.Accounts.Find(x => x.facebookId == fb) ?? s.NewAccount(null, null);
             a.facebookId = fb;
@@ -60,7 +60,7 @@ public static class AuthApi
 
         var users = app.MapGroup("/users-api");
         users.MapGet("/profile", (HttpContext c) => s.As(c, a => a.profile));
-        users.MapMethods("/profile", new[] { "POST", "PATCH" }, (HttpContext c) => s.As(c, a => SaveProfile(s, a, Http.Body(c))));
+        users.MapPost("/profile", (HttpContext c) => s.As(c, a => SaveProfile(s, a, Http.Body(c))));
         users.MapGet("/stats", (HttpContext c) => s.As(c, a => { s.ActiveEffects(a); return a.stats; }));
         users.MapGet("/countries", () => new { countries = Countries.Select(x => new { x.code, x.name }) });
         users.MapGet("/internal/{what}/{op}/{n:int}", (HttpContext c, string what, string op, int n) => s.As(c, a =>

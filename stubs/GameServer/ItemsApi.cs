@@ -49,7 +49,7 @@ public static class ItemsApi
         return list;
     }
 
-    static Item Find(string id) => Catalogue.Find(i => i.id == id);
+    public static Item Find(string id) => Catalogue.Find(i => i.id == id);
 
     /// <summary>Uses one held item: an energy pack adds its energy (capped at maxEnergy), a lure starts its effect.</summary>
     public static object Apply(State s, Account a, Item item)
@@ -110,9 +110,6 @@ public static class ItemsApi
         var store = app.MapGroup("/store-api");
         store.MapPost("/process", (HttpContext c) => s.As(c, a => Process(s, a, Http.Body(c).Get("receipt"))));
         store.MapGet("/webstore", (HttpContext c) => s.As(c, a => new { url = $"{c.Request.Scheme}://{c.Request.Host}/webstore/{a.id}" }));
-        app.MapGet("/-/webstore/{id}", (string id) => s.Accounts.Find(a => a.id == id) is { } a
-            ? Results.Content($"<html><body>Webstore of {System.Net.WebUtility.HtmlEncode(a.profile.nickname ?? a.id)}: {a.stats.credits} credits</body></html>", "text/html")
-            : Results.NotFound());
     }
 
     /// <summary>

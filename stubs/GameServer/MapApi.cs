@@ -107,6 +107,8 @@ public static class World
         return new Beacon { id = id, relX = relX, relY = relY, lat = (float)lat, lng = (float)lng, name = "Beacon", range = 30 + 10 * (h[5] % 4), used = a != null && a.usedBeacons.Contains(id) };
     }
 
+    static List<Beacon> Beacons(Account a, long x, long y) => BeaconAt(a, x, y) is { } b ? new() { b } : new();
+
     public static Beacon Beacon(Account a, string id) =>
         Cell(id, out var x, out var y) && BeaconAt(a, x, y) is { } b && b.id == id ? b : null;
 
@@ -127,7 +129,7 @@ public static class World
                 {
                     id = $"{x}.{y}", x, y,
                     badges = badges ? Badges(s, a, x, y) : new List<Badge>(),
-                    beacons = !badges && BeaconAt(a, x, y) is { } b ? new List<Beacon> { b } : new List<Beacon>()
+                    beacons = badges ? new List<Beacon>() : Beacons(a, x, y)
                 });
         return new { cells };
     }
@@ -142,7 +144,7 @@ public static class World
 
         beacons.MapGet("/beacon/{id}", (HttpContext c, string id) => s.As(c, a => Beacon(a, id) is { } b ? new { beacon = b } : Results.NotFound()));
         beacons.MapGet("/cell/{x}/{y}", (HttpContext c, string x, string y) => s.As(c, a =>
-            Coord(x, out var cx) && Coord(y, out var cy) ? new { beacons = BeaconAt(a, cx, cy) is { } b ? new List<Beacon> { b } : new List<Beacon>() } : Http.Err(400, "bad cell")));
+            Coord(x, out var cx) && Coord(y, out var cy) ? new { beacons = Beacons(a, cx, cy) } : Http.Err(400, "bad cell")));
         beacons.MapGet("/cells/{x1}/{y1}/{x2}/{y2}", (HttpContext c, string x1, string y1, string x2, string y2) =>
             s.As(c, a => Cells(s, a, x1, y1, x2, y2, false)));
         beacons.MapPost("/apply/{id}", (HttpContext c, string id) => s.As(c, a =>
@@ -171,11 +173,14 @@ public static class MapApi
         var battle = app.MapGroup("/battle-api");
         battle.MapPost("/start", (HttpContext c) => s.As(c, a => Start(s, a, Http.Body(c).Str("badge"))));
         battle.MapPost("/attack", (HttpContext c) => s.As(c, a => Act(s, a, c, Attack)));
-        battle.MapPost("/cancelledAttack", (HttpContext c) => s.As(c, a => Act(s, a, c, (_, _, b, _) => { b.state = ATTACKING; return Array.Empty<object>(); })));
+        battle.MapPost("/cancelledAttack", (HttpContext c) => s.As(c, a => Act(s, a, c, To(ATTACKING))));
         battle.MapPost("/use", (HttpContext c) => s.As(c, a => Act(s, a, c, Use)));
-        battle.MapPost("/flee", (HttpContext c) => s.As(c, a => Act(s, a, c, (_, _, b, _) => { b.state = FLED; return Array.Empty<object>(); })));
-        battle.MapPost("/finalize", (HttpContext c) => s.As(c, a => Act(s, a, c, (_, _, b, _) => { b.state = FINALIZED; return Array.Empty<object>(); }, true)));
+        battle.MapPost("/flee", (HttpContext c) => s.As(c, a => Act(s, a, c, To(FLED))));
+        battle.MapPost("/finalize", (HttpContext c) => s.As(c, a => Act(s, a, c, To(FINALIZED), true)));
     }
+
+    /// <summary>An action that only moves the battle to the state given.</summary>
+    static Func<State, Account, BattleState, JsonElement, object> To(string state) => (_, _, b, _) => { b.state = state; return Array.Empty<object>(); };
 
     static string F(float f) => f.ToString("R", CultureInfo.InvariantCulture);
 
@@ -263,7 +268,7 @@ public static class MapApi
     /// <summary>Rewards of a defeated badge, by its category's tier and multiplier: points, credits, xp and the badge itself.</summary>
     static IEnumerable<object> Defeat(State s, Account a, BattleBadge badge)
     {
-        var item = ItemsApi.Catalogue.Find(i => i.id == badge.itemList);
+        var item = ItemsApi.Find(badge.itemList);
         var st = a.stats;
         int t = item.tier, points = (int)(100 * t * badge.multiplier), credits = 50 * t, xp = 40 * t, count = s.Count(a, item.id);
         a.defeated.Add(badge.id);
@@ -284,7 +289,7 @@ public static class MapApi
 
     static object Use(State s, Account a, BattleState b, JsonElement body)
     {
-        var item = ItemsApi.Catalogue.Find(i => i.id == body.Str("item"));
+        var item = ItemsApi.Find(body.Str("item"));
         if (item == null || s.Count(a, item.id) == 0) return Http.Err(400, "item not held");
         if (item.category != "energy") return Http.Err(400, "only energy can be used in battle");
         return new object[] { ItemsApi.Apply(s, a, item) };

@@ -23,11 +23,10 @@ public static class ServerApp
         var app = builder.Build();
         var state = app.Services.GetRequiredService<State>();
         var gate = new SemaphoreSlim(1);
-        // Each request goes to "/{X-Api-Host}{path}" ("/-" without the header) and runs alone, its body read first.
+        // Each request goes to "/{X-Api-Host}{path}" and runs alone, its body read first.
         app.Use(async (c, next) =>
         {
-            var host = c.Request.Headers["X-Api-Host"].ToString();
-            c.Request.Path = "/" + (host == "" ? "-" : host) + c.Request.Path;
+            c.Request.Path = "/" + c.Request.Headers["X-Api-Host"] + c.Request.Path;
             c.Items["body"] = await new StreamReader(c.Request.Body).ReadToEndAsync();
             await gate.WaitAsync();
             try { await next(); } finally { gate.Release(); }
@@ -37,7 +36,7 @@ public static class ServerApp
         MapApi.Map(app, state);
         ItemsApi.Map(app, state);
         SocialApi.Map(app, state);
-        app.MapMethods("/assets/{**path}", new[] { "GET", "HEAD" }, (string path) =>
+        app.MapGet("/assets/{**path}", (string path) =>
             Results.Bytes(path.EndsWith(".png") ? BlankPng : Array.Empty<byte>(), path.EndsWith(".png") ? "image/png" : "application/octet-stream"));
         return app;
     }
