@@ -63,8 +63,9 @@ public static class SocialApi
     {
         var d = Campaigns.FirstOrDefault(x => x.id == id);
         if (d == null) return Results.NotFound();
-        if (join != null && CampaignState(s, d) == "ENDED") return Http.Err(400, "campaign has ended");
-        if (join != null) a.joinStates[id] = join; else a.notified.Add(id);
+        if (join == null) a.notified.Add(id);
+        else if (CampaignState(s, d) == "ENDED") return Http.Err(400, "campaign has ended");
+        else a.joinStates[id] = join;
         return Campaign(s, a, d);
     }
 
@@ -91,9 +92,10 @@ public static class SocialApi
         };
     }
 
+    /// <summary>The "after" query as AchievementsService sends it: Unix seconds (from a DateTime) or a date text.</summary>
     static DateTime? After(string v)
     {
-        if (long.TryParse(v, out var n)) return DateTime.UnixEpoch.AddMilliseconds(n > 100_000_000_000 ? n : n * 1000);
+        if (long.TryParse(v, out var n)) return DateTime.UnixEpoch.AddSeconds(n);
         return DateTime.TryParse(v, CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal, out var t) ? t : null;
     }
 
