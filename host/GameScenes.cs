@@ -298,6 +298,7 @@ namespace Host
             Beacons.BeaconScenePage page = b.Add(Scenes.BEACON, typeof(Beacons.BeaconScenePage), typeof(Beacons.BeaconController)).GetComponent<Beacons.BeaconScenePage>();
             Beacons.BeaconController c = page.GetComponent<Beacons.BeaconController>();
             b.Set(page, "beaconController", c);
+            b.Add(r + "BeaconCamera", typeof(Camera)); // BeaconControl looks it up by name
             // CameraSystem is internal to the game; it is looked up by name.
             Ref(b, c, "cameraSystem", r + "CameraSystem", typeof(Camera), typeof(Beacons.BeaconController).Assembly.GetType("CYVANO.BeaconSystem.CameraSystem"));
             Ref(b, c, "cameraSystemAR", r + "CameraSystemAR", typeof(Camera), typeof(Beacons.CameraSystemAR));
