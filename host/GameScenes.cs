@@ -168,7 +168,7 @@ namespace Host
             Ref(b, player, "compass", Scenes.MAP + "/Compass", typeof(CYVANO.MapSystem.Compass));
             b.Add(Scenes.MAP + "/MapNotification", typeof(MapNotificationBehaviour));
             map.transform.position = player.transform.position = Vector3.zero;
-            player.tag = "Player";
+            player.gameObject.tag = "Player";
             camera.tag = "MapCamera";
         }
 
