@@ -6,10 +6,14 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using CYVANO.API;
+using CYVANO.API.Types;
+using CYVANO.Common.Navigation;
 using EngineHost;
 using GameServer;
 using Host;
 using Microsoft.AspNetCore.Builder;
+using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -21,14 +25,24 @@ namespace Game.Tests
         public readonly WebApplication server;
         public readonly State state;
         public readonly string dataPath;
+        private readonly bool ownsServer;
         private readonly HostCommands commands = new HostCommands(Player.Frame);
 
-        /// <summary>Starts the server and the app (or one scene alone); dataPath may carry a device over from an earlier session.</summary>
+        /// <summary>
+        /// Starts the server and the app (or one scene alone). A second session on the same device passes the first's
+        /// dataPath and server (the first one stops the server). The server's clock is put back to the start of its hour,
+        /// so the badges (one generation an hour) stay the same for the whole test.
+        /// </summary>
         public GameSession(string scene = null, string dataPath = null, WebApplication server = null)
         {
+            ownsServer = server == null;
             this.server = server ?? ServerApp.Create(new[] { "--urls", "http://127.0.0.1:0" });
-            if (server == null) this.server.StartAsync().GetAwaiter().GetResult();
             state = ServerApp.State(this.server);
+            if (ownsServer)
+            {
+                this.server.StartAsync().GetAwaiter().GetResult();
+                state.Offset = -TimeSpan.FromTicks(DateTime.UtcNow.Ticks % TimeSpan.TicksPerHour);
+            }
             this.dataPath = dataPath ?? Directory.CreateTempSubdirectory("game-").FullName;
             Environment.SetEnvironmentVariable("GAME_SERVER_URL", ServerApp.BaseUrl(this.server));
             Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", this.dataPath);
@@ -39,9 +53,51 @@ namespace Game.Tests
             if (scene == null) GameScenes.StartApp(); else GameScenes.StartScene(scene);
         }
 
-        public string Run(string command) => commands.Run(command);
+        /// <summary>Runs a host command; fails the test with the command's complaint (an object not shown, ...) if it has one.</summary>
+        public void Run(string command) => Assert.Equal("", commands.Run(command));
 
         public string Screen() => HostCommands.Screen();
+
+        /// <summary>The component T of the object at PATH.</summary>
+        public static T Get<T>(string path) => HostCommands.Find(path).GetComponents<Component>().OfType<T>().Single();
+
+        /// <summary>The device holds the token of an account past the bootcamp, as after an earlier login; setup changes the account first.</summary>
+        public Account SignedIn(Action<Account> setup = null)
+        {
+            Account account = state.NewAccount("player@example.com", "secret1");
+            account.profile.tutorialState = (int)VisitType.BOOTCAMP;
+            setup?.Invoke(account);
+            AuthService.SetAuthToken(state.NewToken(account));
+            return account;
+        }
+
+        /// <summary>SignedIn, then the game runs on to the map with its HUD.</summary>
+        public Account OnMap(Action<Account> setup = null)
+        {
+            Account account = SignedIn(setup);
+            WaitFor("page Menu/HUDPanel");
+            return account;
+        }
+
+        /// <summary>A signed-in player's game on the map, then a MENU page pushed as the HUD and the menus push it.</summary>
+        public static GameSession OnPage(string page, out Account account, Action<Account> setup = null)
+        {
+            var game = new GameSession();
+            account = game.OnMap(setup);
+            PageManager.instance.Push(page);
+            game.WaitFor("page Menu/" + page + " ");
+            return game;
+        }
+
+        /// <summary>What the game and the stand-ins write to stderr (device logs such as vibrations and opened URLs) while the action runs.</summary>
+        public static string Stderr(Action action)
+        {
+            TextWriter previous = Console.Error;
+            var log = new StringWriter();
+            Console.SetError(log);
+            try { action(); } finally { Console.SetError(previous); }
+            return log.ToString();
+        }
 
         /// <summary>Runs frames until the screen shows the text; fails the test with the screen if it never does.</summary>
         public string WaitFor(string text, float seconds = 30f)
@@ -50,16 +106,14 @@ namespace Game.Tests
             return Screen();
         }
 
-        /// <summary>Stops the game; the server keeps running when keepServer (for a second session).</summary>
-        public void Stop(bool keepServer = false)
+        /// <summary>Stops the game, and the server if this session started it.</summary>
+        public void Dispose()
         {
             Player.Reset();
-            if (keepServer) return;
+            if (!ownsServer) return;
             server.StopAsync().GetAwaiter().GetResult();
             server.DisposeAsync().AsTask().GetAwaiter().GetResult();
         }
-
-        public void Dispose() => Stop();
     }
 
     /// <summary>The game's static fields as they were before any test ran, put back before each test.</summary>

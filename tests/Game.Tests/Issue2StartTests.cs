@@ -6,7 +6,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using CYVANO;
-using CYVANO.API;
 using CYVANO.API.Types;
 using CYVANO.Common.Components;
 using CYVANO.Common.Managers;
@@ -58,7 +57,6 @@ namespace Game.Tests
             Assert.True(File.Exists(Path.Combine(game.dataPath, "03_aura_reapers_small.mp4")));
 
             File.WriteAllText(intro, "kept");
-            game.Stop(keepServer: true);
             using var again = new GameSession(dataPath: game.dataPath, server: game.server);
             again.WaitFor("IntroVideoPanel");
             Assert.Equal("kept", File.ReadAllText(intro));
@@ -84,9 +82,7 @@ namespace Game.Tests
         public void AStoredTokenSkipsTheIntroAndLogin(bool visitedBootcamp, string page)
         {
             using var game = new GameSession();
-            var account = game.state.NewAccount("player@example.com", "secret");
-            if (visitedBootcamp) account.profile.tutorialState = (int)VisitType.BOOTCAMP;
-            AuthService.SetAuthToken(game.state.NewToken(account));
+            game.SignedIn(a => a.profile.tutorialState = visitedBootcamp ? (int)VisitType.BOOTCAMP : 0);
 
             bool introShown = false;
             Assert.True(Player.RunUntil(() =>

@@ -6,6 +6,7 @@ using Host;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.GameSession;
 
 namespace Game.Tests
 {
@@ -13,8 +14,6 @@ namespace Game.Tests
     {
         const string Attack = "Bootcamp/Battle/BattleButtons/Wheel/Attack/Button";
         const string Form = "Bootcamp/AccountCreatePanel/Scroll View/Viewport/Content/";
-
-        static T Get<T>(string path) => HostCommands.Find(path).GetComponents<Component>().OfType<T>().First();
 
         /// <summary>A fresh device registers a new account, which lands on the bootcamp's begin panel.</summary>
         static GameSession Registered()
@@ -196,8 +195,8 @@ namespace Game.Tests
         [Fact]
         public void F_AccountCompleteMarksTheBootcampVisitedAndTheNextStartGoesToTheMap()
         {
-            var first = Registered();
-            ToAccountCreate(game: first);
+            using var first = Registered();
+            ToAccountCreate(first);
             first.Run("type " + Form + "NicknameField/InputField Rookie_1");
             first.Run("pick " + Form + "CountryField/Dropdown 9");
             first.Run("tap " + Form + "Footer/SubmitButtonEnabled");
@@ -205,7 +204,6 @@ namespace Game.Tests
             Assert.True(Player.RunUntil(() => first.state.Accounts.Single().profile.tutorialState == 1));
             first.Run("tap Bootcamp/AccountCompletePanel/Panel/SubmitButton");
             first.WaitFor("page Map (");
-            first.Stop(keepServer: true);
 
             using var second = new GameSession(dataPath: first.dataPath, server: first.server);
             string screen = second.WaitFor("page Map (");

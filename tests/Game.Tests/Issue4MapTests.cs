@@ -18,27 +18,22 @@ using GameServer;
 using Host;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.GameSession;
 
 namespace Game.Tests
 {
     public class Issue4MapTests
     {
-        /// <summary>A device whose stored token belongs to an account past the bootcamp: the game goes to the map.</summary>
+        /// <summary>A signed-in player's game on the map, once its tiles are up.</summary>
         static GameSession OnMap(out Account account, Action<GameSession, Account> setup = null)
         {
             var game = new GameSession();
-            account = game.state.NewAccount("map@example.com", "secret1");
-            account.profile.nickname = "Ann";
-            account.profile.tutorialState = (int)VisitType.BOOTCAMP;
-            setup?.Invoke(game, account);
-            AuthService.SetAuthToken(game.state.NewToken(account));
-            game.WaitFor("page Menu/HUDPanel");
+            account = game.OnMap(a => setup?.Invoke(game, a));
             Assert.True(Player.RunUntil(() => Map.isReady && Map.mapTiles.Count > 0));
             Player.RunSeconds(1);
             return game;
         }
 
-        static T Get<T>(string path) => HostCommands.Find(path).GetComponents<Component>().OfType<T>().First();
         static MapController Map => Get<MapController>("Map");
         static MapItem Item(string id) => HostCommands.Find("Map").GetComponentsInChildren<MapItem>(true).FirstOrDefault(i => i.name == id);
         static bool Shown(string id) => Item(id) != null && Item(id).transform.localScale.x > 0f;
@@ -114,27 +109,20 @@ namespace Game.Tests
         {
             using var game = OnMap(out Account a);
             Badge badge = NearBadges(game, a)[0];
-            var log = new StringWriter();
-            TextWriter stderr = Console.Error;
-            Console.SetError(log);
-            try
+            Assert.Contains("[device] vibrate", Stderr(() =>
             {
                 Goto(game, badge.lat + 40 / 111200.0, badge.lng);
                 Assert.True(Player.RunUntil(() => Shown(badge.id)));
-                Assert.Contains("[device] vibrate", log.ToString());
-                Goto(game, badge.lat + 60 / 111200.0, badge.lng);
-                Assert.True(Player.RunUntil(() => !Shown(badge.id)));
+            }));
+            Goto(game, badge.lat + 60 / 111200.0, badge.lng);
+            Assert.True(Player.RunUntil(() => !Shown(badge.id)));
 
-                PlayerPrefs.SetInt(Settings.USE_VIBRATIONS, 0);
-                log.GetStringBuilder().Clear();
+            PlayerPrefs.SetInt(Settings.USE_VIBRATIONS, 0);
+            Assert.DoesNotContain("[device] vibrate", Stderr(() =>
+            {
                 Goto(game, badge.lat + 40 / 111200.0, badge.lng);
                 Assert.True(Player.RunUntil(() => Shown(badge.id)));
-                Assert.DoesNotContain("[device] vibrate", log.ToString());
-            }
-            finally
-            {
-                Console.SetError(stderr);
-            }
+            }));
         }
 
         [Fact]
@@ -145,7 +133,7 @@ namespace Game.Tests
             var before = World.BadgeIds(game.state, (long)origin.x, (long)origin.y);
             Assert.All(before, id => Assert.NotNull(Item(id)));
 
-            game.state.Offset = TimeSpan.FromHours(1);
+            game.state.Offset += TimeSpan.FromHours(1);
             var after = World.BadgeIds(game.state, (long)origin.x, (long)origin.y);
             Assert.True(Player.RunUntil(() => after.All(id => Item(id) != null), 20f));
             Assert.True(Player.RunUntil(() => before.All(id => Item(id) == null)));
@@ -204,7 +192,7 @@ namespace Game.Tests
         [Fact]
         public void HudShowsTheStatsRefreshedByThePollAndOpensProfileAndMenu()
         {
-            using var game = OnMap(out Account a, (g, acc) => { acc.stats.level = 2; acc.stats.xp = 50; acc.stats.maxXp = 200; acc.stats.energy = 40; });
+            using var game = OnMap(out Account a, (g, acc) => { acc.profile.nickname = "Ann"; acc.stats.level = 2; acc.stats.xp = 50; acc.stats.maxXp = 200; acc.stats.energy = 40; });
             game.WaitFor("text Menu/HUDPanel/UserProfileComponent/rankText: \"" + RankType.ALL[1].name.ToUpper() + "\"");
             Assert.Contains("text Menu/HUDPanel/UserProfileComponent/nicknameText: \"Ann\"", game.Screen());
             var profile = Get<UserProfileComponent>("Menu/HUDPanel/UserProfileComponent");

@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Text.Json;
 using System.Text.RegularExpressions;
@@ -18,6 +17,7 @@ using Host;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
+using static Game.Tests.GameSession;
 using Account = GameServer.Account;
 using Badge = GameServer.Badge;
 
@@ -28,43 +28,32 @@ namespace Game.Tests
         const string Ui = "Battle/BattlePanel/BattleInterface/";
         static readonly string[] Wheel = { "Low", "Mid", "High" };
 
-        static T Get<T>(string path) => HostCommands.Find(path).GetComponents<Component>().OfType<T>().Single();
-
-        static void Run(GameSession game, string command) => Assert.Equal("", game.Run(command));
-
         static BattleController Controller => Get<BattleController>("Battle/BattleController");
 
         /// <summary>
-        /// A device whose stored token belongs to an account past bootcamp (tutorialState 3: past the
-        /// battle tutorial too), loaded to the map; then a badge near the device opened as the map opens it,
-        /// once the map is up with its HUD (a badge is tapped on a map that has been shown for a while).
+        /// A signed-in player's game on the map (tutorialState 3: past the battle tutorial too), then a badge near the
+        /// device opened as the map opens it when tapped.
         /// </summary>
         static GameSession Battle(out Account account, out Badge badge, int tutorialState = 3, Action<Account> setup = null)
         {
-            var server = ServerApp.Create(new[] { "--urls", "http://127.0.0.1:0" });
-            server.StartAsync().GetAwaiter().GetResult();
-            State state = ServerApp.State(server);
-            account = state.NewAccount("fighter@example.com", "secret1");
-            account.profile.tutorialState = tutorialState;
-            setup?.Invoke(account);
-            string dir = Directory.CreateTempSubdirectory("game-").FullName;
-            File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), JsonSerializer.Serialize(new { authToken = state.NewToken(account) }));
-            var game = new GameSession(dataPath: dir, server: server);
-            game.WaitFor("page Menu/HUDPanel", 60);
+            var game = new GameSession();
+            account = game.OnMap(a =>
+            {
+                a.profile.tutorialState = tutorialState;
+                setup?.Invoke(a);
+            });
             var (x, y) = World.Tile(Device.location.x, Device.location.y);
-            badge = World.Badges(state, account, x, y).First(b => !b.positional);
+            badge = World.Badges(game.state, account, x, y).First(b => !b.positional);
             Open(badge);
             Assert.True(Player.RunUntil(() => HostCommands.Find("Battle").activeSelf && Controller.battleLifecycle == BattleLifecycle.STARTED));
             Player.RunFrames(1);
             return game;
         }
 
-        static MapItemCache Open(Badge badge)
+        static void Open(Badge badge)
         {
             var item = JsonSerializer.Deserialize<MapItemBadge>(JsonSerializer.Serialize(badge, Http.Json), Http.Json);
-            var cache = new MapItemCache(badge.id, Vector2.zero, item);
-            PageManager.instance.ShowScene(Scenes.BATTLE, cache);
-            return cache;
+            PageManager.instance.ShowScene(Scenes.BATTLE, new MapItemCache(badge.id, Vector2.zero, item));
         }
 
         static float Energy(BattleController c, string type) =>
@@ -76,7 +65,7 @@ namespace Game.Tests
             BattleController c = Controller;
             Assert.True(Player.RunUntil(() => c.battleButtons.buttonsEnabled && c.reticle.GetAccuracy() >= min && c.reticle.GetAccuracy() < max));
             var before = c.badgeState;
-            Run(game, "hold Battle/BattleButtons2/Wheel/" + Wheel[c.battleButtons.activeButton] + "/Button " + seconds);
+            game.Run("hold Battle/BattleButtons2/Wheel/" + Wheel[c.battleButtons.activeButton] + "/Button " + seconds);
             Assert.True(Player.RunUntil(() => c.badgeState != before));
             Player.RunFrames(2);
             return game.Screen();
@@ -86,7 +75,7 @@ namespace Game.Tests
         {
             BattleButtons2 buttons = Controller.battleButtons;
             int target = (buttons.activeButton + 1) % 3;
-            Run(game, "drag 800 960 200 960");
+            game.Run("drag 800 960 200 960");
             Assert.True(Player.RunUntil(() => buttons.activeButton == target && buttons.buttonsEnabled));
         }
 
@@ -103,7 +92,7 @@ namespace Game.Tests
             Assert.Equal(ordered.OrderByDescending(e => e), ordered);
             Assert.Equal(ordered.Select(e => e / max.Sum()), c.badgeEnergyBar.energyLevels);
             Assert.Equal(1f, c.userEnergyBar.energyLevel);
-            Run(game, "tap Modal/DialogModal");
+            game.Run("tap Modal/DialogModal");
             game.WaitFor("You can choose one of three SOUNDWAVES by swiping..");
         }
 
@@ -157,7 +146,7 @@ namespace Game.Tests
             using var game = Battle(out Account account, out Badge badge);
             Assert.True(Player.RunUntil(() => Controller.battleButtons.buttonsEnabled));
             int actions = BattleService.instance.state.actions;
-            Run(game, "hold Battle/BattleButtons2/Wheel/Mid/Button 0.5 away");
+            game.Run("hold Battle/BattleButtons2/Wheel/Mid/Button 0.5 away");
             Assert.True(Player.RunUntil(() => BattleService.instance.state.actions == actions + 1 && Controller.battleButtons.buttonsEnabled));
             Assert.Equal("ATTACKING", BattleService.instance.state.state);
             Assert.DoesNotContain("HIT", game.Screen());
@@ -172,7 +161,7 @@ namespace Game.Tests
             foreach (string step in new[] { "Wait! Check out", "You can choose", "..decide which", "Attack the BADGE" })
             {
                 game.WaitFor(step);
-                Run(game, "tap Modal/DialogModal");
+                game.Run("tap Modal/DialogModal");
             }
             while (Controller.battleLifecycle != BattleLifecycle.DEFEATED)
             {
@@ -185,7 +174,7 @@ namespace Game.Tests
             Assert.Contains(badge.id, account.defeated);
             Assert.Equal(1000 + 50 * tier, account.stats.credits);
             MapItemCache cache = Get<BattleScenePage>("Battle").activeMapItemCache;
-            Run(game, "tap Modal/RewardModal/dismissButton");
+            game.Run("tap Modal/RewardModal/dismissButton");
             game.WaitFor("page Modal/VideoModal");
             game.WaitFor("page Map (MapScenePage)");
             Assert.DoesNotContain("page Battle", game.Screen());
@@ -203,7 +192,7 @@ namespace Game.Tests
         public void LeaveButtonFleesToTheMap()
         {
             using var game = Battle(out _, out _);
-            Run(game, "tap " + Ui + "LeaveButton");
+            game.Run("tap " + Ui + "LeaveButton");
             game.WaitFor("page Map (MapScenePage)");
             Assert.Equal(BattleLifecycle.FLED, Controller.battleLifecycle);
             Assert.DoesNotContain("page Battle", game.Screen());
@@ -222,13 +211,13 @@ namespace Game.Tests
                 a.profile.lastAchievement = a.unlocked["item.energy.use.1"].ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture);
             });
             Assert.Equal(0.5f, Controller.userEnergyBar.energyLevel);
-            Run(game, "tap " + Ui + "InventoryButton");
+            game.Run("tap " + Ui + "InventoryButton");
             const string item = "Menu/InventoryPanel/PanelContent/Scroll View/Viewport/Energy/InventoryItemRenderer(Clone)/";
             game.WaitFor("text " + item + "itemAmount: \"1x\"");
-            Run(game, "wait 0.5");
-            Run(game, "tap " + item + "ItemConsume");
+            game.Run("wait 0.5");
+            game.Run("tap " + item + "ItemConsume");
             game.WaitFor("Use item?");
-            Run(game, "tap Modal/ConfirmModal/okButton");
+            game.Run("tap Modal/ConfirmModal/okButton");
             game.WaitFor("'Small Energy Pack' has been applied!");
             Assert.Equal(75, account.stats.energy);
             Assert.Equal(0, account.items["energy_01"]);
@@ -241,7 +230,7 @@ namespace Game.Tests
         {
             using var game = Battle(out _, out Badge badge, setup: a => a.stats.energy = 0);
             game.WaitFor("You have run out of energy!");
-            Run(game, "tap Modal/ConfirmModal/cancelButton");
+            game.Run("tap Modal/ConfirmModal/cancelButton");
             game.WaitFor("page Map (MapScenePage)");
             Assert.True(Player.RunUntil(() => !game.Screen().Contains("page Modal/ConfirmModal")));
 
@@ -249,7 +238,7 @@ namespace Game.Tests
             Open(badge);
             game.WaitFor("You have run out of energy!");
             Assert.Contains("text Modal/ConfirmModal/okButton: \"INVENTORY\"", game.Screen());
-            Run(game, "tap Modal/ConfirmModal/okButton");
+            game.Run("tap Modal/ConfirmModal/okButton");
             game.WaitFor("page Menu/InventoryPanel");
         }
 
@@ -259,11 +248,11 @@ namespace Game.Tests
             using var game = Battle(out _, out _);
             BattleController c = Controller;
             Assert.True(c.cameraSystem.activeSelf);
-            Run(game, "tap " + Ui + "ArToggle");
+            game.Run("tap " + Ui + "ArToggle");
             Assert.True(c.cameraSystemAR.activeSelf && !c.cameraSystem.activeSelf);
             Assert.True(((WebCamTexture)c.projectorAR.GetComponent<UnityEngine.UI.RawImage>().texture).isPlaying);
             Assert.Equal(1, PlayerPrefs.GetInt("useAR"));
-            Run(game, "tap " + Ui + "ArToggle");
+            game.Run("tap " + Ui + "ArToggle");
             Assert.True(c.cameraSystem.activeSelf && !c.cameraSystemAR.activeSelf);
             Assert.False(((WebCamTexture)c.projectorAR.GetComponent<UnityEngine.UI.RawImage>().texture).isPlaying);
             Assert.Equal(0, PlayerPrefs.GetInt("useAR"));
@@ -274,9 +263,9 @@ namespace Game.Tests
         {
             using var game = Battle(out _, out _);
             game.server.StopAsync().GetAwaiter().GetResult();
-            Run(game, "hold Battle/BattleButtons2/Wheel/Mid/Button 0.2");
+            game.Run("hold Battle/BattleButtons2/Wheel/Mid/Button 0.2");
             game.WaitFor("text Modal/ServerErrorModal/dissmissText: \"RETURN TO THE MAP\"");
-            Run(game, "tap Modal/ServerErrorModal/dismissButton");
+            game.Run("tap Modal/ServerErrorModal/dismissButton");
             game.WaitFor("page Map (MapScenePage)");
         }
 
@@ -291,7 +280,7 @@ namespace Game.Tests
             Assert.Equal(100, account.stats.energy);
 
             BattleService.instance.state.badge.energy.low = 0;
-            Run(game, "hold Battle/BattleButtons2/Wheel/Mid/Button 0.2");
+            game.Run("hold Battle/BattleButtons2/Wheel/Mid/Button 0.2");
             game.WaitFor("page Modal/ServerErrorModal");
             Assert.Equal(100, account.stats.energy);
         }

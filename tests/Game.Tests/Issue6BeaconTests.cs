@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using CYVANO.API.Model;
 using CYVANO.BeaconSystem;
@@ -11,24 +10,16 @@ using GameServer;
 using Host;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.GameSession;
 
 namespace Game.Tests
 {
     public class Issue6BeaconTests
     {
-        /// <summary>A device holding the token of an account past bootcamp, started to the map.</summary>
         private static GameSession OnMap(int energy, out Account account)
         {
-            var server = ServerApp.Create(new[] { "--urls", "http://127.0.0.1:0" });
-            server.StartAsync().GetAwaiter().GetResult();
-            var state = ServerApp.State(server);
-            account = state.NewAccount("beacon@example.com", "secret1");
-            account.profile.tutorialState = 1;
-            account.stats.energy = energy;
-            string dir = Directory.CreateTempSubdirectory("game-").FullName;
-            File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), "{\"authToken\":\"" + state.NewToken(account) + "\"}");
-            var game = new GameSession(dataPath: dir, server: server);
-            game.WaitFor("page Menu/HUDPanel");
+            var game = new GameSession();
+            account = game.OnMap(a => a.stats.energy = energy);
             return game;
         }
 
@@ -43,8 +34,6 @@ namespace Game.Tests
             Assert.DoesNotContain("page Map (", HostCommands.Screen());
             return cache;
         }
-
-        private static T Get<T>(string path) => HostCommands.Find(path).GetComponents<Component>().OfType<T>().First();
 
         private static bool LeaveOffered => Get<UnityEngine.UI.Button>("Beacon/BeaconPanel/LeaveButton").interactable;
 

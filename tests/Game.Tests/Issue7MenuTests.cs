@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using CYVANO.API;
@@ -13,6 +12,7 @@ using Host;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.GameSession;
 
 namespace Game.Tests
 {
@@ -23,25 +23,15 @@ namespace Game.Tests
         private const string Edit = "Menu/AccountEditPanel/";
         private const string Settings = "Menu/SettingsPanel/PanelContent/Scroll View/Viewport/Content/";
 
-        /// <summary>
-        /// The game started on a device holding the token of a player past bootcamp, up to the map, then the
-        /// page pushed as the HUD pushes it.
-        /// </summary>
-        private static GameSession Start(string page, out Account account, int level = 1)
-        {
-            var game = new GameSession();
-            account = NewPlayer(game, "hunter@example.com", "Hunter", 200);
-            account.stats.level = level;
-            AuthService.SetAuthToken(game.state.NewToken(account));
-            game.WaitFor("page Menu/HUDPanel ");
-            PageManager.instance.Push(page);
-            game.WaitFor("page Menu/" + page + " ");
-            return game;
-        }
+        private static GameSession Start(string page, out Account account, int level = 1) =>
+            OnPage(page, out account, a => Complete(a, "Hunter", 200).stats.level = level);
 
-        private static Account NewPlayer(GameSession game, string email, string nickname, int points)
+        private static Account NewPlayer(GameSession game, string nickname, int points) =>
+            Complete(game.state.NewAccount(nickname.ToLowerInvariant() + "@example.com", "secret1"), nickname, points);
+
+        /// <summary>An account with its profile completed in the bootcamp.</summary>
+        private static Account Complete(Account account, string nickname, int points)
         {
-            Account account = game.state.NewAccount(email, "secret1");
             var p = account.profile;
             (p.nickname, p.gender, p.country, p.tutorialState, p.incomplete) = (nickname, "female", "nl", 1, false);
             account.stats.points = points;
@@ -55,18 +45,6 @@ namespace Game.Tests
             Assert.True(Player.RunUntil(() => PageManager.instance.GetActive()?.name == page && game.Screen().Contains("page Menu/" + page + " ")), "not shown: " + page + "\n" + game.Screen());
             Player.RunSeconds(1);
             return game.Screen();
-        }
-
-        private static T Get<T>(string path) where T : Component => HostCommands.Find(path).GetComponents<Component>().OfType<T>().First();
-
-        /// <summary>What the game writes to stderr (device logs such as opened URLs) while the action runs.</summary>
-        private static string Stderr(Action action)
-        {
-            TextWriter previous = Console.Error;
-            var writer = new StringWriter();
-            Console.SetError(writer);
-            try { action(); } finally { Console.SetError(previous); }
-            return writer.ToString();
         }
 
         [Fact]
@@ -142,7 +120,8 @@ namespace Game.Tests
         public void AccountEditSavesTheProfileAndRefusedSavesShowAnError()
         {
             using var game = Start("ProfilePanel", out var account);
-            NewPlayer(game, "taken@example.com", "Other", 0);
+            string email = account.profile.email;
+            NewPlayer(game, "Taken", 0);
             game.WaitFor("Title: \"Hunter\"");
             TapTo(game, Profile + "accountButton", "AccountEditPanel");
             game.WaitFor("Netherlands");
@@ -150,7 +129,7 @@ namespace Game.Tests
             game.Run("type " + Edit + "emailInput taken@example.com");
             game.Run("tap " + Edit + "submitEnabledButton");
             game.WaitFor("text Modal/AlertModal/messageText: \"Unable to modify your profile\"");
-            Assert.Equal("hunter@example.com", account.profile.email);
+            Assert.Equal(email, account.profile.email);
 
             game.Run("toggle " + Edit + "maleToggle");
             game.Run("toggle " + Edit + "femaleToggle");
@@ -248,7 +227,7 @@ namespace Game.Tests
         {
             using var game = Start("MenuPanel", out var account);
             foreach (var (name, points) in new[] { ("Rival", 500), ("Ace", 400), ("Champ", 300), ("Rookie", 50) })
-                NewPlayer(game, name + "@example.com", name, points);
+                NewPlayer(game, name, points);
             string screen = TapTo(game, Menu + "LeaderboardPanel", "LeaderboardPanel");
             const string rows = "Menu/LeaderboardPanel/PanelContent/Scroll View/Viewport/Content/";
             Assert.Contains("Title: \"Leaderboard\"", screen);

@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
-using CYVANO.Common.Navigation;
 using EngineHost;
 using GameServer;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.GameSession;
 
 namespace Game.Tests
 {
@@ -13,24 +13,10 @@ namespace Game.Tests
         private const string Row = "Menu/InventoryPanel/PanelContent/Scroll View/Viewport/Energy/InventoryItemRenderer(Clone)";
         private const string Yes = "tap Modal/ConfirmModal/okButton";
 
-        /// <summary>The game on the map for a player past the bootcamp (a stored token), with the page pushed as the menus push it.</summary>
-        private static GameSession Open(string page, out Account account, Action<Account> setup = null)
-        {
-            var game = new GameSession();
-            account = game.state.NewAccount("hunter@example.com", "secret12");
-            account.profile.tutorialState = 1;
-            setup?.Invoke(account);
-            PlayerPrefs.SetString("authToken", game.state.NewToken(account));
-            game.WaitFor("page Map");
-            PageManager.instance.Push(page);
-            game.WaitFor("page Menu/" + page);
-            return game;
-        }
-
         [Fact]
         public void InventoryBuysAnItemThenUsesIt()
         {
-            using var game = Open("InventoryPanel", out Account account, a => a.stats.energy = 50);
+            using var game = OnPage("InventoryPanel", out Account account, a => a.stats.energy = 50);
             game.WaitFor(Row + "/itemPrice: \"100\"");
             Assert.Contains("Wallet/CurrencyText: \"1,000\"", game.Screen());
             Assert.Contains("Tabs/tabPrefab(Clone)[1]/Title: \"Lures\"", game.Screen());
@@ -58,7 +44,7 @@ namespace Game.Tests
         [Fact]
         public void BuyingWithoutEnoughCreditsOffersTheStore()
         {
-            using var game = Open("InventoryPanel", out Account account, a => a.stats.credits = 50);
+            using var game = OnPage("InventoryPanel", out Account account, a => a.stats.credits = 50);
             game.WaitFor("Wallet/CurrencyText: \"50\"");
             game.Run("tap " + Row + "/ItemPurchase");
             game.WaitFor("You have insufficient funds to purchase 'Small Energy Pack' for 100 Bucks");
@@ -70,7 +56,7 @@ namespace Game.Tests
         [Fact]
         public void BuyingRefusedByTheServerShowsTheError()
         {
-            using var game = Open("InventoryPanel", out Account account);
+            using var game = OnPage("InventoryPanel", out Account account);
             game.WaitFor("Wallet/CurrencyText: \"1,000\"");
             account.stats.credits = 50;
             game.Run("tap " + Row + "/ItemPurchase");
@@ -83,7 +69,7 @@ namespace Game.Tests
         [Fact]
         public void UsingAnItemAtCountZeroChangesNothing()
         {
-            using var game = Open("InventoryPanel", out Account account, a => { a.items["energy_01"] = 1; a.stats.energy = 50; });
+            using var game = OnPage("InventoryPanel", out Account account, a => { a.items["energy_01"] = 1; a.stats.energy = 50; });
             game.WaitFor(Row + "/itemAmount: \"1x\"");
             account.items["energy_01"] = 0;
             game.Run("tap " + Row + "/ItemConsume");
@@ -98,7 +84,7 @@ namespace Game.Tests
         public void CollectionGroupsBadgesByCategory()
         {
             const string Badges = "Menu/CollectionPanel/PanelContent/Scroll View/Viewport/Badges/categoryRenderer(Clone)";
-            using var game = Open("CollectionPanel", out _, a => a.items["reactive_02"] = 3);
+            using var game = OnPage("CollectionPanel", out _, a => a.items["reactive_02"] = 3);
             string screen = game.WaitFor(Badges + "[2]/titleText: \"PRECIOUS\"");
             Assert.Contains(Badges + "/titleText: \"REACTIVE\"", screen);
             Assert.Contains(Badges + "[1]/titleText: \"TRANSITION\"", screen);
@@ -118,7 +104,7 @@ namespace Game.Tests
         public void StorePurchaseIsDeclinedAndAddsNoCredits()
         {
             const string Pack = "Menu/StorePanel/bucksGrid/itemRenderer(Clone)";
-            using var game = Open("StorePanel", out Account account);
+            using var game = OnPage("StorePanel", out Account account);
             game.WaitFor(Pack + "/itemName: \"10,000 Credits\"");
             Assert.Contains(Pack + "/itemPrice: \"0.99\"", game.Screen());
             game.Run("tap " + Pack + "/button");
@@ -131,7 +117,7 @@ namespace Game.Tests
         public void AchievementGroupsAreSortedAndOpenTheirDetail()
         {
             const string Content = "Menu/AchievementsPanel/PanelContent/Scroll View/Viewport/Content/";
-            using var game = Open("AchievementsPanel", out _, a =>
+            using var game = OnPage("AchievementsPanel", out _, a =>
             {
                 a.counters["badges.collect"] = 3;
                 a.counters["item.energy.collect"] = 25;
@@ -153,7 +139,7 @@ namespace Game.Tests
         [Fact]
         public void ABuyAnnouncesANewlyUnlockedAchievementOnce()
         {
-            using var game = Open("InventoryPanel", out Account account);
+            using var game = OnPage("InventoryPanel", out Account account);
             game.WaitFor(Row + "/itemPrice: \"100\"");
             game.Run("tap " + Row + "/ItemPurchase");
             game.WaitFor("Purchase item?");

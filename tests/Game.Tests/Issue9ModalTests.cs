@@ -8,6 +8,7 @@ using EngineHost;
 using Host;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.GameSession;
 
 namespace Game.Tests
 {
@@ -83,7 +84,5 @@ namespace Game.Tests
             Assert.Contains("title: \"OUT OF BUCKS\"", game.Screen());
             Assert.DoesNotContain("button Menu/StoreDetailPanel/ButtonBuy", game.Screen());
         }
-
-        private static T Get<T>(string path) => HostCommands.Find(path).GetComponents<Component>().OfType<T>().First();
     }
 }

@@ -1,6 +1,4 @@
 using CYVANO;
-using CYVANO.API;
-using CYVANO.API.Types;
 using CYVANO.Common.Components;
 using EngineHost;
 using Host;
@@ -15,10 +13,7 @@ namespace Game.Tests
         public void FocusOffFreezesTimeAndAnAbsenceLongerThanMaxPauseTimeReloadsToTheMap()
         {
             using var game = new GameSession();
-            var account = game.state.NewAccount("pause@example.com", "secret1");
-            account.profile.tutorialState = (int)VisitType.BOOTCAMP;
-            AuthService.SetAuthToken(game.state.NewToken(account));
-            game.WaitFor("page Menu/HUDPanel");
+            game.OnMap();
             ((RadicalRedemptionApp)App.instance).maxPauseTime = 1;
             GameObject map = HostCommands.Find("Map");
 
