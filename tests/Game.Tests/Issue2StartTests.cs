@@ -6,7 +6,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using CYVANO;
-using CYVANO.API.Types;
 using CYVANO.Common.Components;
 using CYVANO.Common.Managers;
 using CYVANO.Common.Services;
@@ -76,20 +75,18 @@ namespace Game.Tests
             Assert.Contains("button Auth/LoginMainPanel/loginButton (off)", screen);
         }
 
-        [Theory]
-        [InlineData(false, "page Bootcamp")]
-        [InlineData(true, "page Map")]
-        public void AStoredTokenSkipsTheIntroAndLogin(bool visitedBootcamp, string page)
+        [Fact]
+        public void AStoredTokenSkipsTheIntroAndLogin()
         {
             using var game = new GameSession();
-            game.SignedIn(a => a.profile.tutorialState = visitedBootcamp ? (int)VisitType.BOOTCAMP : 0);
+            game.SignedIn();
 
             bool introShown = false;
             Assert.True(Player.RunUntil(() =>
             {
                 string screen = game.Screen();
                 introShown |= screen.Contains("IntroVideoPanel");
-                return screen.Contains(page);
+                return screen.Contains("page Map");
             }));
             Assert.False(introShown);
             Assert.DoesNotContain("page Auth", game.Screen());

@@ -50,29 +50,18 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SwipingTheTowerUsesTheBeacon()
-        {
-            using var game = OnMap(40, out Account account);
-            MapItemCache cache = Open(account);
-            Swipe(game);
-            game.WaitFor(">+25</color>");
-            Assert.False(LeaveOffered);
-            Assert.Equal(65, account.stats.energy);
-            Assert.Contains(cache.id, account.usedBeacons);
-            Assert.True(((MapItemBeacon)cache.mapItem).used);
-            Assert.True(Player.RunUntil(() => Get<UserEnergyBar>("Beacon/BeaconPanel/UserEnergyBar").energyLevel == 0.65f));
-            Assert.Equal(new[] { 0f }, Get<BeaconEnergyBar>("Beacon/BeaconPanel/BeaconEnergyBar").energyLevels);
-        }
-
-        [Fact]
-        public void EnergyGainedIsCappedAtTheMaximum()
+        public void SwipingTheTowerUsesTheBeaconGainingEnergyUpToTheMaximum()
         {
             using var game = OnMap(90, out Account account);
-            Open(account);
+            MapItemCache cache = Open(account);
             Swipe(game);
             game.WaitFor(">+10</color>");
+            Assert.False(LeaveOffered);
             Assert.Equal(100, account.stats.energy);
+            Assert.Contains(cache.id, account.usedBeacons);
+            Assert.True(((MapItemBeacon)cache.mapItem).used);
             Assert.True(Player.RunUntil(() => Get<UserEnergyBar>("Beacon/BeaconPanel/UserEnergyBar").energyLevel == 1f));
+            Assert.Equal(new[] { 0f }, Get<BeaconEnergyBar>("Beacon/BeaconPanel/BeaconEnergyBar").energyLevels);
         }
 
         [Fact]

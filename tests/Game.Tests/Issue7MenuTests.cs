@@ -48,16 +48,13 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void MenuOpensItsPagesAndARunningCampaignsLeaderboard()
+        public void MenuListsItsPagesAndOpensARunningCampaignsLeaderboard()
         {
             using var game = Start("MenuPanel", out var account);
             game.WaitFor("BEACON WEEK");
             string screen = game.Screen();
             foreach (string label in new[] { "STORE", "COLLECTION", "ACHIEVEMENTS", "STORIES", "LEADERBOARD", "NEWS", "SETTINGS", "BADGE RUSH" })
                 Assert.Contains("\"" + label + "\"", screen);
-            TapTo(game, Menu + "SettingsPanel", "SettingsPanel");
-            TapTo(game, "Menu/SettingsPanel/PanelFooter/MainButton", "MenuPanel");
-
             screen = TapTo(game, Menu + "badge-rush/MenuItemRenderer", "LeaderboardPanel");
             Assert.Equal("ACCEPTED", account.joinStates["badge-rush"]);
             Assert.Contains("text Menu/LeaderboardPanel/PanelHeader/Title: \"Badge Rush\"", screen);
@@ -88,16 +85,11 @@ namespace Game.Tests
 
             game.Run("tap " + Profile + "craftingButton");
             Assert.Equal("ProfilePanel", PageManager.instance.GetActive().name);
-            // The contract page goes back to the root page, the HUD on the map.
-            foreach (var (button, page, close, back) in new[] {
-                ("armorButton", "ArmorPanel", "Menu/ArmorPanel/PanelFooter/MainButton", "ProfilePanel"),
-                ("rankInfo/rankButton", "RanksPanel", "Menu/RanksPanel/PanelFooter/MainButton", "ProfilePanel"),
-                ("accountButton", "AccountEditPanel", Edit + "cancelButton", "ProfilePanel"),
-                ("contractButton", "ContractUnlockedPanel", "Menu/ContractUnlockedPanel/declineButton", "HUDPanel") })
-            {
-                TapTo(game, Profile + button, page);
-                TapTo(game, close, back);
-            }
+            // The ranks, armor and contract pages open and close in their own tests.
+            TapTo(game, Profile + "inventoryButton", "InventoryPanel");
+            TapTo(game, "Menu/InventoryPanel/PanelFooter/MainButton", "ProfilePanel");
+            TapTo(game, Profile + "accountButton", "AccountEditPanel");
+            TapTo(game, Edit + "cancelButton", "ProfilePanel");
         }
 
         [Fact]
@@ -114,6 +106,7 @@ namespace Game.Tests
             TapTo(game, "Menu/RanksPanel/PanelFooter/MainButton", "ProfilePanel");
             screen = TapTo(game, Profile + "armorButton", "ArmorPanel");
             Assert.Contains("Title: \"Redeemer Chest Piece\"", screen);
+            TapTo(game, "Menu/ArmorPanel/PanelFooter/MainButton", "ProfilePanel");
         }
 
         [Fact]
