@@ -40,17 +40,24 @@ namespace Game.Tests
             Dismiss(game, "Welcome recruit!");
         }
 
+        /// <summary>The five hits the practice battle needs, each held half a second and checked, then the goodbye dialog; the hint dialogs between hits are dismissed.</summary>
+        static void FiveHits(GameSession game, Action<int> check = null)
+        {
+            for (int hits = 1; hits <= 5; hits++)
+            {
+                game.Run("hold " + Attack + " 0.5");
+                Player.RunSeconds(0.6f);
+                check?.Invoke(hits);
+                if (hits < 5 && game.Screen().Contains("page Modal/DialogModal ")) game.Run("tap Modal/DialogModal");
+            }
+            Dismiss(game, "Good job, recruit.");
+        }
+
         /// <summary>Begin, five hits, the goodbye dialog, the five guide dialogs: the bootcamp's end panel.</summary>
         static void ToEndPanel(GameSession game)
         {
             Begin(game);
-            for (int i = 0; i < 5; i++)
-            {
-                game.Run("hold " + Attack + " 0.1");
-                Player.RunSeconds(1f);
-                if (i < 4 && game.Screen().Contains("page Modal/DialogModal ")) game.Run("tap Modal/DialogModal");
-            }
-            Dismiss(game, "Good job, recruit.");
+            FiveHits(game);
             foreach (string text in new[] { "Open your PROFILE", "tap the Radical sign", "EXCLUSIVE BADGES", "REACTIVE, TRANSITION", "Hit the BADGE" })
                 Dismiss(game, text);
             game.WaitFor("page Bootcamp/BootcampEndPanel");
@@ -68,6 +75,15 @@ namespace Game.Tests
             game.WaitFor("Austria|Belgium");
         }
 
+        /// <summary>A valid nickname and a country chosen, the account form submitted: the account complete panel.</summary>
+        static void SubmitProfile(GameSession game)
+        {
+            game.Run("type " + Form + "NicknameField/InputField Rookie_1");
+            game.Run("pick " + Form + "CountryField/Dropdown 9");
+            game.Run("tap " + Form + "Footer/SubmitButtonEnabled");
+            game.WaitFor("page Bootcamp/AccountCompletePanel");
+        }
+
         [Fact]
         public void A_BeginStartsThePracticeBattleAndEnoughHitsLeadToTheMapGuide()
         {
@@ -75,18 +91,14 @@ namespace Game.Tests
             Begin(game);
             var controller = Get<BootcampBattleController>("Bootcamp/Battle");
             float energy = 1f;
-            for (int hits = 1; hits <= 5; hits++)
+            FiveHits(game, hits =>
             {
-                game.Run("hold " + Attack + " 0.5");
-                Player.RunSeconds(0.6f);
                 Assert.Contains(" HIT</color>", game.Screen());
                 Assert.True(controller.targetModel.minHitOn.activeSelf);
                 Assert.True(controller.userEnergyBar.energyLevel < energy);
                 energy = controller.userEnergyBar.energyLevel;
                 Assert.Equal(hits, controller.shotsIndicator.shots.Count(s => s.sprite == controller.shotsIndicator.activeSprite));
-                if (hits < 5 && game.Screen().Contains("page Modal/DialogModal ")) game.Run("tap Modal/DialogModal");
-            }
-            Dismiss(game, "Good job, recruit.");
+            });
             game.WaitFor("page Bootcamp/Map01Panel");
         }
 
@@ -167,10 +179,7 @@ namespace Game.Tests
             using var game = Registered();
             ToAccountCreate(game);
             game.Run("toggle " + Form + "GenderField/HGroup/FemaleToggle");
-            game.Run("type " + Form + "NicknameField/InputField Rookie_1");
-            game.Run("pick " + Form + "CountryField/Dropdown 9");
-            game.Run("tap " + Form + "Footer/SubmitButtonEnabled");
-            game.WaitFor("page Bootcamp/AccountCompletePanel");
+            SubmitProfile(game);
             var profile = game.state.Accounts.Single().profile;
             Assert.Equal(("Rookie_1", "female", "nl", false), (profile.nickname, profile.gender, profile.country, profile.incomplete));
         }
@@ -197,10 +206,7 @@ namespace Game.Tests
         {
             using var first = Registered();
             ToAccountCreate(first);
-            first.Run("type " + Form + "NicknameField/InputField Rookie_1");
-            first.Run("pick " + Form + "CountryField/Dropdown 9");
-            first.Run("tap " + Form + "Footer/SubmitButtonEnabled");
-            first.WaitFor("page Bootcamp/AccountCompletePanel");
+            SubmitProfile(first);
             Assert.True(Player.RunUntil(() => first.state.Accounts.Single().profile.tutorialState == 1));
             first.Run("tap Bootcamp/AccountCompletePanel/Panel/SubmitButton");
             first.WaitFor("page Map (");
