@@ -1,12 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Reflection;
-using CYVANO.API;
 using CYVANO.API.Types;
 using CYVANO.BattleSystem;
-using CYVANO.Common.Components;
 using CYVANO.Common.Loaders;
 using CYVANO.Common.Services;
 using CYVANO.Common.Types;
@@ -140,26 +136,35 @@ namespace Game.Tests
             Assert.DoesNotContain(MapItemService.instance.GetMapItemsForCell(origin), c => before.Contains(c.id));
         }
 
+        /// <summary>Beacons show from afar (badges only within 50 m): a far one tapped alerts; walked to, it opens.</summary>
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
         public void TappingAnItemOpensItsSceneInRangeAndAlertsOutOfRange(bool beacon)
         {
             using var game = OnMap(out Account a);
-            Vector3 origin = Map.originTile;
-            Beacon far = Beacons(a, 2).First(b => Math.Max(Math.Abs(long.Parse(b.id.Split('.')[0]) - origin.x), Math.Abs(long.Parse(b.id.Split('.')[1]) - origin.y)) == 2);
-            Assert.True(Player.RunUntil(() => Shown(far.id)));
-            game.Run("tap " + PathOf(Item(far.id).transform));
-            game.WaitFor("text Modal/AlertModal/messageText: \"This is too far away: walk closer\"");
+            string id;
+            float lat, lng;
+            if (beacon)
+            {
+                Vector3 origin = Map.originTile;
+                Beacon far = Beacons(a, 2).First(b => Math.Max(Math.Abs(long.Parse(b.id.Split('.')[0]) - origin.x), Math.Abs(long.Parse(b.id.Split('.')[1]) - origin.y)) == 2);
+                Assert.True(Player.RunUntil(() => Shown(far.id)));
+                game.Run("tap " + PathOf(Item(far.id).transform));
+                game.WaitFor("text Modal/AlertModal/messageText: \"This is too far away: walk closer\"");
+                (id, lat, lng) = (far.id, far.lat, far.lng);
+            }
+            else
+            {
+                Badge near = NearBadges(game, a)[0];
+                (id, lat, lng) = (near.id, near.lat, near.lng);
+            }
 
-            var (id, lat, lng) = beacon ? (far.id, far.lat, far.lng) : (NearBadges(game, a)[0].id, NearBadges(game, a)[0].lat, NearBadges(game, a)[0].lng);
             Goto(game, lat, lng);
             Assert.True(Player.RunUntil(() => Shown(id)));
             game.Run("tap " + PathOf(Item(id).transform));
-            string scene = beacon ? "Beacon" : "Battle";
-            game.WaitFor("page " + scene + " (");
-            var data = typeof(Page).GetField("data", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Get<ScenePage>(scene));
-            Assert.Equal(id, Assert.IsType<MapItemCache>(data).id);
+            game.WaitFor("page " + (beacon ? "Beacon" : "Battle") + " (");
+            Assert.Equal(id, (beacon ? Get<CYVANO.BeaconSystem.BeaconScenePage>("Beacon").activeMapItemCache : Get<BattleScenePage>("Battle").activeMapItemCache).id);
             Assert.True(Player.RunUntil(() => !game.Screen().Contains("page Menu/HUDPanel")), "the HUD leaves with the map");
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
 using System.Text.Json;
@@ -59,16 +60,21 @@ namespace Game.Tests
         static float Energy(BattleController c, string type) =>
             type == "low" ? c.badgeState.energy.low : type == "mid" ? c.badgeState.energy.mid : c.badgeState.energy.high;
 
-        /// <summary>Waits until the reticle's accuracy is in [min, max), holds the front wheel button and waits for the answer.</summary>
-        static string Attack(GameSession game, float min, float max, float seconds = 0)
+        /// <summary>
+        /// Waits until the reticle's accuracy is in [min, max), holds the front wheel button and waits for the answer:
+        /// the screen, and the wall-clock milliseconds the hold took (the button times its press by the wall clock).
+        /// </summary>
+        static (string screen, long heldMs) Attack(GameSession game, float min, float max, float seconds = 0)
         {
             BattleController c = Controller;
             Assert.True(Player.RunUntil(() => c.battleButtons.buttonsEnabled && c.reticle.GetAccuracy() >= min && c.reticle.GetAccuracy() < max));
             var before = c.badgeState;
+            var clock = Stopwatch.StartNew();
             game.Run("hold Battle/BattleButtons2/Wheel/" + Wheel[c.battleButtons.activeButton] + "/Button " + seconds);
+            long heldMs = clock.ElapsedMilliseconds;
             Assert.True(Player.RunUntil(() => c.badgeState != before));
             Player.RunFrames(2);
-            return game.Screen();
+            return (game.Screen(), heldMs);
         }
 
         static void TurnWheel(GameSession game)
@@ -102,8 +108,7 @@ namespace Game.Tests
             using var game = Battle(out _, out Badge badge);
             Assert.Equal(EnergyType.mid, (EnergyType)(Controller.battleButtons.activeButton + 1));
             TurnWheel(game);
-            string screen = Attack(game, 0, 1);
-            Assert.Contains("<color=#28D0E9FF>-", screen);
+            Assert.Contains("<color=#28D0E9FF>-", Attack(game, 0, 1).screen);
             Assert.True(Controller.badgeState.energy.high < badge.energy.high);
             Assert.Equal(badge.energy.mid, Controller.badgeState.energy.mid);
         }
@@ -112,7 +117,7 @@ namespace Game.Tests
         public void HoldAndReleaseAttacksTheBadgeAndCostsTheUserEnergy()
         {
             using var game = Battle(out Account account, out Badge badge);
-            string screen = Attack(game, 0, 1, 0.5f);
+            string screen = Attack(game, 0, 1, 0.5f).screen;
             Match hit = Regex.Match(screen, @"AttackResultDisplay: "".*(WEAK|MEDIUM|BRUTAL) HIT</color>  <color=#ADF328FF>-(\d+)<");
             Assert.True(hit.Success, screen);
             Assert.Equal(badge.energy.mid - int.Parse(hit.Groups[2].Value), Controller.badgeState.energy.mid);
@@ -132,11 +137,13 @@ namespace Game.Tests
                 if (Energy(Controller, Wheel[Controller.battleButtons.activeButton].ToLower()) < damage) TurnWheel(game);
                 string type = Wheel[Controller.battleButtons.activeButton].ToLower();
                 float before = Energy(Controller, type);
-                Match hit = Regex.Match(Attack(game, min, max), @"AttackResultDisplay: "".*>(\w+) HIT<.*>-(\d+)<");
+                var (screen, heldMs) = Attack(game, min, max);
+                Match hit = Regex.Match(screen, @"AttackResultDisplay: "".*>(\w+) HIT<.*>-(\d+)<");
                 Assert.Equal(label, hit.Groups[1].Value);
                 int shown = int.Parse(hit.Groups[2].Value);
                 Assert.Equal(before - Energy(Controller, type), shown);
-                Assert.InRange(shown, Math.Min(before, damage), Math.Min(before, damage + 30));
+                // The band's damage plus a tenth of the milliseconds held (no more than the hold took).
+                Assert.InRange(shown, Math.Min(before, damage), Math.Min(before, damage + heldMs / 10));
             }
         }
 

@@ -35,7 +35,8 @@ namespace Game.Tests
             return cache;
         }
 
-        private static bool LeaveOffered => Get<UnityEngine.UI.Button>("Beacon/BeaconPanel/LeaveButton").interactable;
+        /// <summary>Whether the screen shows the leave button on (interactable).</summary>
+        private static bool LeaveOffered(GameSession game) => game.Screen().Split('\n').Contains("  button Beacon/BeaconPanel/LeaveButton");
 
         private static void Swipe(GameSession game) => game.Run("drag 100 500 900 500");
 
@@ -46,7 +47,7 @@ namespace Game.Tests
             Open(account);
             Assert.Equal(0.4f, Get<UserEnergyBar>("Beacon/BeaconPanel/UserEnergyBar").energyLevel, 3);
             Assert.Equal(new[] { 1f }, Get<BeaconEnergyBar>("Beacon/BeaconPanel/BeaconEnergyBar").energyLevels);
-            Assert.True(LeaveOffered);
+            Assert.True(LeaveOffered(game));
         }
 
         [Fact]
@@ -56,7 +57,7 @@ namespace Game.Tests
             MapItemCache cache = Open(account);
             Swipe(game);
             game.WaitFor(">+10</color>");
-            Assert.False(LeaveOffered);
+            Assert.Contains("button Beacon/BeaconPanel/LeaveButton (off)", game.Screen());
             Assert.Equal(100, account.stats.energy);
             Assert.Contains(cache.id, account.usedBeacons);
             Assert.True(((MapItemBeacon)cache.mapItem).used);
@@ -72,7 +73,7 @@ namespace Game.Tests
             account.usedBeacons.Add(cache.id);
             Swipe(game);
             game.WaitFor("This beacon has already been used");
-            Assert.True(LeaveOffered);
+            Assert.True(LeaveOffered(game));
             Assert.Equal(40, account.stats.energy);
             Assert.False(((MapItemBeacon)cache.mapItem).used);
         }
@@ -83,7 +84,7 @@ namespace Game.Tests
             using var game = OnMap(40, out Account account);
             MapItemCache cache = Open(account);
             Swipe(game);
-            Assert.True(Player.RunUntil(() => LeaveOffered));
+            Assert.True(Player.RunUntil(() => LeaveOffered(game)));
             game.Run("tap Beacon/BeaconPanel/LeaveButton");
             string screen = game.WaitFor("page Menu/HUDPanel");
             Assert.Contains("page Map (", screen);
