@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using CYVANO.BattleSystem.Bootcamp;
 using EngineHost;
-using Host;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using EngineHost;
 using GameServer;
-using UnityEngine;
 using Xunit;
 using static Game.Tests.GameSession;
 

@@ -1,10 +1,7 @@
-using System.Linq;
 using CYVANO.API.Model;
-using CYVANO.Common.Components;
 using CYVANO.Common.Navigation;
 using CYVANO.UI;
 using CYVANO.UI.Modals;
-using EngineHost;
 using Host;
 using UnityEngine;
 using Xunit;
