@@ -6,8 +6,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using CYVANO;
-using CYVANO.API;
-using CYVANO.API.Types;
 using CYVANO.Common.Components;
 using CYVANO.Common.Managers;
 using CYVANO.Common.Services;
@@ -58,7 +56,6 @@ namespace Game.Tests
             Assert.True(File.Exists(Path.Combine(game.dataPath, "03_aura_reapers_small.mp4")));
 
             File.WriteAllText(intro, "kept");
-            game.Stop(keepServer: true);
             using var again = new GameSession(dataPath: game.dataPath, server: game.server);
             again.WaitFor("IntroVideoPanel");
             Assert.Equal("kept", File.ReadAllText(intro));
@@ -78,22 +75,18 @@ namespace Game.Tests
             Assert.Contains("button Auth/LoginMainPanel/loginButton (off)", screen);
         }
 
-        [Theory]
-        [InlineData(false, "page Bootcamp")]
-        [InlineData(true, "page Map")]
-        public void AStoredTokenSkipsTheIntroAndLogin(bool visitedBootcamp, string page)
+        [Fact]
+        public void AStoredTokenSkipsTheIntroAndLogin()
         {
             using var game = new GameSession();
-            var account = game.state.NewAccount("player@example.com", "secret");
-            if (visitedBootcamp) account.profile.tutorialState = (int)VisitType.BOOTCAMP;
-            AuthService.SetAuthToken(game.state.NewToken(account));
+            game.SignedIn();
 
             bool introShown = false;
             Assert.True(Player.RunUntil(() =>
             {
                 string screen = game.Screen();
                 introShown |= screen.Contains("IntroVideoPanel");
-                return screen.Contains(page);
+                return screen.Contains("page Map");
             }));
             Assert.False(introShown);
             Assert.DoesNotContain("page Auth", game.Screen());

@@ -2,10 +2,10 @@ using System;
 using System.Linq;
 using CYVANO.BattleSystem.Bootcamp;
 using EngineHost;
-using Host;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.GameSession;
 
 namespace Game.Tests
 {
@@ -13,8 +13,6 @@ namespace Game.Tests
     {
         const string Attack = "Bootcamp/Battle/BattleButtons/Wheel/Attack/Button";
         const string Form = "Bootcamp/AccountCreatePanel/Scroll View/Viewport/Content/";
-
-        static T Get<T>(string path) => HostCommands.Find(path).GetComponents<Component>().OfType<T>().First();
 
         /// <summary>A fresh device registers a new account, which lands on the bootcamp's begin panel.</summary>
         static GameSession Registered()
@@ -41,17 +39,24 @@ namespace Game.Tests
             Dismiss(game, "Welcome recruit!");
         }
 
+        /// <summary>The five hits the practice battle needs, each held half a second and checked, then the goodbye dialog; the hint dialogs between hits are dismissed.</summary>
+        static void FiveHits(GameSession game, Action<int> check = null)
+        {
+            for (int hits = 1; hits <= 5; hits++)
+            {
+                game.Run("hold " + Attack + " 0.5");
+                Player.RunSeconds(0.6f);
+                check?.Invoke(hits);
+                if (hits < 5 && game.Screen().Contains("page Modal/DialogModal ")) game.Run("tap Modal/DialogModal");
+            }
+            Dismiss(game, "Good job, recruit.");
+        }
+
         /// <summary>Begin, five hits, the goodbye dialog, the five guide dialogs: the bootcamp's end panel.</summary>
         static void ToEndPanel(GameSession game)
         {
             Begin(game);
-            for (int i = 0; i < 5; i++)
-            {
-                game.Run("hold " + Attack + " 0.1");
-                Player.RunSeconds(1f);
-                if (i < 4 && game.Screen().Contains("page Modal/DialogModal ")) game.Run("tap Modal/DialogModal");
-            }
-            Dismiss(game, "Good job, recruit.");
+            FiveHits(game);
             foreach (string text in new[] { "Open your PROFILE", "tap the Radical sign", "EXCLUSIVE BADGES", "REACTIVE, TRANSITION", "Hit the BADGE" })
                 Dismiss(game, text);
             game.WaitFor("page Bootcamp/BootcampEndPanel");
@@ -69,6 +74,15 @@ namespace Game.Tests
             game.WaitFor("Austria|Belgium");
         }
 
+        /// <summary>A valid nickname and a country chosen, the account form submitted: the account complete panel.</summary>
+        static void SubmitProfile(GameSession game)
+        {
+            game.Run("type " + Form + "NicknameField/InputField Rookie_1");
+            game.Run("pick " + Form + "CountryField/Dropdown 9");
+            game.Run("tap " + Form + "Footer/SubmitButtonEnabled");
+            game.WaitFor("page Bootcamp/AccountCompletePanel");
+        }
+
         [Fact]
         public void A_BeginStartsThePracticeBattleAndEnoughHitsLeadToTheMapGuide()
         {
@@ -76,18 +90,14 @@ namespace Game.Tests
             Begin(game);
             var controller = Get<BootcampBattleController>("Bootcamp/Battle");
             float energy = 1f;
-            for (int hits = 1; hits <= 5; hits++)
+            FiveHits(game, hits =>
             {
-                game.Run("hold " + Attack + " 0.5");
-                Player.RunSeconds(0.6f);
                 Assert.Contains(" HIT</color>", game.Screen());
                 Assert.True(controller.targetModel.minHitOn.activeSelf);
                 Assert.True(controller.userEnergyBar.energyLevel < energy);
                 energy = controller.userEnergyBar.energyLevel;
                 Assert.Equal(hits, controller.shotsIndicator.shots.Count(s => s.sprite == controller.shotsIndicator.activeSprite));
-                if (hits < 5 && game.Screen().Contains("page Modal/DialogModal ")) game.Run("tap Modal/DialogModal");
-            }
-            Dismiss(game, "Good job, recruit.");
+            });
             game.WaitFor("page Bootcamp/Map01Panel");
         }
 
@@ -168,10 +178,7 @@ namespace Game.Tests
             using var game = Registered();
             ToAccountCreate(game);
             game.Run("toggle " + Form + "GenderField/HGroup/FemaleToggle");
-            game.Run("type " + Form + "NicknameField/InputField Rookie_1");
-            game.Run("pick " + Form + "CountryField/Dropdown 9");
-            game.Run("tap " + Form + "Footer/SubmitButtonEnabled");
-            game.WaitFor("page Bootcamp/AccountCompletePanel");
+            SubmitProfile(game);
             var profile = game.state.Accounts.Single().profile;
             Assert.Equal(("Rookie_1", "female", "nl", false), (profile.nickname, profile.gender, profile.country, profile.incomplete));
         }
@@ -196,16 +203,12 @@ namespace Game.Tests
         [Fact]
         public void F_AccountCompleteMarksTheBootcampVisitedAndTheNextStartGoesToTheMap()
         {
-            var first = Registered();
-            ToAccountCreate(game: first);
-            first.Run("type " + Form + "NicknameField/InputField Rookie_1");
-            first.Run("pick " + Form + "CountryField/Dropdown 9");
-            first.Run("tap " + Form + "Footer/SubmitButtonEnabled");
-            first.WaitFor("page Bootcamp/AccountCompletePanel");
+            using var first = Registered();
+            ToAccountCreate(first);
+            SubmitProfile(first);
             Assert.True(Player.RunUntil(() => first.state.Accounts.Single().profile.tutorialState == 1));
             first.Run("tap Bootcamp/AccountCompletePanel/Panel/SubmitButton");
             first.WaitFor("page Map (");
-            first.Stop(keepServer: true);
 
             using var second = new GameSession(dataPath: first.dataPath, server: first.server);
             string screen = second.WaitFor("page Map (");

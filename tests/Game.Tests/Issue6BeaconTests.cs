@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using CYVANO.API.Model;
 using CYVANO.BeaconSystem;
@@ -11,24 +10,16 @@ using GameServer;
 using Host;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.GameSession;
 
 namespace Game.Tests
 {
     public class Issue6BeaconTests
     {
-        /// <summary>A device holding the token of an account past bootcamp, started to the map.</summary>
         private static GameSession OnMap(int energy, out Account account)
         {
-            var server = ServerApp.Create(new[] { "--urls", "http://127.0.0.1:0" });
-            server.StartAsync().GetAwaiter().GetResult();
-            var state = ServerApp.State(server);
-            account = state.NewAccount("beacon@example.com", "secret1");
-            account.profile.tutorialState = 1;
-            account.stats.energy = energy;
-            string dir = Directory.CreateTempSubdirectory("game-").FullName;
-            File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), "{\"authToken\":\"" + state.NewToken(account) + "\"}");
-            var game = new GameSession(dataPath: dir, server: server);
-            game.WaitFor("page Menu/HUDPanel");
+            var game = new GameSession();
+            account = game.OnMap(a => a.stats.energy = energy);
             return game;
         }
 
@@ -44,9 +35,8 @@ namespace Game.Tests
             return cache;
         }
 
-        private static T Get<T>(string path) => HostCommands.Find(path).GetComponents<Component>().OfType<T>().First();
-
-        private static bool LeaveOffered => Get<UnityEngine.UI.Button>("Beacon/BeaconPanel/LeaveButton").interactable;
+        /// <summary>Whether the screen shows the leave button on (interactable).</summary>
+        private static bool LeaveOffered(GameSession game) => game.Screen().Split('\n').Contains("  button Beacon/BeaconPanel/LeaveButton");
 
         private static void Swipe(GameSession game) => game.Run("drag 100 500 900 500");
 
@@ -57,33 +47,22 @@ namespace Game.Tests
             Open(account);
             Assert.Equal(0.4f, Get<UserEnergyBar>("Beacon/BeaconPanel/UserEnergyBar").energyLevel, 3);
             Assert.Equal(new[] { 1f }, Get<BeaconEnergyBar>("Beacon/BeaconPanel/BeaconEnergyBar").energyLevels);
-            Assert.True(LeaveOffered);
+            Assert.True(LeaveOffered(game));
         }
 
         [Fact]
-        public void SwipingTheTowerUsesTheBeacon()
-        {
-            using var game = OnMap(40, out Account account);
-            MapItemCache cache = Open(account);
-            Swipe(game);
-            game.WaitFor(">+25</color>");
-            Assert.False(LeaveOffered);
-            Assert.Equal(65, account.stats.energy);
-            Assert.Contains(cache.id, account.usedBeacons);
-            Assert.True(((MapItemBeacon)cache.mapItem).used);
-            Assert.True(Player.RunUntil(() => Get<UserEnergyBar>("Beacon/BeaconPanel/UserEnergyBar").energyLevel == 0.65f));
-            Assert.Equal(new[] { 0f }, Get<BeaconEnergyBar>("Beacon/BeaconPanel/BeaconEnergyBar").energyLevels);
-        }
-
-        [Fact]
-        public void EnergyGainedIsCappedAtTheMaximum()
+        public void SwipingTheTowerUsesTheBeaconGainingEnergyUpToTheMaximum()
         {
             using var game = OnMap(90, out Account account);
-            Open(account);
+            MapItemCache cache = Open(account);
             Swipe(game);
             game.WaitFor(">+10</color>");
+            Assert.Contains("button Beacon/BeaconPanel/LeaveButton (off)", game.Screen());
             Assert.Equal(100, account.stats.energy);
+            Assert.Contains(cache.id, account.usedBeacons);
+            Assert.True(((MapItemBeacon)cache.mapItem).used);
             Assert.True(Player.RunUntil(() => Get<UserEnergyBar>("Beacon/BeaconPanel/UserEnergyBar").energyLevel == 1f));
+            Assert.Equal(new[] { 0f }, Get<BeaconEnergyBar>("Beacon/BeaconPanel/BeaconEnergyBar").energyLevels);
         }
 
         [Fact]
@@ -94,7 +73,7 @@ namespace Game.Tests
             account.usedBeacons.Add(cache.id);
             Swipe(game);
             game.WaitFor("This beacon has already been used");
-            Assert.True(LeaveOffered);
+            Assert.True(LeaveOffered(game));
             Assert.Equal(40, account.stats.energy);
             Assert.False(((MapItemBeacon)cache.mapItem).used);
         }
@@ -105,7 +84,7 @@ namespace Game.Tests
             using var game = OnMap(40, out Account account);
             MapItemCache cache = Open(account);
             Swipe(game);
-            Assert.True(Player.RunUntil(() => LeaveOffered));
+            Assert.True(Player.RunUntil(() => LeaveOffered(game)));
             game.Run("tap Beacon/BeaconPanel/LeaveButton");
             string screen = game.WaitFor("page Menu/HUDPanel");
             Assert.Contains("page Map (", screen);

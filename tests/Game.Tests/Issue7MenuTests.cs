@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using CYVANO.API;
@@ -13,6 +11,7 @@ using Host;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.GameSession;
 
 namespace Game.Tests
 {
@@ -23,25 +22,15 @@ namespace Game.Tests
         private const string Edit = "Menu/AccountEditPanel/";
         private const string Settings = "Menu/SettingsPanel/PanelContent/Scroll View/Viewport/Content/";
 
-        /// <summary>
-        /// The game started on a device holding the token of a player past bootcamp, up to the map, then the
-        /// page pushed as the HUD pushes it.
-        /// </summary>
-        private static GameSession Start(string page, out Account account, int level = 1)
-        {
-            var game = new GameSession();
-            account = NewPlayer(game, "hunter@example.com", "Hunter", 200);
-            account.stats.level = level;
-            AuthService.SetAuthToken(game.state.NewToken(account));
-            game.WaitFor("page Menu/HUDPanel ");
-            PageManager.instance.Push(page);
-            game.WaitFor("page Menu/" + page + " ");
-            return game;
-        }
+        private static GameSession Start(string page, out Account account, int level = 1) =>
+            OnPage(page, out account, a => Complete(a, "Hunter", 200).stats.level = level);
 
-        private static Account NewPlayer(GameSession game, string email, string nickname, int points)
+        private static Account NewPlayer(GameSession game, string nickname, int points) =>
+            Complete(game.state.NewAccount(nickname.ToLowerInvariant() + "@example.com", "secret1"), nickname, points);
+
+        /// <summary>An account with its profile completed in the bootcamp.</summary>
+        private static Account Complete(Account account, string nickname, int points)
         {
-            Account account = game.state.NewAccount(email, "secret1");
             var p = account.profile;
             (p.nickname, p.gender, p.country, p.tutorialState, p.incomplete) = (nickname, "female", "nl", 1, false);
             account.stats.points = points;
@@ -57,29 +46,14 @@ namespace Game.Tests
             return game.Screen();
         }
 
-        private static T Get<T>(string path) where T : Component => HostCommands.Find(path).GetComponents<Component>().OfType<T>().First();
-
-        /// <summary>What the game writes to stderr (device logs such as opened URLs) while the action runs.</summary>
-        private static string Stderr(Action action)
-        {
-            TextWriter previous = Console.Error;
-            var writer = new StringWriter();
-            Console.SetError(writer);
-            try { action(); } finally { Console.SetError(previous); }
-            return writer.ToString();
-        }
-
         [Fact]
-        public void MenuOpensItsPagesAndARunningCampaignsLeaderboard()
+        public void MenuListsItsPagesAndOpensARunningCampaignsLeaderboard()
         {
             using var game = Start("MenuPanel", out var account);
             game.WaitFor("BEACON WEEK");
             string screen = game.Screen();
             foreach (string label in new[] { "STORE", "COLLECTION", "ACHIEVEMENTS", "STORIES", "LEADERBOARD", "NEWS", "SETTINGS", "BADGE RUSH" })
                 Assert.Contains("\"" + label + "\"", screen);
-            TapTo(game, Menu + "SettingsPanel", "SettingsPanel");
-            TapTo(game, "Menu/SettingsPanel/PanelFooter/MainButton", "MenuPanel");
-
             screen = TapTo(game, Menu + "badge-rush/MenuItemRenderer", "LeaderboardPanel");
             Assert.Equal("ACCEPTED", account.joinStates["badge-rush"]);
             Assert.Contains("text Menu/LeaderboardPanel/PanelHeader/Title: \"Badge Rush\"", screen);
@@ -110,16 +84,11 @@ namespace Game.Tests
 
             game.Run("tap " + Profile + "craftingButton");
             Assert.Equal("ProfilePanel", PageManager.instance.GetActive().name);
-            // The contract page goes back to the root page, the HUD on the map.
-            foreach (var (button, page, close, back) in new[] {
-                ("armorButton", "ArmorPanel", "Menu/ArmorPanel/PanelFooter/MainButton", "ProfilePanel"),
-                ("rankInfo/rankButton", "RanksPanel", "Menu/RanksPanel/PanelFooter/MainButton", "ProfilePanel"),
-                ("accountButton", "AccountEditPanel", Edit + "cancelButton", "ProfilePanel"),
-                ("contractButton", "ContractUnlockedPanel", "Menu/ContractUnlockedPanel/declineButton", "HUDPanel") })
-            {
-                TapTo(game, Profile + button, page);
-                TapTo(game, close, back);
-            }
+            // The ranks, armor and contract pages open and close in their own tests.
+            TapTo(game, Profile + "inventoryButton", "InventoryPanel");
+            TapTo(game, "Menu/InventoryPanel/PanelFooter/MainButton", "ProfilePanel");
+            TapTo(game, Profile + "accountButton", "AccountEditPanel");
+            TapTo(game, Edit + "cancelButton", "ProfilePanel");
         }
 
         [Fact]
@@ -136,13 +105,15 @@ namespace Game.Tests
             TapTo(game, "Menu/RanksPanel/PanelFooter/MainButton", "ProfilePanel");
             screen = TapTo(game, Profile + "armorButton", "ArmorPanel");
             Assert.Contains("Title: \"Redeemer Chest Piece\"", screen);
+            TapTo(game, "Menu/ArmorPanel/PanelFooter/MainButton", "ProfilePanel");
         }
 
         [Fact]
         public void AccountEditSavesTheProfileAndRefusedSavesShowAnError()
         {
             using var game = Start("ProfilePanel", out var account);
-            NewPlayer(game, "taken@example.com", "Other", 0);
+            string email = account.profile.email;
+            NewPlayer(game, "Taken", 0);
             game.WaitFor("Title: \"Hunter\"");
             TapTo(game, Profile + "accountButton", "AccountEditPanel");
             game.WaitFor("Netherlands");
@@ -150,7 +121,7 @@ namespace Game.Tests
             game.Run("type " + Edit + "emailInput taken@example.com");
             game.Run("tap " + Edit + "submitEnabledButton");
             game.WaitFor("text Modal/AlertModal/messageText: \"Unable to modify your profile\"");
-            Assert.Equal("hunter@example.com", account.profile.email);
+            Assert.Equal(email, account.profile.email);
 
             game.Run("toggle " + Edit + "maleToggle");
             game.Run("toggle " + Edit + "femaleToggle");
@@ -248,7 +219,7 @@ namespace Game.Tests
         {
             using var game = Start("MenuPanel", out var account);
             foreach (var (name, points) in new[] { ("Rival", 500), ("Ace", 400), ("Champ", 300), ("Rookie", 50) })
-                NewPlayer(game, name + "@example.com", name, points);
+                NewPlayer(game, name, points);
             string screen = TapTo(game, Menu + "LeaderboardPanel", "LeaderboardPanel");
             const string rows = "Menu/LeaderboardPanel/PanelContent/Scroll View/Viewport/Content/";
             Assert.Contains("Title: \"Leaderboard\"", screen);
