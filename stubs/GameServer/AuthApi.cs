@@ -65,8 +65,8 @@ public static class AuthApi
         users.MapGet("/countries", () => new { countries = Countries.Select(x => new { x.code, x.name }) });
         users.MapGet("/internal/{what}/{op}/{n:int}", (HttpContext c, string what, string op, int n) => s.As(c, a =>
         {
-            var expected = Environment.GetEnvironmentVariable("SERVER_AUTH_TOKEN") ?? "";
-            if (c.Request.Headers["X-Server-Auth-Token"].FirstOrDefault() != expected) return Http.Err(401, "wrong server token");
+            var expected = Environment.GetEnvironmentVariable("SERVER_AUTH_TOKEN");
+            if (string.IsNullOrEmpty(expected) || c.Request.Headers["X-Server-Auth-Token"].FirstOrDefault() != expected) return Http.Err(401, "wrong server token");
             var st = a.stats;
             switch (what + "/" + op)
             {

@@ -1,7 +1,5 @@
-// The game server's stand-in: items-api (catalogue, inventory, buy, use, sell) and store-api (receipts, webstore).
-using System.Text.Json;
+// The game server's stand-in: items-api (catalogue, inventory, buy, use, sell) and store-api (receipts, all refused; webstore).
 using System.Text.Json.Serialization;
-using System.Text.RegularExpressions;
 
 namespace GameServer;
 
@@ -108,30 +106,8 @@ public static class ItemsApi
         }));
 
         var store = app.MapGroup("/store-api");
-        store.MapPost("/process", (HttpContext c) => s.As(c, a => Process(s, a, Http.Body(c).Get("receipt"))));
+        // No payment can be verified here, so every receipt is refused as a store server refuses one it cannot verify; nothing is credited.
+        store.MapPost("/process", (HttpContext c) => s.As(c, a => Http.Err(400, "receipt could not be verified")));
         store.MapGet("/webstore", (HttpContext c) => s.As(c, a => new { url = $"{c.Request.Scheme}://{c.Request.Host}/webstore/{a.id}" }));
-    }
-
-    /// <summary>
-    /// Credits the product named in the receipt (Unity's receipt JSON, or a string): the first product id
-    /// "game.radicalredemption.credits_N" or "game.radicalredemption.account.premium" found in its text. A TransactionID is credited once.
-    /// </summary>
-    static object Process(State s, Account a, JsonElement receipt)
-    {
-        var text = receipt.ValueKind == JsonValueKind.String ? receipt.GetString() : receipt.ValueKind == JsonValueKind.Undefined ? "" : receipt.GetRawText();
-        var m = Regex.Match(text, @"game\.radicalredemption\.(?:credits_(\d+)|(account\.premium))");
-        if (!m.Success) return Http.Err(400, "no known product in the receipt");
-        var tx = Regex.Match(text, @"\\?""TransactionID\\?""\s*:\s*\\?""([^""\\]+)");
-        if (tx.Success && !s.Transactions.Add(tx.Groups[1].Value)) return Http.Err(409, "receipt already processed");
-        var st = a.stats;
-        if (m.Groups[2].Success)
-        {
-            var was = st.premium ? 1 : 0;
-            st.premium = true;
-            return new { results = new[] { Fx.R(("subscriptionPlus", Fx.E(1, was, 1))) } };
-        }
-        int credits = int.Parse(m.Groups[1].Value), from = st.credits;
-        st.credits += credits;
-        return new { results = new[] { Fx.R(("creditsPlus", Fx.E(credits, from, st.credits))) } };
     }
 }

@@ -80,7 +80,7 @@ public static class World
     {
         if (!Cell(id, out var x, out var y)) return null;
         var h = H(id);
-        var category = Categories[h[0] % 10 switch { < 4 => 0, < 7 => 1, < 9 => 2, _ => 3 }];
+        var category = Categories[(h[0] % 10) switch { < 4 => 0, < 7 => 1, < 9 => 2, _ => 3 }];
         int number = h[1] % 5 + 1, t = Tier(category);
         float relX = Frac(h, 2), relY = Frac(h, 4);
         var (lat, lng) = LatLng(x + relX, y + relY);

@@ -19,17 +19,18 @@ public static class ServerApp
         var builder = WebApplication.CreateBuilder(args.Append("--hostBuilder:reloadConfigOnChange=false").ToArray());
         builder.Logging.SetMinimumLevel(LogLevel.Warning).AddFilter("Microsoft.Hosting.Lifetime", LogLevel.Information);
         builder.Services.ConfigureHttpJsonOptions(o => Http.Configure(o.SerializerOptions));
-        builder.Services.AddSingleton<State>();
+        // SERVER_STATE_FILE (a setting or --SERVER_STATE_FILE=PATH): the file the state is kept in; without it, in memory only.
+        builder.Services.AddSingleton(new State(builder.Configuration["SERVER_STATE_FILE"]));
         var app = builder.Build();
         var state = app.Services.GetRequiredService<State>();
         var gate = new SemaphoreSlim(1);
-        // Each request goes to "/{X-Api-Host}{path}" and runs alone, its body read first.
+        // Each request goes to "/{X-Api-Host}{path}" and runs alone, its body read first and the state saved after it.
         app.Use(async (c, next) =>
         {
             c.Request.Path = "/" + c.Request.Headers["X-Api-Host"] + c.Request.Path;
             c.Items["body"] = await new StreamReader(c.Request.Body).ReadToEndAsync();
             await gate.WaitAsync();
-            try { await next(); } finally { gate.Release(); }
+            try { await next(); state.Save(); } finally { gate.Release(); }
         });
         app.UseRouting();
         AuthApi.Map(app, state);

@@ -1,5 +1,6 @@
-// The game server's stand-in: what it holds in memory (accounts, tokens, stats, inventories, per-user flags).
+// The game server's stand-in: what it holds (accounts, tokens, stats, inventories, per-user flags), in memory and, with a file, kept in it.
 using System.Security.Cryptography;
+using System.Text.Json;
 
 namespace GameServer;
 
@@ -43,13 +44,44 @@ public class State
 {
     public readonly List<Account> Accounts = new();
     public readonly Dictionary<string, Account> Tokens = new();
-    public readonly HashSet<string> Transactions = new();
     public readonly DateTime Started = DateTime.UtcNow;
     public readonly byte[] Secret = RandomNumberGenerator.GetBytes(32);
+    readonly string file;
+    string saved;
     /// <summary>Added to the wall clock: tests move the server's time (badge generations, campaigns) with it.</summary>
     public TimeSpan Offset;
     public DateTime Now => DateTime.UtcNow + Offset;
     public ulong NowMs => (ulong)(Now - DateTime.UnixEpoch).TotalMilliseconds;
+
+    /// <summary>The state kept in file (loaded from it when it exists), or in memory only when file is null or empty.</summary>
+    public State(string file = null)
+    {
+        this.file = file;
+        if (string.IsNullOrEmpty(file) || !File.Exists(file)) return;
+        var d = JsonSerializer.Deserialize<Saved>(saved = File.ReadAllText(file), Http.Json);
+        (Started, Secret) = (d.started, d.secret);
+        Accounts.AddRange(d.accounts);
+        foreach (var (token, id) in d.tokens) Tokens[token] = Accounts.Find(a => a.id == id);
+    }
+
+    class Saved
+    {
+        public DateTime started;
+        public byte[] secret;
+        public List<Account> accounts;
+        public Dictionary<string, string> tokens;
+    }
+
+    /// <summary>Writes the state to its file when it changed since it was last read or written.</summary>
+    public void Save()
+    {
+        if (string.IsNullOrEmpty(file)) return;
+        var json = JsonSerializer.Serialize(new Saved { started = Started, secret = Secret, accounts = Accounts, tokens = Tokens.ToDictionary(t => t.Key, t => t.Value.id) }, Http.Json);
+        if (json == saved) return;
+        File.WriteAllText(file + ".tmp", json);
+        File.Move(file + ".tmp", file, true);
+        saved = json;
+    }
 
     public Account ByEmail(string email) =>
         Accounts.Find(a => string.Equals(a.profile.email, email, StringComparison.OrdinalIgnoreCase));

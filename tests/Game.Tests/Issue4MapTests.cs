@@ -47,6 +47,9 @@ namespace Game.Tests
         static List<Badge> NearBadges(GameSession game, Account a) =>
             Cells(1).SelectMany(c => World.Badges(game.state, a, c.x, c.y)).Where(b => !b.positional).ToList();
 
+        static double Metres(Badge b) =>
+            111200 * Math.Sqrt(Math.Pow(b.lat - Device.location.x, 2) + Math.Pow((b.lng - Device.location.y) * Math.Cos(b.lat * Math.PI / 180), 2));
+
         static List<Beacon> Beacons(Account a, int reach) =>
             Cells(reach).Select(c => World.BeaconAt(a, c.x, c.y)).Where(b => b != null).ToList();
 
@@ -112,6 +115,8 @@ namespace Game.Tests
             }));
             Goto(game, badge.lat + 60 / 111200.0, badge.lng);
             Assert.True(Player.RunUntil(() => !Shown(badge.id)));
+            Badge exclusive = Cells(2).SelectMany(c => World.Badges(game.state, a, c.x, c.y)).First(b => b.category == "exclusive" && Metres(b) > 60);
+            Assert.True(Player.RunUntil(() => Shown(exclusive.id)), "an exclusive badge shows from afar");
 
             PlayerPrefs.SetInt(Settings.USE_VIBRATIONS, 0);
             Assert.DoesNotContain("[device] vibrate", Stderr(() =>

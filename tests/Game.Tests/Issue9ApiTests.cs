@@ -89,6 +89,7 @@ namespace Game.Tests
             Assert.Contains("401", Assert.Throws<Exception>(() => Await(AuthService.ChangePassword(new PasswordCredentials("wrong", "secret2")))).Message);
             Assert.Contains("401", Assert.Throws<Exception>(() => Await(InternalService.AddCredits(100))).Message);
             Assert.Contains("404", Assert.Throws<Exception>(() => Await(ItemsService.GetItem("no_such_item"))).Message);
+            Assert.Contains("400", Assert.Throws<Exception>(() => Await(GameStoreService.Process("\"game.radicalredemption.credits_500\""))).Message);
             Assert.Equal(token, AuthService.GetAuthToken());
             Assert.Equal(1000, game.state.ByEmail("refused@example.com").stats.credits);
         }
