@@ -12,6 +12,7 @@ using CYVANO.BattleSystem.Bootcamp;
 using CYVANO.Common.Behaviours;
 using CYVANO.Common.Components;
 using CYVANO.Common.Data;
+using CYVANO.Common.Navigation;
 using CYVANO.MapSystem;
 using CYVANO.UI;
 using CYVANO.UI.Modals;
@@ -218,6 +219,8 @@ namespace Host
             b.Set(Ref(b, collection, "exclusivesPanel", view + "/Viewport/Exclusives", typeof(ExclusivesPanel)).GetComponent<ExclusivesPanel>(), "itemRenderer", badgeRow);
 
             b.Add(Scenes.MENU + "/StorePanel", typeof(StoreIAPPage)).SetActive(false);
+            // StoreIAPPage has no close of its own: the scene wires its footer's button to pop the page.
+            b.Add(Scenes.MENU + "/StorePanel/PanelFooter/MainButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(() => PageManager.instance.Pop());
             Ref(b, Panel<AchievementsPanel>(b, "AchievementsPanel"), "content", Scenes.MENU + "/AchievementsPanel/PanelContent/Scroll View/Viewport/Content");
             Ref(b, Panel<AchievementDetailPanel>(b, "AchievementDetailPanel"), "content", Scenes.MENU + "/AchievementDetailPanel/PanelContent/Scroll View/Viewport/Content");
             SellLayout(b, Scenes.MENU + "/SellPanel", typeof(SellPanelController));

@@ -39,7 +39,7 @@ namespace Host
                     case "hold": return Hold(Target(words, out rest), Number(rest[0]), rest.Length > 1 && rest[1] == "away");
                     case "type": return Type(Target(words, out rest), string.Join(" ", rest));
                     case "toggle": return Toggle(Target(words, out rest));
-                    case "pick": return Pick(Target(words, out rest), (int)Number(rest[0]));
+                    case "pick": return Pick(Target(words, out rest), Number(rest[0]));
                     case "drag": return words.Length != 5 && words.Length != 9 ? "drag takes 4 or 8 numbers" : Drag(words.Skip(1).Select(Number).ToArray());
                     case "goto": Device.location = new Vector2(Number(words[1]), Number(words[2])); return Wait(Player.FrameTime);
                     case "heading": Device.heading = Number(words[1]); return Wait(Player.FrameTime);
@@ -52,6 +52,10 @@ namespace Host
             catch (IndexOutOfRangeException)
             {
                 return "missing argument: " + line;
+            }
+            catch (FormatException)
+            {
+                return "not a number: " + line;
             }
             catch (ArgumentException e)
             {
@@ -181,13 +185,15 @@ namespace Host
             return "";
         }
 
-        private string Pick(GameObject target, int n)
+        private string Pick(GameObject target, float n)
         {
             Dropdown dropdown = Get<Dropdown>(target);
             HorizontalScrollSnap snap = Get<HorizontalScrollSnap>(target);
-            if (dropdown != null) dropdown.value = n;
-            else if (snap != null) snap.ChangePage(n);
-            else throw new ArgumentException("no dropdown or scroll snap at " + PathOf(target.transform));
+            Slider slider = Get<Slider>(target);
+            if (dropdown != null) dropdown.value = (int)n;
+            else if (snap != null) snap.ChangePage((int)n);
+            else if (slider != null) slider.value = n;
+            else throw new ArgumentException("no dropdown, scroll snap or slider at " + PathOf(target.transform));
             frame();
             return "";
         }

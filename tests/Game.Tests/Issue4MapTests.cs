@@ -69,6 +69,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AMistypedLocationIsRefusedAndTheDeviceStays()
+        {
+            using var game = OnMap(out _);
+            Vector2 location = Device.location;
+            Assert.Equal("not a number: goto abc 1", new HostCommands(Player.Frame).Run("goto abc 1"));
+            game.Run("wait 1");
+            Assert.Equal((location, GeoTools.Latlng2tile(location)), (Device.location, Map.originTile));
+        }
+
+        [Fact]
         public void ItemsOfTheServerAreBoundAndNearBadgesShowButDefeatedOnesAndUsedBeaconsDoNot()
         {
             Badge shown = null, defeated = null;

@@ -177,7 +177,7 @@ namespace Game.Tests
 
             game.Run("toggle " + Settings + "Sound Effects toggle");
             Assert.True(AudioManager.instance.masterMuted);
-            Get<Slider>(Settings + "Sound Volume slider").value = 0.4f;
+            game.Run("pick " + Settings + "Sound Volume slider 0.4");
             Assert.Equal(0.4f, AudioManager.instance.masterVolume);
             game.Run("toggle " + Settings + "Vibrations toggle");
             Assert.DoesNotContain("vibrate", Stderr(() => VibrationService.instance.Vibrate(null)));
@@ -198,6 +198,14 @@ namespace Game.Tests
                 game.Run("wait 4");
             });
             Assert.Contains("RestorePurchases", log);
+        }
+
+        [Fact]
+        public void StoreClosesBackToTheMenu()
+        {
+            using var game = Start("MenuPanel", out _);
+            TapTo(game, Menu + "StorePanel", "StorePanel");
+            TapTo(game, "Menu/StorePanel/PanelFooter/MainButton", "MenuPanel");
         }
 
         [Fact]
