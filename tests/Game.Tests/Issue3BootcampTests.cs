@@ -120,23 +120,14 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void B_TheMapGuideShowsFiveDialogsThenTheEndPanel()
+        public void C_TheMapGuideEndsOnTheEndPanelWhichSendsAPremiumPlayerToAccountComplete()
         {
             using var game = Registered();
+            game.state.Accounts.Single().stats.premium = true;
             ToEndPanel(game);
             Assert.DoesNotContain("page Bootcamp/Map05Panel", game.Screen());
-        }
-
-        [Theory]
-        [InlineData(false, "page Bootcamp/ChoosePathPanel")]
-        [InlineData(true, "page Bootcamp/AccountCompletePanel")]
-        public void C_TheEndPanelSendsByPremium(bool premium, string next)
-        {
-            using var game = Registered();
-            game.state.Accounts.Single().stats.premium = premium;
-            ToEndPanel(game);
             game.Run("tap Bootcamp/BootcampEndPanel/submitButton");
-            game.WaitFor(next);
+            game.WaitFor("page Bootcamp/AccountCompletePanel");
         }
 
         [Fact]

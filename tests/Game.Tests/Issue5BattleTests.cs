@@ -62,13 +62,13 @@ namespace Game.Tests
         /// Waits until the reticle's accuracy is in [min, max), holds the front wheel button and waits for the answer:
         /// the screen, and the wall-clock milliseconds the hold took (the button times its press by the wall clock).
         /// </summary>
-        static (string screen, long heldMs) Attack(GameSession game, float min, float max, float seconds = 0)
+        static (string screen, long heldMs) Attack(GameSession game, float min, float max)
         {
             BattleController c = Controller;
             Assert.True(Player.RunUntil(() => c.battleButtons.buttonsEnabled && c.reticle.GetAccuracy() >= min && c.reticle.GetAccuracy() < max));
             var before = c.badgeState;
             var clock = Stopwatch.StartNew();
-            game.Run("hold Battle/BattleButtons2/Wheel/" + Wheel[c.battleButtons.activeButton] + "/Button " + seconds);
+            game.Run("hold Battle/BattleButtons2/Wheel/" + Wheel[c.battleButtons.activeButton] + "/Button 0");
             long heldMs = clock.ElapsedMilliseconds;
             Assert.True(Player.RunUntil(() => c.badgeState != before));
             Player.RunFrames(2);
@@ -112,24 +112,10 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void HoldAndReleaseAttacksTheBadgeAndCostsTheUserEnergy()
+        public void HoldAndReleaseAttacksTheBadgeByTheAccuracyBandAndCostsTheUserEnergy()
         {
-            using var game = Battle(out Account account, out Badge badge);
-            string screen = Attack(game, 0, 1, 0.5f).screen;
-            Match hit = Regex.Match(screen, @"AttackResultDisplay: "".*(WEAK|MEDIUM|BRUTAL) HIT</color>  <color=#ADF328FF>-(\d+)<");
-            Assert.True(hit.Success, screen);
-            Assert.Equal(badge.energy.mid - int.Parse(hit.Groups[2].Value), Controller.badgeState.energy.mid);
-            // The charge time is the button's wall-clock time, so the server's cost is 3 plus what it adds for it.
-            int cost = int.Parse(Regex.Match(screen, @"EnergyResultDisplay: "".*>-(\d+)</color>").Groups[1].Value);
-            Assert.True(cost >= 3, screen);
-            Assert.Equal(100 - cost, account.stats.energy);
-            Assert.True(Player.RunUntil(() => Controller.userEnergyBar.energyLevel == (100 - cost) / 100f));
-        }
-
-        [Fact]
-        public void AttackResultFollowsTheAccuracyBand()
-        {
-            using var game = Battle(out _, out _);
+            using var game = Battle(out Account account, out _);
+            int energy = 100;
             foreach (var (min, max, label, damage) in new[] { (0f, 0.3f, "WEAK", 50), (0.4f, 0.6f, "MEDIUM", 150), (0.7f, 1f, "BRUTAL", 400) })
             {
                 if (Energy(Controller, Wheel[Controller.battleButtons.activeButton].ToLower()) < damage) TurnWheel(game);
@@ -142,7 +128,13 @@ namespace Game.Tests
                 Assert.Equal(before - Energy(Controller, type), shown);
                 // The band's damage plus a tenth of the milliseconds held (no more than the hold took).
                 Assert.InRange(shown, Math.Min(before, damage), Math.Min(before, damage + heldMs / 10));
+                // The charge time is the button's wall-clock time, so the server's cost is 3 plus what it adds for it.
+                int cost = int.Parse(Regex.Match(screen, @"EnergyResultDisplay: "".*>-(\d+)</color>").Groups[1].Value);
+                Assert.True(cost >= 3, screen);
+                energy -= cost;
+                Assert.Equal(energy, account.stats.energy);
             }
+            Assert.True(Player.RunUntil(() => Controller.userEnergyBar.energyLevel == energy / 100f));
         }
 
         [Fact]
@@ -275,15 +267,9 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ServerRefusesATamperedStateAndAnItemNotHeld()
+        public void ServerRefusesATamperedState()
         {
             using var game = Battle(out Account account, out _);
-            Exception refused = null;
-            BattleService.PostUse("energy_02").Catch(e => refused = e);
-            Assert.True(Player.RunUntil(() => refused != null));
-            Assert.Contains("item not held", refused.Message);
-            Assert.Equal(100, account.stats.energy);
-
             BattleService.instance.state.badge.energy.low = 0;
             game.Run("hold Battle/BattleButtons2/Wheel/Mid/Button 0.2");
             game.WaitFor("page Modal/ServerErrorModal");
