@@ -110,7 +110,12 @@ namespace Game.Tests
         public void Dispose()
         {
             Player.Reset();
-            if (!ownsServer) return;
+            if (ownsServer) Stop(server);
+        }
+
+        /// <summary>Stops a server and lets its port go.</summary>
+        public static void Stop(WebApplication server)
+        {
             server.StopAsync().GetAwaiter().GetResult();
             server.DisposeAsync().AsTask().GetAwaiter().GetResult();
         }

@@ -15,12 +15,6 @@ namespace Game.Tests
             return server;
         }
 
-        static void Stop(WebApplication server)
-        {
-            server.StopAsync().GetAwaiter().GetResult();
-            server.DisposeAsync().AsTask().GetAwaiter().GetResult();
-        }
-
         [Fact]
         public void ASecondServerOnTheSameFileKnowsTheAccountAndItsTokenSoTheNextStartGetsBackIn()
         {
@@ -35,7 +29,7 @@ namespace Game.Tests
                 game.Run("tap Auth/LoginMainPanel/registerButton");
                 game.WaitFor("page Bootcamp");
             }
-            Stop(first);
+            GameSession.Stop(first);
 
             WebApplication second = Server(file);
             try
@@ -47,7 +41,7 @@ namespace Game.Tests
             }
             finally
             {
-                Stop(second);
+                GameSession.Stop(second);
             }
         }
     }

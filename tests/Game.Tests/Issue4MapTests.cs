@@ -47,9 +47,6 @@ namespace Game.Tests
         static List<Badge> NearBadges(GameSession game, Account a) =>
             Cells(1).SelectMany(c => World.Badges(game.state, a, c.x, c.y)).Where(b => !b.positional).ToList();
 
-        static double Metres(Badge b) =>
-            111200 * Math.Sqrt(Math.Pow(b.lat - Device.location.x, 2) + Math.Pow((b.lng - Device.location.y) * Math.Cos(b.lat * Math.PI / 180), 2));
-
         static List<Beacon> Beacons(Account a, int reach) =>
             Cells(reach).Select(c => World.BeaconAt(a, c.x, c.y)).Where(b => b != null).ToList();
 
@@ -125,7 +122,7 @@ namespace Game.Tests
             }));
             Goto(game, badge.lat + 60 / 111200.0, badge.lng);
             Assert.True(Player.RunUntil(() => !Shown(badge.id)));
-            Badge exclusive = Cells(2).SelectMany(c => World.Badges(game.state, a, c.x, c.y)).First(b => b.category == "exclusive" && Metres(b) > 60);
+            Badge exclusive = Cells(2).SelectMany(c => World.Badges(game.state, a, c.x, c.y)).First(b => b.category == "exclusive" && GeoTools.Gps2GpsDistance(Device.location, new Vector2(b.lat, b.lng)) > 60);
             Assert.True(Player.RunUntil(() => Shown(exclusive.id)), "an exclusive badge shows from afar");
 
             PlayerPrefs.SetInt(Settings.USE_VIBRATIONS, 0);
