@@ -152,13 +152,13 @@ namespace CYVANO.API
 		}
 
 		/// <summary>
-		/// The key is kept after clearing, so HasAuthToken still returns true afterwards.
+		/// The key is removed, so HasAuthToken returns false afterwards.
 		/// </summary>
 		public static void ClearAuthToken()
 		{
 			if(HasAuthToken ())
 			{
-				PlayerPrefs.SetString(tokenKey, null);
+				PlayerPrefs.DeleteKey(tokenKey);
 				PlayerPrefs.Save();
 			}
 		}

@@ -41,7 +41,7 @@ namespace CYVANO.API
 				// Group 1 of refPattern holds the captured ref, which callers pass on to
 				// GetNewsPages.
 				var match = Patterns.refPattern.Match(result);
-				return (match.Groups.Count > 0) ? match.Groups[1].Value : null;
+				return match.Success ? match.Groups[1].Value : null;
 			});
 		}
 

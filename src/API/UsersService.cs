@@ -203,8 +203,10 @@ namespace CYVANO.API
                     tutorialState &= ~visitType;
                 }
 
-                userProfile.tutorialState = (int) tutorialState;
-                return PatchProfile( userProfile );
+                // The cached profile changes only with the server's answer.
+                var patch = JsonUtility.FromJson<UserProfile>( JsonUtility.ToJson( userProfile ) );
+                patch.tutorialState = (int) tutorialState;
+                return PatchProfile( patch );
             });
         }
 

@@ -218,7 +218,7 @@ namespace Game.Tests
             game.WaitFor("page Auth/LoginMainPanel");
             Player.RunSeconds(1);
             string screen = game.Screen();
-            Assert.True(string.IsNullOrEmpty(AuthService.GetAuthToken()));
+            Assert.False(AuthService.HasAuthToken());
             Assert.DoesNotContain("page Menu/", screen);
         }
 

@@ -51,6 +51,7 @@ namespace Game.Tests
 
             Campaign campaign = Await(CampaignService.GetCampaign("badge-rush"));
             Assert.Equal(("RUNNING", "INVITED", false), (campaign.state, campaign.joinState, campaign.notified));
+            Assert.Equal((DateTime.UnixEpoch.AddMilliseconds(campaign.start), DateTime.UnixEpoch.AddMilliseconds(campaign.end)), (campaign.startDate, campaign.endDate));
             Assert.Equal("DECLINED", Await(CampaignService.Decline("badge-rush")).joinState);
             Assert.True(Await(CampaignService.Notified("badge-rush")).notified);
 

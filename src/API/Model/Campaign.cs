@@ -23,12 +23,12 @@ namespace CYVANO.API.Model
 
 		public DateTime startDate
 		{
-			get { return Convert.ToDateTime( start ); }
+			get { return DateTimeOffset.FromUnixTimeMilliseconds( (long) start ).UtcDateTime; }
 		}
 
 		public DateTime endDate
 		{
-			get { return Convert.ToDateTime( end ); }
+			get { return DateTimeOffset.FromUnixTimeMilliseconds( (long) end ).UtcDateTime; }
 		}
 
 		/// <summary>

@@ -193,7 +193,7 @@ namespace CYVANO.API.Model
 
 		public override string ToString()
 		{
-			return GetEffect().ToString();
+			return GetEffect()?.ToString() ?? string.Empty;
 		}
 
 		/// <summary>
