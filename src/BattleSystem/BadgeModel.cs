@@ -72,6 +72,7 @@ namespace CYVANO.BattleSystem
             {
                 Destroy(child.gameObject);
             }
+            Destroy(hitContainer);
         }
 
         public void Hit(EnergyType type, float accuracy, int timeMs)

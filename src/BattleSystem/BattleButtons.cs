@@ -181,7 +181,7 @@ namespace CYVANO.BattleSystem {
                 }
 
                 // If disabled, kill any long presses.
-                if (!button.interactable) {
+                if (button != null && !button.interactable) {
                     var lp = child.GetComponentInChildren<CYVANO.Common.Behaviours.ButtonLongPress>();
                     if (lp != null) {
                         // Stops an in-progress charge when its button becomes non-interactable
@@ -264,7 +264,7 @@ namespace CYVANO.BattleSystem {
                 }
 
                 // Dampening and clamping.
-                dragDistance = Mathf.Clamp(dragDistance * dragDampening * ratio, -maxDragDistance, maxDragDistance);
+                dragDistance = Mathf.Clamp(dragDistance * dragDampening, -maxDragDistance, maxDragDistance);
             }
 
             // Check if we have released and thus end the drag.

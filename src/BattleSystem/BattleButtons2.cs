@@ -77,7 +77,8 @@ namespace CYVANO.BattleSystem {
             FocusButton();
 
             if (needsStyleUpdate) {
-                UpdateButtonStyles();
+                // Buttons disabled while the wheel turned stay disabled on arrival.
+                if (buttonsEnabled) UpdateButtonStyles(); else DisableButtons();
                 needsStyleUpdate = false;
             }
         }

@@ -25,6 +25,7 @@ namespace CYVANO.BattleSystem {
 
         // Use this for initialization
         void Start() {
+            InitializeAttackButtons();
         }
 
         // Update is called once per frame

@@ -442,6 +442,8 @@ namespace CYVANO.BattleSystem
                     .Then((result) =>
                     {
                         ProcessBattleResponse(result);
+                        // Fleeing is no attack, so no hit result is shown.
+                        lastEnergyType = EnergyType.unspecified;
                         UpdateBadgeStats();
                         // ignoreEnergyLevel is set while fleeing so that low energy does not open
                         // the out-of-energy modal on top of the exit.
@@ -464,6 +466,7 @@ namespace CYVANO.BattleSystem
                 .Then((result) =>
                 {
                     ProcessBattleResponse(result);
+                    lastEnergyType = EnergyType.unspecified;
                     UpdateBadgeStats();
                     UpdateUserStats();
                 })
@@ -536,6 +539,7 @@ namespace CYVANO.BattleSystem
                 {
                     pageManager.CreateAlert("'" + item.name + "' has been applied!", AlertType.SUCCESS, 3.0f);
                     ProcessBattleResponse(result);
+                    lastEnergyType = EnergyType.unspecified;
                     UpdateBadgeStats();
                     UpdateUserStats();
 
@@ -622,7 +626,7 @@ namespace CYVANO.BattleSystem
             AudioManager.instance.PlayOneShot(Sounds.BATTLE_WIN);
 
             ModalPage modal = pageManager.CreateModal("RewardModal", rewards, new ModalOptions() { showBackdrop = true, enableBackdropDismiss = false });
-            modal.OnDidDismiss((data) =>
+            modal?.OnDidDismiss((data) =>
             {
                 // Dismissing the reward modal goes through LeaveBattle. Because the lifecycle is
                 // DEFEATED, that only raises "defeated".

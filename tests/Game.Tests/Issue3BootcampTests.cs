@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
+using System.Text.RegularExpressions;
 using CYVANO.BattleSystem.Bootcamp;
+using CYVANO.Common.Navigation;
 using EngineHost;
 using UnityEngine;
 using UnityEngine.UI;
@@ -185,10 +187,27 @@ namespace Game.Tests
             Assert.Equal(new Color32(177, 29, 4, 255), (Color32)Get<Image>(Form + "NicknameField/InputField").color);
             game.Run("type " + Form + "NicknameField/InputField Rookie_1");
             Assert.DoesNotContain(enabled, game.Screen());
-            game.Run("pick " + Form + "CountryField/Dropdown 9");
+            // The first country, the option the dropdown stands on before any is chosen.
+            game.Run("pick " + Form + "CountryField/Dropdown 0");
             Assert.Contains(enabled, game.Screen());
             game.Run("type " + Form + "NicknameField/InputField no spaces");
             Assert.DoesNotContain(enabled, game.Screen());
+        }
+
+        [Fact]
+        public void EnteringTheFormAgainListsEachCountryOnce()
+        {
+            using var game = Registered();
+            ToAccountCreate(game);
+            string options = Regex.Match(game.Screen(), @"CountryField/Dropdown: \S+ (\[.*\])").Groups[1].Value;
+            PageManager.instance.Pop();
+            game.WaitFor("page Bootcamp/ChoosePathPanel");
+            game.Run("pick Bootcamp/ChoosePathPanel/Panel/Horizontal Scroll Snap 1");
+            game.Run("tap Bootcamp/ChoosePathPanel/Footer/SubmitButton");
+            game.WaitFor("GOT IT");
+            game.Run("tap Modal/ConfirmModal/okButton");
+            game.WaitFor("page Bootcamp/AccountCreatePanel");
+            Assert.Contains("CountryField/Dropdown: -1 " + options, game.Screen());
         }
 
         [Fact]

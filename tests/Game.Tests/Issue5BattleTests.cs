@@ -112,6 +112,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ButtonsDisabledWhileTheWheelTurnsStayDisabledWhenItStops()
+        {
+            // The attack leaves the player out of energy, which disables the buttons for good.
+            using var game = Battle(out _, out _, setup: a => a.stats.energy = 3);
+            BattleButtons2 buttons = Controller.battleButtons;
+            Assert.True(Player.RunUntil(() => buttons.buttonsEnabled));
+            int front = buttons.activeButton;
+            game.Run("drag 800 960 200 960");
+            game.Run("hold Battle/BattleButtons2/Wheel/" + Wheel[front] + "/Button 0");
+            game.WaitFor("You have run out of energy!");
+            Assert.True(Player.RunUntil(() => buttons.activeButton != front));
+            Player.RunFrames(2);
+            Assert.All(buttons.buttonLongPresses, b => Assert.False(b.canPress));
+        }
+
+        [Fact]
         public void HoldAndReleaseAttacksTheBadgeByTheAccuracyBandAndCostsTheUserEnergy()
         {
             using var game = Battle(out Account account, out _);
@@ -208,6 +224,11 @@ namespace Game.Tests
                 a.profile.lastAchievement = a.unlocked["item.energy.use.1"].ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture);
             });
             Assert.Equal(0.5f, Controller.userEnergyBar.energyLevel);
+            // An attack first: the item's answer shows no hit of its own in place of the attack's.
+            static string Hit(string screen) => string.Join(" ", Regex.Match(screen, @"AttackResultDisplay: "".*>(\w+ HIT)<.*>(-\d+)<").Groups.Values.Skip(1));
+            string hit = Hit(Attack(game, 0, 0.3f).screen);
+            Assert.StartsWith("WEAK HIT -", hit);
+            int energy = account.stats.energy;
             game.Run("tap " + Ui + "InventoryButton");
             const string item = "Menu/InventoryPanel/PanelContent/Scroll View/Viewport/Energy/InventoryItemRenderer(Clone)/";
             game.WaitFor("text " + item + "itemAmount: \"1x\"");
@@ -216,9 +237,10 @@ namespace Game.Tests
             game.WaitFor("Use item?");
             game.Run("tap Modal/ConfirmModal/okButton");
             game.WaitFor("'Small Energy Pack' has been applied!");
-            Assert.Equal(75, account.stats.energy);
+            Assert.Equal(energy + 25, account.stats.energy);
             Assert.Equal(0, account.items["energy_01"]);
-            Assert.Equal(0.75f, Controller.userEnergyBar.energyLevel);
+            Assert.Equal((energy + 25) / 100f, Controller.userEnergyBar.energyLevel);
+            Assert.Equal(hit, Hit(game.Screen()));
             Assert.True(Player.RunUntil(() => game.Screen().Contains("text " + item + "itemPrice: \"100\"")));
         }
 

@@ -72,29 +72,27 @@ namespace CYVANO.BattleSystem.Bootcamp
 			content = content != null ? content : transform.Find("Scroll View/Viewport/Content");
 			formGroup = content.GetComponent<CanvasGroup>();
 
-			// The ?? operator skips Unity's overloaded null check, so a destroyed but still
-			// assigned reference would be kept as is.
-			genderText = genderText ?? content.Find("GenderField/Text").GetComponent<Text>();
-			maleToggle = maleToggle ?? content.Find("GenderField/HGroup/MaleToggle").GetComponent<Toggle>();
-			femaleToggle = femaleToggle ?? content.Find("GenderField/HGroup/FemaleToggle").GetComponent<Toggle>();
+			genderText = genderText != null ? genderText : content.Find("GenderField/Text").GetComponent<Text>();
+			maleToggle = maleToggle != null ? maleToggle : content.Find("GenderField/HGroup/MaleToggle").GetComponent<Toggle>();
+			femaleToggle = femaleToggle != null ? femaleToggle : content.Find("GenderField/HGroup/FemaleToggle").GetComponent<Toggle>();
 
 			nicknameField = nicknameField != null ? nicknameField : content.Find("NicknameField");
-			nicknameText = nicknameText ?? nicknameField.Find("Text").GetComponent<Text>();
-			nicknameInput = nicknameInput ?? nicknameField.Find("InputField").GetComponent<InputField>();
-			nicknameButton = nicknameButton ?? nicknameField.Find("CatchFocusButton").GetComponent<Button>();
+			nicknameText = nicknameText != null ? nicknameText : nicknameField.Find("Text").GetComponent<Text>();
+			nicknameInput = nicknameInput != null ? nicknameInput : nicknameField.Find("InputField").GetComponent<InputField>();
+			nicknameButton = nicknameButton != null ? nicknameButton : nicknameField.Find("CatchFocusButton").GetComponent<Button>();
 
 			emailField = emailField != null ? emailField : content.Find("EmailField");
-			emailText = emailText ?? emailField.Find("Text").GetComponent<Text>();
-			emailInput = emailInput ?? emailField.Find("InputField").GetComponent<InputField>();
-			emailButton = emailButton ?? emailField.Find("CatchFocusButton").GetComponent<Button>();
+			emailText = emailText != null ? emailText : emailField.Find("Text").GetComponent<Text>();
+			emailInput = emailInput != null ? emailInput : emailField.Find("InputField").GetComponent<InputField>();
+			emailButton = emailButton != null ? emailButton : emailField.Find("CatchFocusButton").GetComponent<Button>();
 
-			countryText = countryText ?? content.Find("CountryField/Text").GetComponent<Text>();
-			countryDropdown = countryDropdown ?? content.Find("CountryField/Dropdown").GetComponent<Dropdown>();
+			countryText = countryText != null ? countryText : content.Find("CountryField/Text").GetComponent<Text>();
+			countryDropdown = countryDropdown != null ? countryDropdown : content.Find("CountryField/Dropdown").GetComponent<Dropdown>();
 			// Shown as a placeholder until a country is picked.
 			countryDropdown.captionText.text = "Select your country";
 
-			submitDisabledButton = submitDisabledButton ?? content.Find("Footer/SubmitButtonDisabled").GetComponent<Button>();
-			submitEnabledButton = submitEnabledButton ?? content.Find("Footer/SubmitButtonEnabled").GetComponent<Button>();
+			submitDisabledButton = submitDisabledButton != null ? submitDisabledButton : content.Find("Footer/SubmitButtonDisabled").GetComponent<Button>();
+			submitEnabledButton = submitEnabledButton != null ? submitEnabledButton : content.Find("Footer/SubmitButtonEnabled").GetComponent<Button>();
 		}
 
 		public override void OnViewDidLoad()
@@ -152,6 +150,7 @@ namespace CYVANO.BattleSystem.Bootcamp
 				this.countries = countries;
 
 				Sprite sprite;
+				countryDropdown.options.Clear();
 				foreach(Country country in countries)
 				{
 					sprite = Singleton<AssetManager>.instance.GetSprite(Bundles.ASSETS2D, country.GetSpriteName());
@@ -163,10 +162,15 @@ namespace CYVANO.BattleSystem.Bootcamp
 						sprite = Resources.Load<Sprite>("Blank");  // Use 1px transparent blank
 					}
 
-					// Options are appended every time the view enters. ClearForm does not remove
-					// them.
+					// The options are filled anew each time the view enters, in the order of countries.
 					countryDropdown.options.Add(new Dropdown.OptionData(country.name, sprite));
 				}
+
+				// Nothing is chosen until the player picks, so picking the first country is a change too.
+				countryDropdown.value = -1;
+				validCountry = true;
+				countryEdited = false;
+				SetValidationState(countryDropdown, validCountry);
 			});
 		}
 
@@ -318,7 +322,7 @@ namespace CYVANO.BattleSystem.Bootcamp
 		private IPromise<UserProfile> PatchProfile(string nickname, string email, string gender, string country)
 		{
 			// Important step: use the original profile data as the basis for static properties.
-			UserProfile patchedProfile = currentUserProfile;
+			UserProfile patchedProfile = JsonUtility.FromJson<UserProfile>(JsonUtility.ToJson(currentUserProfile));
 			patchedProfile.nickname = nickname;
 			patchedProfile.email = email;
 			patchedProfile.gender = gender;

@@ -29,7 +29,7 @@ namespace CYVANO.BattleSystem.Bootcamp
 
 		public override void OnViewPreLoad()
 		{
-			submitButton = submitButton ?? transform.Find("Panel/Footer/SubmitButton").GetComponent<Button>();
+			submitButton = submitButton != null ? submitButton : transform.Find("Panel/Footer/SubmitButton").GetComponent<Button>();
 			masterConfig = Singleton<ConfigManager>.instance.getConfig("MasterConfig", true) as MasterConfig;
 		}
 

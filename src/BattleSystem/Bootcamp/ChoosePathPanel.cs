@@ -27,8 +27,8 @@ namespace CYVANO.BattleSystem.Bootcamp {
 
 		public override void OnViewPreLoad() {
 			scrollSnap = transform.Find("Panel/Horizontal Scroll Snap").GetComponent<HorizontalScrollSnap>();
-			premiumPanel = premiumPanel ?? scrollSnap.transform.Find("Content/Panel Premium").GetComponent<PremiumPanel>();
-			freePanel = freePanel ?? scrollSnap.transform.Find("Content/Panel Free").GetComponent<FreePanel>();
+			premiumPanel = premiumPanel != null ? premiumPanel : scrollSnap.transform.Find("Content/Panel Premium").GetComponent<PremiumPanel>();
+			freePanel = freePanel != null ? freePanel : scrollSnap.transform.Find("Content/Panel Free").GetComponent<FreePanel>();
 			submitButton = transform.Find("Footer/SubmitButton").GetComponent<Button>();
 			storeManager = StoreManager.instance;
 		}

@@ -12,9 +12,9 @@ namespace CYVANO.BattleSystem.Bootcamp {
 		public Text descriptionText;
 
 		private void Awake() {
-			titleText = titleText ?? transform.Find("TitleLabel/Text").GetComponent<Text>();
-			amountText = amountText ?? transform.Find("AmountLabel/Text").GetComponent<Text>();
-			descriptionText = descriptionText ?? transform.Find("VGroup/Row Main/Text").GetComponent<Text>();
+			titleText = titleText != null ? titleText : transform.Find("TitleLabel/Text").GetComponent<Text>();
+			amountText = amountText != null ? amountText : transform.Find("AmountLabel/Text").GetComponent<Text>();
+			descriptionText = descriptionText != null ? descriptionText : transform.Find("VGroup/Row Main/Text").GetComponent<Text>();
 		}
 	}
 }

@@ -16,9 +16,9 @@ namespace CYVANO.BattleSystem.Bootcamp {
 		/// Runs before the store handler writes the product title and price into these fields.
 		/// </summary>
 		private void Awake() {
-			titleText = titleText ?? transform.Find("TitleLabel/Text").GetComponent<Text>();
-			amountText = amountText ?? transform.Find("AmountLabel/Text").GetComponent<Text>();
-			descriptionText = descriptionText ?? transform.Find("VGroup/Row Main/Text").GetComponent<Text>();
+			titleText = titleText != null ? titleText : transform.Find("TitleLabel/Text").GetComponent<Text>();
+			amountText = amountText != null ? amountText : transform.Find("AmountLabel/Text").GetComponent<Text>();
+			descriptionText = descriptionText != null ? descriptionText : transform.Find("VGroup/Row Main/Text").GetComponent<Text>();
 		}
 	}
 }
