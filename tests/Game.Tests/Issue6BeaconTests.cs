@@ -1,6 +1,7 @@
 using System.Linq;
 using CYVANO.API.Model;
 using CYVANO.BeaconSystem;
+using CYVANO.Common.Audio;
 using CYVANO.Common.Behaviours;
 using CYVANO.Common.Data;
 using CYVANO.Common.Navigation;
@@ -66,6 +67,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AFlickLeftSpinsFromTheFlicksSpeed()
+        {
+            using var game = OnMap(90, out Account account);
+            Open(account);
+            game.Run("drag 900 500 100 500");
+            Assert.True(Get<BeaconControl>("Beacon/BeaconModel").currentVelocity >= 400f);
+            game.WaitFor(">+10</color>");
+        }
+
+        [Fact]
         public void AUsedBeaconIsRefusedAndLeavingOffered()
         {
             using var game = OnMap(40, out Account account);
@@ -106,6 +117,9 @@ namespace Game.Tests
             game.Run("tap Beacon/BeaconPanel/LeaveButton");
             game.WaitFor("page Menu/HUDPanel");
             Open(account);
+            Player.RunSeconds(3);
+            AudioManager.instance.masterMuted = true;
+            Assert.DoesNotContain(AudioManager.instance.GetComponents<AudioSource>(), source => source.isPlaying);
         }
     }
 }

@@ -181,6 +181,7 @@ namespace Game.Tests
             Assert.Equal(0.4f, AudioManager.instance.masterVolume);
             game.Run("toggle " + Settings + "Vibrations toggle");
             Assert.DoesNotContain("vibrate", Stderr(() => VibrationService.instance.Vibrate(null)));
+            Assert.Equal(2, QualitySettings.antiAliasing);
             game.Run("toggle " + Settings + "Anti-Aliasing toggle");
             Assert.Equal(0, QualitySettings.antiAliasing);
             Assert.Contains("[device] open url https://support.app.example", Stderr(() => game.Run("tap " + Settings + "Help Center button")));

@@ -198,6 +198,10 @@ namespace CYVANO.Common.Audio
             float usedVolumeScale = volumeScale.HasValue ? volumeScale.Value : 1;
             // Volume is set once here. After this, only a masterVolume change adjusts it.
             source.volume = usedVolumeScale * masterVolume;
+            // A looping source of the same name would play on untracked, so it goes.
+            if(playingSources.ContainsKey(clipName) && playingSources[clipName].loop) {
+                Destroy(playingSources[clipName]);
+            }
             playingSources[clipName] = source;
             if (delay.HasValue) {
                 // The delay is passed to AudioSource.Play(ulong), which counts it in samples at

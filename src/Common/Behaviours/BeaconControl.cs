@@ -250,6 +250,8 @@ namespace CYVANO.Common.Behaviours {
                         animate = false;
                         active = false;
                         this.animationPhase = AnimationPhase.Collapsed;
+
+                        Singleton<AudioManager>.instance.Stop(Sounds.BEACON_IDLE);
                     }
 
                     break;
@@ -306,6 +308,7 @@ namespace CYVANO.Common.Behaviours {
             incrementor = 1f;
             targetVelocity = 0f;
             currentVelocity = 0f;
+            animate = false;
             animationPhase = AnimationPhase.Collapsed;
             topTransitionValue = shieldTransitionValue = logoTransitionValue = 0f;
 
@@ -352,7 +355,7 @@ namespace CYVANO.Common.Behaviours {
                 if(currentDirectionVector.x >= 30f) {
                     targetVelocity = -maxTargetVelocity;
                     currentVelocity = -(Mathf.Abs(Mathf.Clamp(currentDirectionVector.x, 0f, 250f)) * 5f);
-                    incrementor = Mathf.Clamp((currentVelocity / 15f), 1f, 15f);
+                    incrementor = Mathf.Clamp((Mathf.Abs(currentVelocity) / 15f), 1f, 15f);
                     used = true;
                     changedState = false;
 
@@ -361,7 +364,7 @@ namespace CYVANO.Common.Behaviours {
                     }
                 } else if(currentDirectionVector.x <= -30f) {
                     targetVelocity = maxTargetVelocity;
-                    currentVelocity = Mathf.Abs(Mathf.Clamp(currentDirectionVector.x, 0f, 250f)) * 5f;
+                    currentVelocity = Mathf.Abs(Mathf.Clamp(currentDirectionVector.x, -250f, 0f)) * 5f;
                     incrementor = Mathf.Clamp((currentVelocity / 15f), 1f, 15f);
                     used = true;
                     changedState = false;

@@ -37,7 +37,7 @@ namespace CYVANO.Common.Behaviours {
                     rotation.y += 180;
                 }
 
-                rotation.z = straight? 0 : rotation.z *= -1;
+                rotation.z = straight? 0 : rotation.z *= flip ? 1 : -1;
                 tf.rotation = Quaternion.Euler(rotation);
             } else {
                 // LookAt points the forward axis at the camera. flip mirrors the pitch and turns

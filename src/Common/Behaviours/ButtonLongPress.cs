@@ -72,6 +72,8 @@ namespace CYVANO.Common.Behaviours {
             if(canPress) {
                 //check for button.interactable = false
                 if(base.GetComponent<Button>() != null && !base.GetComponent<Button>().interactable) {
+                    this.pressed = false;
+                    this.registry.Unregister(this);
                     return;
                 }
 
@@ -96,6 +98,8 @@ namespace CYVANO.Common.Behaviours {
             if(canPress) {
                 //check for button.interactable = false
                 if(base.GetComponent<Button>() != null && !base.GetComponent<Button>().interactable) {
+                    this.pressed = false;
+                    this.registry.Unregister(this);
                     return;
                 }
 

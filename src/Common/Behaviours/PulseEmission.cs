@@ -40,9 +40,9 @@ namespace CYVANO.Common.Behaviours
 
         void Update()
         {
-            // PingPong runs 0..1/frequency and back, so with the defaults (frequency 2, 1..20) v
-            // swings between 1 and 10.5 over a one-second cycle.
-            float v = minEmissionScale + Mathf.PingPong(Time.time, 1.0f / frequency) * (maxEmissionScale - minEmissionScale);
+            // PingPong runs 0..1/frequency and back, scaled to 0..1, so with the defaults
+            // (frequency 2, 1..20) v swings between 1 and 20 over a one-second cycle.
+            float v = minEmissionScale + Mathf.PingPong(Time.time, 1.0f / frequency) * frequency * (maxEmissionScale - minEmissionScale);
             material.SetColor(EMISSION_COLOR, baseColor * v);
         }
 

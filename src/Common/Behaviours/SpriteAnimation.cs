@@ -28,7 +28,7 @@ namespace CYVANO.Common.Behaviours
 
         /// <summary>
         /// Accumulated time and frame index are kept between plays, so a new play continues from
-        /// the previous index.
+        /// the previous index; a finished non-looping play leaves the index at the first frame.
         /// </summary>
         private float deltaTime = 0;
         private int frame = 0;
@@ -80,9 +80,9 @@ namespace CYVANO.Common.Behaviours
                 deltaTime += Time.deltaTime;
                 if (deltaTime > 1f / fps)
                 {
-                    // Rounding lets a slow frame skip ahead: at 30 fps a 0.1 s frame advances 3
-                    // sprites, and the remainder stays in deltaTime.
-                    int framesToAdvance = (int)Mathf.Round(deltaTime * fps);
+                    // A slow frame skips ahead: at 30 fps a 0.1 s frame advances 3 sprites, and the
+                    // remainder stays in deltaTime.
+                    int framesToAdvance = (int)Mathf.Floor(deltaTime * fps);
                     deltaTime %= 1f / fps;
                     frame += framesToAdvance;
 
@@ -91,8 +91,9 @@ namespace CYVANO.Common.Behaviours
                         frame %= sprites.Length;
                     } else {
                         // A non-looping play ends as soon as the index passes the last sprite,
-                        // leaving the last drawn sprite on screen.
+                        // leaving the last drawn sprite on screen and the index back at 0.
                         if (frame > sprites.Length - 1) {
+                            frame = 0;
                             if (done != null) { done(); }
                             yield break;
                         }

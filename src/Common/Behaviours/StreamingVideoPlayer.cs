@@ -151,6 +151,7 @@ namespace CYVANO.Common.Behaviours
                 Debug.Log("play now!");
                 videoPlayer.Play();
                 audioSource.Play();
+                image.color = Color.white;
                 SetMessage("Playing");
             }
         }

@@ -166,8 +166,7 @@ namespace CYVANO.Common.Collections
         bool ICollection<KeyValuePair<TKey, TValue>>.IsReadOnly { get { return false; } }
         public Dictionary<TKey, TValue>.Enumerator GetEnumerator()
         {
-            // A default Enumerator over no dictionary; no code here moves it or reads its Current.
-            if(_dict == null) return new Dictionary<TKey, TValue>.Enumerator();
+            if(_dict == null) _dict = new Dictionary<TKey, TValue>();
             return _dict.GetEnumerator();
         }
         // Explicit interface implementation for IEnumerable.GetEnumerator().

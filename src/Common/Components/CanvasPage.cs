@@ -28,6 +28,7 @@ namespace CYVANO.Common.Components
     public class CanvasPage : Page
     {
         Sequence currentTransition;
+        Action currentResolve;
 
         private RectTransform _rectTransform;
         public RectTransform rectTransform
@@ -117,9 +118,10 @@ namespace CYVANO.Common.Components
                 };
 
                 // A still-playing transition is killed so the new one alone moves the page; the
-                // killed one's promise is never resolved.
-                if (currentTransition != null && currentTransition.IsPlaying()) currentTransition.Kill();
+                // killed one's promise is resolved.
+                if (currentTransition != null && currentTransition.IsPlaying()) { currentTransition.Kill(); currentResolve(); }
                 currentTransition = s;
+                currentResolve = resolve;
                 currentTransition.Play();
             });
         }
@@ -165,8 +167,9 @@ namespace CYVANO.Common.Components
                     }
                 };
 
-                if (currentTransition != null && currentTransition.IsPlaying()) currentTransition.Kill();
+                if (currentTransition != null && currentTransition.IsPlaying()) { currentTransition.Kill(); currentResolve(); }
                 currentTransition = s;
+                currentResolve = resolve;
                 currentTransition.Play();
             });
         }

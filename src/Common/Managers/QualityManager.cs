@@ -53,9 +53,8 @@ namespace CYVANO.Common.Managers
 
         public static void UseAntialiasing(bool value)
         {
-            // A value of 1 turns multisampling off in Unity, the same as 0, so passing true does
-            // not enable anti-aliasing.
-            QualitySettings.antiAliasing = (value) ? 1 : 0;
+            // 2x multisampling; a value of 1 would turn it off in Unity, the same as 0.
+            QualitySettings.antiAliasing = (value) ? 2 : 0;
         }
     }		
 }
