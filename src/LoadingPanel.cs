@@ -46,11 +46,11 @@ namespace CYVANO {
 		/// the hierarchy under this panel and its parent.
 		/// </summary>
 		private void Awake () {
-			loadingText = loadingText ?? transform.Find ("ProgressContainer/LoadingText").GetComponent<Text> ();
-			progressText = progressText ?? transform.Find ("ProgressContainer/ProgressText").GetComponent<Text> ();
-			progressSlider = progressSlider ?? transform.Find ("ProgressContainer/ProgressSlider").GetComponent<SimpleSlider> ();
-			introVideoPanel = introVideoPanel ?? transform.parent.Find("IntroVideoPanel").GetComponent<IntroVideoPanel>();
-			maintenancePanel = maintenancePanel ?? transform.parent.Find("MaintenancePanel").GetComponent<MaintenancePanel>();
+			loadingText = loadingText != null ? loadingText : transform.Find ("ProgressContainer/LoadingText").GetComponent<Text> ();
+			progressText = progressText != null ? progressText : transform.Find ("ProgressContainer/ProgressText").GetComponent<Text> ();
+			progressSlider = progressSlider != null ? progressSlider : transform.Find ("ProgressContainer/ProgressSlider").GetComponent<SimpleSlider> ();
+			introVideoPanel = introVideoPanel != null ? introVideoPanel : transform.parent.Find("IntroVideoPanel").GetComponent<IntroVideoPanel>();
+			maintenancePanel = maintenancePanel != null ? maintenancePanel : transform.parent.Find("MaintenancePanel").GetComponent<MaintenancePanel>();
 
 			EventSystemManager.CreateInstance ();
 			debugService = DebugService.instance;

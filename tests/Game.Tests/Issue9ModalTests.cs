@@ -58,6 +58,15 @@ namespace Game.Tests
             game.Run("tap Modal/SellModal/ButtonSell");
             game.Run("wait 2");
             Assert.Contains("Text_EnergyPoints: \"49\"", game.Screen());
+
+            // Two sales leave 0 or 1 in stock, the amount capped at it; plus and minus stay within.
+            modal.SetupPanel("sell");
+            game.Run("tap Modal/SellModal/ButtonSell");
+            game.Run("tap Modal/SellModal/ButtonSell");
+            game.Run("tap Modal/SellModal/DetailContainer/InfoPanel/Container/ButtonPlus");
+            Assert.True(modal.amountToSell <= modal.randomValue);
+            for (int i = 0; i < 3; i++) game.Run("tap Modal/SellModal/DetailContainer/InfoPanel/Container/ButtonMinus");
+            Assert.Equal(0, modal.amountToSell);
         }
 
         [Fact]

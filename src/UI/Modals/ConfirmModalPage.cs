@@ -33,10 +33,10 @@ namespace CYVANO.UI.Modals
 		#region ModalPage implementation
 		public override void OnViewPreLoad ()
 		{
-			titleText 	= titleText 	?? transform.Find("ConfirmPanel/TitleText").GetComponent<Text>();
-			messageText = messageText 	?? transform.Find("ConfirmPanel/MessagePanel/MessageText").GetComponent<Text>();
-			okButton 	= okButton 		?? transform.Find("ButtonHGroup/OkButton").GetComponent<Button>();
-			cancelButton = cancelButton ?? transform.Find("ButtonHGroup/CancelButton").GetComponent<Button>();
+			titleText 	= titleText != null ? titleText : transform.Find("ConfirmPanel/TitleText").GetComponent<Text>();
+			messageText = messageText != null ? messageText : transform.Find("ConfirmPanel/MessagePanel/MessageText").GetComponent<Text>();
+			okButton 	= okButton != null ? okButton : transform.Find("ButtonHGroup/OkButton").GetComponent<Button>();
+			cancelButton = cancelButton != null ? cancelButton : transform.Find("ButtonHGroup/CancelButton").GetComponent<Button>();
 		}
 
 		public override void OnViewDidLoad ()

@@ -22,9 +22,9 @@ namespace CYVANO.UI.Modals
 		/// </summary>
 		public override void OnViewPreLoad ()
 		{
-			alertImage 	= alertImage 	?? transform.Find("AlertContainer/AlertPanel").GetComponent<Image>();
+			alertImage 	= alertImage != null ? alertImage : transform.Find("AlertContainer/AlertPanel").GetComponent<Image>();
 			imageRect 	= alertImage.GetComponent<RectTransform>();
-			alertText 	= alertText 	?? transform.Find("AlertContainer/AlertPanel/AlertText").GetComponent<Text>();
+			alertText 	= alertText != null ? alertText : transform.Find("AlertContainer/AlertPanel/AlertText").GetComponent<Text>();
 			textRect 	= alertText.GetComponent<RectTransform>();
 		}
 

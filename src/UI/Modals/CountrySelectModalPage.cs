@@ -40,9 +40,9 @@ namespace CYVANO.UI.Modals
 		#region ModalPage implementation
 		public override void OnViewPreLoad ()
 		{
-			countryText     = countryText       ?? transform.Find("Container/CountryField/Text").GetComponent<Text>();
-			countryDropdown = countryDropdown   ?? transform.Find("Container/CountryField/Dropdown").GetComponent<Dropdown>();
-			submitButton    = submitButton      ?? transform.Find("SubmitButton").GetComponent<Button>();
+			countryText     = countryText != null ? countryText : transform.Find("Container/CountryField/Text").GetComponent<Text>();
+			countryDropdown = countryDropdown != null ? countryDropdown : transform.Find("Container/CountryField/Dropdown").GetComponent<Dropdown>();
+			submitButton    = submitButton != null ? submitButton : transform.Find("SubmitButton").GetComponent<Button>();
 		}
 
 		public override void OnViewDidLoad ()
@@ -155,8 +155,9 @@ namespace CYVANO.UI.Modals
 		{
 			return UsersService.GetProfile()
                 .Then(userProfile => {
-					userProfile.country = country;
-					return UsersService.PatchProfile(userProfile);
+					UserProfile patchedProfile = JsonUtility.FromJson<UserProfile>(JsonUtility.ToJson(userProfile));
+					patchedProfile.country = country;
+					return UsersService.PatchProfile(patchedProfile);
 				});
 		}
 		#endregion

@@ -21,9 +21,9 @@ namespace CYVANO.UI.Modals
 		#region ModalPage implementation
 		public override void OnViewPreLoad ()
 		{
-			dismissButton = dismissButton ?? GetComponent<Button>();
+			dismissButton = dismissButton != null ? dismissButton : GetComponent<Button>();
 			pointer = pointer != null ? pointer : transform.Find("Pointer");
-			dialogPanel = dialogPanel ?? transform.Find("DialogPanel").GetComponent<DialogPanel>();
+			dialogPanel = dialogPanel != null ? dialogPanel : transform.Find("DialogPanel").GetComponent<DialogPanel>();
 
 			prev = prev != null ? prev : transform.Find("DialogPanel/Prev");
 			next = next != null ? next : transform.Find("DialogPanel/Next");

@@ -23,9 +23,9 @@ namespace CYVANO.UI.Modals
 		#region ModalPage implementation
 		public override void OnViewPreLoad ()
 		{
-			titleText = titleText ?? transform.Find("Panel/TitleLabel/Text").GetComponent<Text>();
-			rankImage = rankImage ?? transform.Find("Panel/ImageContainer/Image").GetComponent<Image>();
-			dialogText = dialogText ?? transform.Find("Panel/DialogPanel/DialogText").GetComponent<Text>();
+			titleText = titleText != null ? titleText : transform.Find("Panel/TitleLabel/Text").GetComponent<Text>();
+			rankImage = rankImage != null ? rankImage : transform.Find("Panel/ImageContainer/Image").GetComponent<Image>();
+			dialogText = dialogText != null ? dialogText : transform.Find("Panel/DialogPanel/DialogText").GetComponent<Text>();
 		}
 
 		public override void OnViewWillEnter (object data)

@@ -24,7 +24,7 @@ namespace CYVANO.UI.Modals
 		#region ModalPage implementation
 		public override void OnViewPreLoad ()
 		{
-			loadingImage 	= loadingImage 	?? transform.Find("LoadingImage").GetComponent<Image>();
+			loadingImage 	= loadingImage != null ? loadingImage : transform.Find("LoadingImage").GetComponent<Image>();
 			loadingRect 	= loadingImage.GetComponent<RectTransform>();
 		}
 		#endregion

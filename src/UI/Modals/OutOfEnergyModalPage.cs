@@ -24,13 +24,13 @@ namespace CYVANO.UI.Modals
 		#region ModalPage implementation
 		public override void OnViewPreLoad ()
 		{
-			alertImage 	= alertImage 	?? transform.Find("AlertContainer/AlertPanel").GetComponent<Image>();
+			alertImage 	= alertImage != null ? alertImage : transform.Find("AlertContainer/AlertPanel").GetComponent<Image>();
 			imageRect 	= alertImage.GetComponent<RectTransform>();
-			alertText 	= alertText 	?? transform.Find("AlertContainer/AlertPanel/AlertText").GetComponent<Text>();
+			alertText 	= alertText != null ? alertText : transform.Find("AlertContainer/AlertPanel/AlertText").GetComponent<Text>();
 			textRect 	= alertText.GetComponent<RectTransform>();
 
-			dismissButton 	= dismissButton 	?? transform.Find ("DismissButton").GetComponent <Button> ();
-			dissmissText 	= dissmissText		?? transform.Find ("DismissButton/Text").GetComponent <Text> ();
+			dismissButton 	= dismissButton != null ? dismissButton : transform.Find ("DismissButton").GetComponent <Button> ();
+			dissmissText 	= dissmissText != null ? dissmissText : transform.Find ("DismissButton/Text").GetComponent <Text> ();
 		}
 	
 		public override void OnViewDidLoad ()

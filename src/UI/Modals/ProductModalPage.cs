@@ -21,10 +21,10 @@ namespace CYVANO.UI.Modals
 		#region ModalPage implementation
 		public override void OnViewPreLoad ()
 		{
-			titleText = titleText 	?? transform.Find("Panel/TitleText").GetComponent<Text>();
-			productImage = productImage ?? transform.Find("Panel/Product/Image").GetComponent<Image>();
-			nameText = nameText 	?? transform.Find("Panel/NameText").GetComponent<Text>();
-			descriptionText = descriptionText	?? transform.Find("Panel/DescriptionText").GetComponent<Text>();
+			titleText = titleText != null ? titleText : transform.Find("Panel/TitleText").GetComponent<Text>();
+			productImage = productImage != null ? productImage : transform.Find("Panel/Product/Image").GetComponent<Image>();
+			nameText = nameText != null ? nameText : transform.Find("Panel/NameText").GetComponent<Text>();
+			descriptionText = descriptionText != null ? descriptionText : transform.Find("Panel/DescriptionText").GetComponent<Text>();
 		}
 
 		public override void OnViewDidEnter (object data)

@@ -21,7 +21,7 @@ namespace CYVANO.UI.Modals
 		public override void OnViewPreLoad ()
 		{
 			body = body != null ? body : transform.Find("Panel/Body");
-			dismissButton = dismissButton ?? transform.Find("Panel/DismissButton").GetComponent<Button>();
+			dismissButton = dismissButton != null ? dismissButton : transform.Find("Panel/DismissButton").GetComponent<Button>();
 		}
 
 		public override void OnViewDidLoad ()

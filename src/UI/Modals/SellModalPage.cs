@@ -273,7 +273,7 @@ namespace CYVANO.UI.Modals
             // restricts the max value at the moment
             if (add)
             {
-                if (amountToSell <= randomValue)
+                if (amountToSell < randomValue)
                 {
                     // for now 1 at a time
                     amountToSell = amountToSell + 1;
@@ -282,7 +282,7 @@ namespace CYVANO.UI.Modals
             }
             else
             {
-                if (amountToSell <= randomValue)
+                if (amountToSell > 0)
                 {
                     amountToSell = amountToSell - 1;
                     ButtonValueHandler();

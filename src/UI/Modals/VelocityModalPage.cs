@@ -21,12 +21,12 @@ namespace CYVANO.UI.Modals
         public override void OnViewPreLoad()
         {
             // Inspector-assigned references win; child path lookup runs only for empty fields.
-            alertImage = alertImage ?? transform.Find("AlertContainer/AlertPanel").GetComponent<Image>();
+            alertImage = alertImage != null ? alertImage : transform.Find("AlertContainer/AlertPanel").GetComponent<Image>();
             imageRect = alertImage.GetComponent<RectTransform>();
-            alertText = alertText ?? transform.Find("AlertContainer/AlertPanel/AlertText").GetComponent<Text>();
+            alertText = alertText != null ? alertText : transform.Find("AlertContainer/AlertPanel/AlertText").GetComponent<Text>();
             textRect = alertText.GetComponent<RectTransform>();
-            dismissButton = dismissButton ?? transform.Find("DismissButton").GetComponent<Button>();
-            dissmissText = dissmissText ?? transform.Find("DismissButton/Text").GetComponent<Text>();
+            dismissButton = dismissButton != null ? dismissButton : transform.Find("DismissButton").GetComponent<Button>();
+            dissmissText = dissmissText != null ? dissmissText : transform.Find("DismissButton/Text").GetComponent<Text>();
         }
         
         public override void OnViewDidLoad()

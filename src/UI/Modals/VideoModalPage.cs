@@ -14,7 +14,7 @@ namespace CYVANO.UI.Modals
 		
 		public override void OnViewPreLoad()
 		{
-			player = player ?? GetComponentInChildren<StreamingVideoPlayer>();
+			player = player != null ? player : GetComponentInChildren<StreamingVideoPlayer>();
 		}
 
 		public override void OnViewDidLoad()
