@@ -18,6 +18,10 @@ namespace CYVANO.MapSystem {
             this.compass.clicked += CompassClicked;
         }
 
+        private void OnDestroy() {
+            this.compass.clicked -= CompassClicked;
+        }
+
         private void Update() {
             var heading = this.deviceSensorService.GetHeading();
             

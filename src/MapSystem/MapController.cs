@@ -48,15 +48,14 @@ namespace CYVANO.MapSystem {
         private float previousAngle;
 
         private void Awake() {
-            // Loaded in Awake so the config exists before any Start calls StartMap.
+            // Loaded in Awake so the config and services exist before any Start calls StartMap.
             this.masterConfig = Singleton<ConfigManager>.instance.getConfig("MasterConfig", true) as MasterConfig;
-        }
-
-        private void Start() {
             this.deviceSensorService = Singleton<DeviceSensorService>.instance;
             this.mapItemService = Singleton<MapItemService>.instance;
             this.mapTextureLoader = Singleton<MapTextureLoader>.instance;
+        }
 
+        private void Start() {
             // Null check lets items be clicked with no itemClicked subscribers.
             this.OnMapItemInteract = (MapItemCache mapItemCache, bool inRange) => {
                 if (this.itemClicked != null) {
@@ -205,11 +204,11 @@ namespace CYVANO.MapSystem {
                     this.previousAngle = angle;
                 }
 
-                var deltaAngle = angle - this.previousAngle;
+                // Across Atan2's ±180 wrap, the shortest way round is the finger's turn.
+                var deltaAngle = Mathf.DeltaAngle(this.previousAngle, angle);
                 
                 this.previousAngle = angle;
 
-                // A jump across Atan2's ±180 wrap is a full turn and leaves orientation unchanged.
                 this.player.transform.Rotate(0, deltaAngle, 0);
 
                 // Smaller turns leave compass mode on, and CompassFollower overwrites this

@@ -133,9 +133,9 @@ namespace CYVANO.MapSystem
                 }
             }
 
-            // mapController is only set when an object named Map exists; without one this line has
-            // no controller to read.
-            pixelDimension = GeoTools.PixelDimension(mapController.deviceLocation.x);
+            // mapController is only set when an object named Map exists; without one the default
+            // cache's latitude 0 is used.
+            pixelDimension = GeoTools.PixelDimension(mapController != null ? mapController.deviceLocation.x : 0f);
         }
 
         void Update()
@@ -148,8 +148,8 @@ namespace CYVANO.MapSystem
                     RevealBadgeByDistance();
                 }
 
-                // Beacons and exclusive badges are kept visible regardless of range.
-                if (currentType == MapItemType.Beacon || badgeTypeClass == "Exclusive")
+                // Beacons and positional exclusive badges are kept visible regardless of range.
+                if (currentType == MapItemType.Beacon || badgeTypeClass == "Exclusive" && positional)
                 {
                     hide = false;
                 }
@@ -248,11 +248,11 @@ namespace CYVANO.MapSystem
             scheduleForAdd = false;
         }
 
-        void OnEnabled()
+        void OnEnable()
         {
         }
 
-        void OnDisabled()
+        void OnDisable()
         {
             CancelInvoke(nameof(Activate));
             if (!isActive)

@@ -14,7 +14,7 @@ namespace CYVANO.MapSystem
 
         void Awake()
         {
-            notificationText = notificationText ?? transform.Find("NotificationText").GetComponent<Text>();
+            notificationText = notificationText != null ? notificationText : transform.Find("NotificationText").GetComponent<Text>();
             notificationText.gameObject.SetActive(false);
         }
 

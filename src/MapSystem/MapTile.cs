@@ -76,7 +76,6 @@ namespace CYVANO.MapSystem
                 {
                     mapItemCacheEntry.instance = Instantiate(mapItemPrefab);
                     mapItemCacheEntry.instance.name = mapItemCacheEntry.id;
-                    mapItemCacheEntry.remove = mapItemCacheEntry.instance.GetComponent<MapItem>().Remove;
                     MapItem mapItem = mapItemCacheEntry.instance.GetComponent<MapItem>();
                     if (mapItem == null)
                     {
@@ -84,6 +83,7 @@ namespace CYVANO.MapSystem
                     }
 
                     mapItem.mapItemCache = mapItemCacheEntry;
+                    mapItemCacheEntry.remove = mapItem.Remove;
                 }
 
                 var mapItemObject = mapItemCacheEntry.instance;
