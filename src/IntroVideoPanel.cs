@@ -18,7 +18,7 @@ namespace CYVANO
 
         private void Awake()
         {
-            player = player ?? GetComponentInChildren<StreamingVideoPlayer>();
+            player = player != null ? player : GetComponentInChildren<StreamingVideoPlayer>();
         }
 
         private void Start()

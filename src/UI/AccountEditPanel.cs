@@ -81,26 +81,26 @@ namespace CYVANO.UI
             
             // Each reference keeps any value already assigned in the inspector and only falls back
             // to a path lookup, so these child paths must match the prefab.
-            genderText = genderText ?? content.Find("GenderField/Text").GetComponent<Text>();
-            maleToggle = maleToggle ?? content.Find("GenderField/HGroup/MaleToggle").GetComponent<Toggle>();
-            femaleToggle = femaleToggle ?? content.Find("GenderField/HGroup/FemaleToggle").GetComponent<Toggle>();
+            genderText = genderText != null ? genderText : content.Find("GenderField/Text").GetComponent<Text>();
+            maleToggle = maleToggle != null ? maleToggle : content.Find("GenderField/HGroup/MaleToggle").GetComponent<Toggle>();
+            femaleToggle = femaleToggle != null ? femaleToggle : content.Find("GenderField/HGroup/FemaleToggle").GetComponent<Toggle>();
             
-            nicknameText = nicknameText ?? content.Find("NicknameField/Text").GetComponent<Text>();
-            nicknameInput = nicknameInput ?? content.Find("NicknameField/InputField").GetComponent<InputField>();
-            nicknameButton = nicknameButton ?? content.Find("NicknameField/CatchFocusButton").GetComponent<Button>();
+            nicknameText = nicknameText != null ? nicknameText : content.Find("NicknameField/Text").GetComponent<Text>();
+            nicknameInput = nicknameInput != null ? nicknameInput : content.Find("NicknameField/InputField").GetComponent<InputField>();
+            nicknameButton = nicknameButton != null ? nicknameButton : content.Find("NicknameField/CatchFocusButton").GetComponent<Button>();
             
-            emailText = emailText ?? content.Find("EmailField/Text").GetComponent<Text>();
-            emailInput = emailInput ?? content.Find("EmailField/InputField").GetComponent<InputField>();
-            emailButton = emailButton ?? content.Find("EmailField/CatchFocusButton").GetComponent<Button>();
+            emailText = emailText != null ? emailText : content.Find("EmailField/Text").GetComponent<Text>();
+            emailInput = emailInput != null ? emailInput : content.Find("EmailField/InputField").GetComponent<InputField>();
+            emailButton = emailButton != null ? emailButton : content.Find("EmailField/CatchFocusButton").GetComponent<Button>();
             
-            countryText = countryText ?? content.Find("CountryField/Text").GetComponent<Text>();
-            countryDropdown = countryDropdown ?? content.Find("CountryField/Dropdown").GetComponent<Dropdown>();
+            countryText = countryText != null ? countryText : content.Find("CountryField/Text").GetComponent<Text>();
+            countryDropdown = countryDropdown != null ? countryDropdown : content.Find("CountryField/Dropdown").GetComponent<Dropdown>();
             // Placeholder caption shown while no country is selected (value -1).
             countryDropdown.captionText.text = "Select your country";
             
-            submitDisabledButton = submitDisabledButton ?? content.Find("Footer/SubmitButtonDisabled").GetComponent<Button>();
-            submitEnabledButton = submitEnabledButton ?? content.Find("Footer/SubmitButtonEnabled").GetComponent<Button>();
-            cancelButton = cancelButton ?? content.Find("Footer/CancelButton").GetComponent<Button>();
+            submitDisabledButton = submitDisabledButton != null ? submitDisabledButton : content.Find("Footer/SubmitButtonDisabled").GetComponent<Button>();
+            submitEnabledButton = submitEnabledButton != null ? submitEnabledButton : content.Find("Footer/SubmitButtonEnabled").GetComponent<Button>();
+            cancelButton = cancelButton != null ? cancelButton : content.Find("Footer/CancelButton").GetComponent<Button>();
         }
 
         public override void OnViewDidLoad()
@@ -184,8 +184,10 @@ namespace CYVANO.UI
                     countryDropdown.RefreshShownValue();
 
                     // Set only after the dropdown is populated, so a country change made before
-                    // this point is not counted as an edit.
+                    // this point is not counted as an edit, and submit waits for the list.
                     countryEdited = true;
+                    validCountry = index > -1;
+                    CommitProperties();
                 }, e =>
                 {
                     Debug.LogError(e.Message);
@@ -269,7 +271,7 @@ namespace CYVANO.UI
             // submit buttons is active at any time.
             bool isValid = nicknameInput.text.Length > 0 && validNickname
                                                         && emailInput.text.Length > 0 && validEmail
-                                                        && validCountry;
+                                                        && countryEdited && validCountry;
             submitEnabledButton.gameObject.SetActive(isValid);
             submitDisabledButton.gameObject.SetActive(!isValid);
         }
@@ -341,12 +343,13 @@ namespace CYVANO.UI
         }
         
         /// <summary>
-        /// Writes the field values onto the loaded profile object before sending it, so the patch
-        /// carries every other profile field unchanged.
+        /// Writes the field values onto a copy of the loaded profile before sending it, so the
+        /// patch carries every other profile field unchanged and the cache changes only with the
+        /// server's answer.
         /// </summary>
         private IPromise<UserProfile> PatchProfile(string nickname, string email, string gender, string country)
         {
-            UserProfile userProfile = currentUserProfile;
+            UserProfile userProfile = JsonUtility.FromJson<UserProfile>(JsonUtility.ToJson(currentUserProfile));
             userProfile.nickname = nickname;
             userProfile.email = email;
             userProfile.gender = gender;

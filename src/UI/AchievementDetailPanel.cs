@@ -43,12 +43,12 @@ namespace CYVANO.UI
             panelFooter = transform.Find("PanelFooter").GetComponent<PanelFooter>();
 
             content = panelContent.Find("Scroll View/Viewport/Content");
-            progressText = progressText ?? content.Find("ProgressText").GetComponent<Text>();
-            subtitleText = subtitleText ?? content.Find("SubtitleText").GetComponent<Text>();
-            progressBar = progressBar ?? content.Find("ProgressBar").GetComponent<SimpleSlider>();
+            progressText = progressText != null ? progressText : content.Find("ProgressText").GetComponent<Text>();
+            subtitleText = subtitleText != null ? subtitleText : content.Find("SubtitleText").GetComponent<Text>();
+            progressBar = progressBar != null ? progressBar : content.Find("ProgressBar").GetComponent<SimpleSlider>();
             achievementImage =
-                achievementImage ?? content.Find("AchievementImageBlock/AchievementImage").GetComponent<Image>();
-            descriptionText = descriptionText ?? content.Find("DescriptionContainer/DescriptionText").GetComponent<Text>();
+                achievementImage != null ? achievementImage : content.Find("AchievementImageBlock/AchievementImage").GetComponent<Image>();
+            descriptionText = descriptionText != null ? descriptionText : content.Find("DescriptionContainer/DescriptionText").GetComponent<Text>();
         }
 
         public override void OnViewDidLoad()

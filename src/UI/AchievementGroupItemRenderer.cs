@@ -18,8 +18,8 @@ namespace CYVANO.UI
 
 		private void Awake()
 		{
-			button = button ?? this.GetComponent<Button>();
-			titleText = titleText ?? this.transform.Find("Title").GetComponent<Text>();
+			button = button != null ? button : this.GetComponent<Button>();
+			titleText = titleText != null ? titleText : this.transform.Find("Title").GetComponent<Text>();
 		}
 
 		private void Start()

@@ -105,11 +105,11 @@ namespace CYVANO.UI
             // progress, and ties are broken by more tiers first.
             groups.Sort((a, b) =>
             {
-                if(a.progress == 1)
+                if(a.progress == 1 && b.progress != 1)
                 {
                     return 1;
                 }
-                if(b.progress == 1)
+                if(b.progress == 1 && a.progress != 1)
                 {
                     return -1;
                 }

@@ -41,10 +41,10 @@ namespace CYVANO.UI
 			// The button is always looked up by path here, so a Button assigned in the inspector
 			// is replaced.
 			menuButton = this.transform.Find("MenuItemRenderer").GetComponent<Button>();
-			menuText = menuText ?? this.transform.Find("MenuItemRenderer/Text").GetComponent<Text>();
-			stateImage = stateImage ?? this.transform.Find("MenuItemRenderer/StateImage").GetComponent<Image>();
-			timeProgress = timeProgress ?? this.transform.Find("Timer/Progress").GetComponent<SimpleSlider>();
-			timeText = timeText ?? this.transform.Find("Timer/TimeRemaining").GetComponent<Text>();
+			menuText = menuText != null ? menuText : this.transform.Find("MenuItemRenderer/Text").GetComponent<Text>();
+			stateImage = stateImage != null ? stateImage : this.transform.Find("MenuItemRenderer/StateImage").GetComponent<Image>();
+			timeProgress = timeProgress != null ? timeProgress : this.transform.Find("Timer/Progress").GetComponent<SimpleSlider>();
+			timeText = timeText != null ? timeText : this.transform.Find("Timer/TimeRemaining").GetComponent<Text>();
 		}
 
 		private void Start()

@@ -39,10 +39,10 @@ namespace CYVANO.UI
 		
 		private void Awake()
 		{
-			titleText = titleText ?? this.transform.Find("CategoryHeader/CategoryTitle").GetComponent<Text>();
-			amountText = amountText ?? this.transform.Find("CategoryHeader/CategoryAmount").GetComponent<Text>();
-			categoryIcon = categoryIcon ?? this.transform.Find("CategoryHeader/CategoryIcon").GetComponent<Image>();
-			layoutElement = layoutElement ?? this.transform.GetComponent<LayoutElement>();
+			titleText = titleText != null ? titleText : this.transform.Find("CategoryHeader/CategoryTitle").GetComponent<Text>();
+			amountText = amountText != null ? amountText : this.transform.Find("CategoryHeader/CategoryAmount").GetComponent<Text>();
+			categoryIcon = categoryIcon != null ? categoryIcon : this.transform.Find("CategoryHeader/CategoryIcon").GetComponent<Image>();
+			layoutElement = layoutElement != null ? layoutElement : this.transform.GetComponent<LayoutElement>();
 		}
 
 		private void Start()

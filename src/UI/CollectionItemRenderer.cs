@@ -26,11 +26,11 @@ namespace CYVANO.UI
 		
 		private void Awake()
 		{
-			button = button ?? this.GetComponent<Button>();
-			inventoryName = inventoryName ?? this.transform.Find("InventoryName").GetComponent<Text>();
-			inventoryIcon = inventoryIcon ?? this.transform.Find("InventoryIcon").GetComponent<Image>();
-			inventoryLabel = inventoryLabel ?? this.transform.Find("LabelArrowSolid").GetComponent<Image>();
-			inventoryAmount = inventoryAmount ?? this.transform.Find("LabelArrowSolid/InventoryAmount").GetComponent<Text>();
+			button = button != null ? button : this.GetComponent<Button>();
+			inventoryName = inventoryName != null ? inventoryName : this.transform.Find("InventoryName").GetComponent<Text>();
+			inventoryIcon = inventoryIcon != null ? inventoryIcon : this.transform.Find("InventoryIcon").GetComponent<Image>();
+			inventoryLabel = inventoryLabel != null ? inventoryLabel : this.transform.Find("LabelArrowSolid").GetComponent<Image>();
+			inventoryAmount = inventoryAmount != null ? inventoryAmount : this.transform.Find("LabelArrowSolid/InventoryAmount").GetComponent<Text>();
 		}
 
 		private void Start()

@@ -32,10 +32,10 @@ namespace CYVANO.UI
         {
             this.scrollSnap = base.transform.Find("Panel/Content/Horizontal Scroll Snap").GetComponent<HorizontalScrollSnap>();
             // Inspector-assigned references win; the path lookup is only a fallback.
-            this.amountText = this.amountText ?? base.transform.Find("Panel/AmountLabel/Text").GetComponent<Text>();
-            this.declineButton = this.declineButton ?? base.transform.Find("Panel/Footer/DeclineButton").GetComponent<Button>();
-            this.acceptButton = this.acceptButton ?? base.transform.Find("Panel/Footer/AcceptButton").GetComponent<Button>();
-            this.dialogText = this.dialogText ?? base.transform.Find("Panel/Content/DialogPanel/DialogText").GetComponent<Text>();
+            this.amountText = this.amountText != null ? this.amountText : base.transform.Find("Panel/AmountLabel/Text").GetComponent<Text>();
+            this.declineButton = this.declineButton != null ? this.declineButton : base.transform.Find("Panel/Footer/DeclineButton").GetComponent<Button>();
+            this.acceptButton = this.acceptButton != null ? this.acceptButton : base.transform.Find("Panel/Footer/AcceptButton").GetComponent<Button>();
+            this.dialogText = this.dialogText != null ? this.dialogText : base.transform.Find("Panel/Content/DialogPanel/DialogText").GetComponent<Text>();
         }
 
         public override void OnViewWillEnter()

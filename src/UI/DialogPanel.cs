@@ -16,8 +16,8 @@ namespace CYVANO.UI
 		#region CanvasPage implementation
 		public override void OnViewPreLoad ()
 		{
-			dialogText = dialogText ?? transform.Find("DialogText").GetComponent<Text>();
-			rightImage = rightImage ?? transform.Find("RightImage").GetComponent<Image>();
+			dialogText = dialogText != null ? dialogText : transform.Find("DialogText").GetComponent<Text>();
+			rightImage = rightImage != null ? rightImage : transform.Find("RightImage").GetComponent<Image>();
 		}
 
 		public override void OnViewDidLoad ()

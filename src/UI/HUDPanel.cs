@@ -23,8 +23,8 @@ namespace CYVANO.UI
         public Button menuButton;
 
         public override void OnViewPreLoad() {
-            userProfileComponent = userProfileComponent ?? transform.Find("UserProfileComponent").GetComponent<UserProfileComponent>();
-            menuButton = menuButton ?? transform.Find("MenuButton").GetComponent<Button>();
+            userProfileComponent = userProfileComponent != null ? userProfileComponent : transform.Find("UserProfileComponent").GetComponent<UserProfileComponent>();
+            menuButton = menuButton != null ? menuButton : transform.Find("MenuButton").GetComponent<Button>();
             // Subscribed once at preload so pushed stat updates refresh the bar even between page
             // entries.
             UsersService.instance.statsUpdated += SetUserStats;

@@ -31,17 +31,17 @@ namespace CYVANO.UI
 		
 		private void Awake()
 		{
-			itemIconImage = itemIconImage ?? this.transform.Find("ItemIcon/ItemIconImage").GetComponent<Image>();
-			itemName = itemName ?? this.transform.Find("ItemName").GetComponent<Text>();
-			itemDescription = itemDescription ?? this.transform.Find("ItemDescription").GetComponent<Text>();
-			itemAmount = itemAmount ?? this.transform.Find("ItemAmount").GetComponent<Text>();
-			itemPrice = itemPrice ?? this.transform.Find("ItemPrice").GetComponent<Text>();
+			itemIconImage = itemIconImage != null ? itemIconImage : this.transform.Find("ItemIcon/ItemIconImage").GetComponent<Image>();
+			itemName = itemName != null ? itemName : this.transform.Find("ItemName").GetComponent<Text>();
+			itemDescription = itemDescription != null ? itemDescription : this.transform.Find("ItemDescription").GetComponent<Text>();
+			itemAmount = itemAmount != null ? itemAmount : this.transform.Find("ItemAmount").GetComponent<Text>();
+			itemPrice = itemPrice != null ? itemPrice : this.transform.Find("ItemPrice").GetComponent<Text>();
 
 			purchaseButtonGO = purchaseButtonGO != null ? purchaseButtonGO : this.transform.Find("ItemPurchase").gameObject;
 			consumeButtonGO = consumeButtonGO != null ? consumeButtonGO : this.transform.Find("ItemConsume").gameObject;
 
-			purchaseButton = purchaseButton ?? purchaseButtonGO.GetComponent<Button>();
-			consumeButton = consumeButton ?? consumeButtonGO.GetComponent<Button>();
+			purchaseButton = purchaseButton != null ? purchaseButton : purchaseButtonGO.GetComponent<Button>();
+			consumeButton = consumeButton != null ? consumeButton : consumeButtonGO.GetComponent<Button>();
 		}
 
 		private void Start()

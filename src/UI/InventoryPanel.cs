@@ -55,7 +55,7 @@ namespace CYVANO.UI
             this.energyPanel = transform.Find("Energy").GetComponentInChildren<InventorySubPanel>(true);
             this.luresPanel = transform.Find("Lures").GetComponentInChildren<InventorySubPanel>(true);
             // Wallet text may be set in the inspector; the path lookup is only a fallback.
-            this.currencyText = this.currencyText ?? base.transform.Find("Wallet/CurrencyText").GetComponent<Text>();
+            this.currencyText = this.currencyText != null ? this.currencyText : base.transform.Find("Wallet/CurrencyText").GetComponent<Text>();
         }
 
         public override void OnViewDidLoad()
@@ -96,8 +96,9 @@ namespace CYVANO.UI
             this.options = ((options is CanvasPageOptions) ? (options as CanvasPageOptions) : new CanvasPageOptions());
             if (this.options.asModal)
             {
-                // Entering as modal twice without a non-modal entry in between subscribes twice,
-                // and one use then calls the callback twice.
+                // Removed first, so entering as modal again doesn't subscribe twice.
+                this.energyPanel.onUse -= new InventorySubPanel.UseEvent(this.UseHandler);
+                this.luresPanel.onUse -= new InventorySubPanel.UseEvent(this.UseHandler);
                 this.energyPanel.onUse += new InventorySubPanel.UseEvent(this.UseHandler);
                 this.luresPanel.onUse += new InventorySubPanel.UseEvent(this.UseHandler);
                 return;

@@ -39,7 +39,7 @@ namespace CYVANO.UI
 
         private List<InventoryItemRenderer> cachedItemRenderers = new List<InventoryItemRenderer>();
 
-        public List<InventoryItem> inventoryItems;
+        public List<InventoryItem> inventoryItems = new List<InventoryItem>();
 
         /// <summary>
         /// Inactive panels only store the data; OnEnable renders it when the tab is shown.
@@ -54,8 +54,7 @@ namespace CYVANO.UI
         }
 
         /// <summary>
-        /// Renders the last data on every activation. Until SetData is called the list is null, and
-        /// the foreach in UpdateInventory throws.
+        /// Renders the last data on every activation; until SetData is called the list is empty.
         /// </summary>
         private void OnEnable()
         {
@@ -88,8 +87,8 @@ namespace CYVANO.UI
             }
             foreach (var current in list)
             {
-                // Destroyed renderers stay in cachedItemRenderers, so later lookups can still
-                // match them.
+                // Destroyed renderers leave cachedItemRenderers, so later lookups can't match them.
+                this.cachedItemRenderers.Remove(current);
                 UnityEngine.Object.Destroy(current.gameObject);
             }
         }

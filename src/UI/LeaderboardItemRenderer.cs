@@ -38,18 +38,18 @@ namespace CYVANO.UI
 
 		private void Awake()
 		{
-			self = self ?? this.transform.GetComponent<Image>();
-			colorFill = colorFill ?? this.transform.Find("ColorFill").GetComponent<Image>();
-			playerRank = playerRank ?? this.transform.Find("PlayerRank").GetComponent<Image>();
-			playerRankImage = playerRankImage ?? this.transform.Find("PlayerRank/PlayerRankImage").GetComponent<Image>();
-			playerName = playerName ?? this.transform.Find("PlayerName").GetComponent<Text>();
-			playerFlag = playerFlag ?? this.transform.Find("PlayerName/PlayerFlag").GetComponent<Image>();
-			playerScoreLabel = playerScoreLabel ?? this.transform.Find("PlayerScoreLabel").GetComponent<Text>();
-			playerScore = playerScore ?? this.transform.Find("PlayerScoreLabel/PlayerScore").GetComponent<Text>();
-			playerPosition = playerPosition ?? this.transform.Find("PlayerPosition").GetComponent<Text>();
+			self = self != null ? self : this.transform.GetComponent<Image>();
+			colorFill = colorFill != null ? colorFill : this.transform.Find("ColorFill").GetComponent<Image>();
+			playerRank = playerRank != null ? playerRank : this.transform.Find("PlayerRank").GetComponent<Image>();
+			playerRankImage = playerRankImage != null ? playerRankImage : this.transform.Find("PlayerRank/PlayerRankImage").GetComponent<Image>();
+			playerName = playerName != null ? playerName : this.transform.Find("PlayerName").GetComponent<Text>();
+			playerFlag = playerFlag != null ? playerFlag : this.transform.Find("PlayerName/PlayerFlag").GetComponent<Image>();
+			playerScoreLabel = playerScoreLabel != null ? playerScoreLabel : this.transform.Find("PlayerScoreLabel").GetComponent<Text>();
+			playerScore = playerScore != null ? playerScore : this.transform.Find("PlayerScoreLabel/PlayerScore").GetComponent<Text>();
+			playerPosition = playerPosition != null ? playerPosition : this.transform.Find("PlayerPosition").GetComponent<Text>();
 
-			// The profile arrives asynchronously; until it does, userProfile is null and the
-			// self-row check in SetData would throw.
+			// The profile arrives asynchronously; until it does, userProfile is null and SetData
+			// marks no row as the player's own.
 			UsersService.GetProfile(true).Then((UserProfile profile) => { userProfile = profile; });
 		}
 
@@ -63,7 +63,7 @@ namespace CYVANO.UI
 
 				// The own-row colours are set first so that a top-three medal colour set below
 				// takes precedence over them.
-				if(leaderboardEntry.user == userProfile.id)
+				if(userProfile != null && leaderboardEntry.user == userProfile.id)
 				{
 					self.color = playerRank.color = colorBorder;
 					colorFill.color = colorSelf;

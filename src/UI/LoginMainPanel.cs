@@ -27,12 +27,12 @@ namespace CYVANO.UI
 
         public override void OnViewPreLoad()
         {
-            emailInput = emailInput ?? transform.Find("EmailInput").GetComponent<InputField>();
-            passwordInput = passwordInput ?? transform.Find("PasswordInput").GetComponent<InputField>();
+            emailInput = emailInput != null ? emailInput : transform.Find("EmailInput").GetComponent<InputField>();
+            passwordInput = passwordInput != null ? passwordInput : transform.Find("PasswordInput").GetComponent<InputField>();
 
-            loginButton = loginButton ?? transform.Find("LoginButton").GetComponent<Button>();
-            registerButton = registerButton ?? transform.Find("RegisterButton").GetComponent<Button>();
-            forgotPasswordButton = forgotPasswordButton ?? transform.Find("ForgotPasswordButton").GetComponent<Button>();
+            loginButton = loginButton != null ? loginButton : transform.Find("LoginButton").GetComponent<Button>();
+            registerButton = registerButton != null ? registerButton : transform.Find("RegisterButton").GetComponent<Button>();
+            forgotPasswordButton = forgotPasswordButton != null ? forgotPasswordButton : transform.Find("ForgotPasswordButton").GetComponent<Button>();
         }
 
         public override void OnViewDidLoad()

@@ -26,8 +26,8 @@ namespace CYVANO.UI
 			// The button is always taken from this object, so a Button assigned in the inspector
 			// is replaced.
 			menuButton = this.GetComponent<Button>();
-			menuText = menuText ?? this.transform.Find("Text").GetComponent<Text>();
-			lockImage = lockImage ?? this.transform.Find("LockImage").GetComponent<Image>();
+			menuText = menuText != null ? menuText : this.transform.Find("Text").GetComponent<Text>();
+			lockImage = lockImage != null ? lockImage : this.transform.Find("LockImage").GetComponent<Image>();
 			
 			lockImage.gameObject.SetActive(false);
 		}

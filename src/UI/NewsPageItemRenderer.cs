@@ -17,8 +17,8 @@ namespace CYVANO.UI
 
 		private void Awake()
 		{
-			titleText = titleText ?? this.transform.Find("TitleTextWrap/TitleText").GetComponent<Text>();
-			bodyText = bodyText ?? this.transform.Find("BodyTextWrap/BodyText").GetComponent<Text>();
+			titleText = titleText != null ? titleText : this.transform.Find("TitleTextWrap/TitleText").GetComponent<Text>();
+			bodyText = bodyText != null ? bodyText : this.transform.Find("BodyTextWrap/BodyText").GetComponent<Text>();
 		}
 
 		public override void SetData(object value)

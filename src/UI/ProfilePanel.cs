@@ -50,17 +50,17 @@ namespace CYVANO.UI {
       content = panelContent.Find("Viewport/Content");
       body = content.Find("Body");
       footer = content.Find("Footer");
-      // The ?? keeps a reference assigned in the Inspector and only searches the hierarchy when
-      // none was set.
-      avatar = avatar ?? body.Find("Avatar").GetComponent<Image>();
-      rankInfo = rankInfo ?? body.GetComponentInChildren<UserRankInfoComponent>(true);
-      experienceInfo = experienceInfo ?? body.GetComponentInChildren<UserXPInfoComponent>(true);
-      energyInfo = energyInfo ?? body.GetComponentInChildren<UserEnergyInfoComponent>(true);
-      armorButton = armorButton ?? footer.Find("ArmorButton").GetComponent<Button>();
-      inventoryButton = inventoryButton ?? footer.Find("InventoryButton").GetComponent<Button>();
-      accountButton = accountButton ?? footer.Find("AccountButton").GetComponent<Button>();
-      craftingButton = craftingButton ?? footer.Find("CraftingButton").GetComponent<Button>();
-      contractButton = contractButton ?? footer.Find("ContractButton").GetComponent<Button>();
+      // A reference assigned in the Inspector is kept; the hierarchy is searched only when none
+      // was set.
+      avatar = avatar != null ? avatar : body.Find("Avatar").GetComponent<Image>();
+      rankInfo = rankInfo != null ? rankInfo : body.GetComponentInChildren<UserRankInfoComponent>(true);
+      experienceInfo = experienceInfo != null ? experienceInfo : body.GetComponentInChildren<UserXPInfoComponent>(true);
+      energyInfo = energyInfo != null ? energyInfo : body.GetComponentInChildren<UserEnergyInfoComponent>(true);
+      armorButton = armorButton != null ? armorButton : footer.Find("ArmorButton").GetComponent<Button>();
+      inventoryButton = inventoryButton != null ? inventoryButton : footer.Find("InventoryButton").GetComponent<Button>();
+      accountButton = accountButton != null ? accountButton : footer.Find("AccountButton").GetComponent<Button>();
+      craftingButton = craftingButton != null ? craftingButton : footer.Find("CraftingButton").GetComponent<Button>();
+      contractButton = contractButton != null ? contractButton : footer.Find("ContractButton").GetComponent<Button>();
     }
 
     public override void OnViewDidLoad() {

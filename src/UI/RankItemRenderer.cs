@@ -24,7 +24,7 @@ namespace CYVANO.UI
 			// the inspector.
 			rankImage = this.GetComponent<Image>();
 			rankButton = this.GetComponent<Button>();
-			rankText = rankText ?? this.transform.Find("Text").GetComponent<Text>();
+			rankText = rankText != null ? rankText : this.transform.Find("Text").GetComponent<Text>();
 		}
 
 		private void Start()

@@ -89,13 +89,14 @@ namespace CYVANO.UI {
     // ==================
 
     protected void BuildRankGrid(int level) {
-      // Stops a second build while renderers exist, though renderers are only added once the
-      // bundle resolves.
+      // Stops a second build while renderers exist; renderers are only added once the bundle
+      // resolves, so a load that resolves after another's build adds none.
       if (itemRenderers.Count > 0) {
         return;
       }
       Singleton<AssetBundleLoader>.instance.LoadBundleByName(Bundles.ASSETS2D)
         .Then(() => {
+          if (itemRenderers.Count > 0) return;
           Array.ForEach(CYVANO.API.Types.RankType.ALL, type => {
             Sprite sprite = Singleton<AssetManager>.instance.GetSprite(Bundles.ASSETS2D, type.spriteName);
             if (sprite == null) {

@@ -19,9 +19,9 @@ namespace CYVANO.UI
 
 		private void Awake()
 		{
-			titleText = titleText ?? this.transform.Find("TitleText").GetComponent<Text>();
-			amountText = amountText ?? this.transform.Find("AmountText").GetComponent<Text>();
-			unitText = unitText ?? this.transform.Find("UnitText").GetComponent<Text>();
+			titleText = titleText != null ? titleText : this.transform.Find("TitleText").GetComponent<Text>();
+			amountText = amountText != null ? amountText : this.transform.Find("AmountText").GetComponent<Text>();
+			unitText = unitText != null ? unitText : this.transform.Find("UnitText").GetComponent<Text>();
 		}
 
 		public override void SetData(object value)

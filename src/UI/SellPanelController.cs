@@ -129,6 +129,8 @@ public class SellPanelController : CanvasPage
 
     void SellItemClickHandler()
     {
+        // Nothing to sell earns nothing.
+        if (amountToSell == 0) return;
         SubtractValues();
         UpdateValues();
         
@@ -222,14 +224,13 @@ public class SellPanelController : CanvasPage
 
     void AddSubtractHandler(bool add)
     {
-        // Both branches use the same bound, so the count is clamped by the buttons' interactable
-        // state rather than by this test.
-        if (add && amountToSell <= randomValue)
+        // The count stays within 0 and the stock.
+        if (add && amountToSell < randomValue)
         {
             amountToSell++;
             ButtonValueHandler();
         }
-        else if (!add && amountToSell <= randomValue)
+        else if (!add && amountToSell > 0)
         {
             amountToSell--;
             ButtonValueHandler();

@@ -17,7 +17,7 @@ namespace CYVANO.UI
 
         void Awake()
         {
-            progressBar = progressBar ?? transform.Find("ProgressBar").GetComponent<Image>();
+            progressBar = progressBar != null ? progressBar : transform.Find("ProgressBar").GetComponent<Image>();
         }
 
         public void SetProgress(float progress)

@@ -13,7 +13,7 @@ namespace CYVANO.UI
 
 		private void Awake()
 		{
-			headerText = headerText ?? this.transform.Find("Header/HeaderText").GetComponent<Text>();
+			headerText = headerText != null ? headerText : this.transform.Find("Header/HeaderText").GetComponent<Text>();
 		}
 
 		private void Start()

@@ -27,13 +27,13 @@ namespace CYVANO.UI
 
 		private void Awake()
 		{
-			itemIconImage = itemIconImage ?? this.transform.Find("ItemIcon/ItemIconImage").GetComponent<Image>();
-			itemName = itemName ?? this.transform.Find("ItemName").GetComponent<Text>();
-			itemDescription = itemDescription ?? this.transform.Find("ItemDescription").GetComponent<Text>();
-			itemPrice = itemPrice ?? this.transform.Find("ItemPrice").GetComponent<Text>();
+			itemIconImage = itemIconImage != null ? itemIconImage : this.transform.Find("ItemIcon/ItemIconImage").GetComponent<Image>();
+			itemName = itemName != null ? itemName : this.transform.Find("ItemName").GetComponent<Text>();
+			itemDescription = itemDescription != null ? itemDescription : this.transform.Find("ItemDescription").GetComponent<Text>();
+			itemPrice = itemPrice != null ? itemPrice : this.transform.Find("ItemPrice").GetComponent<Text>();
 			itemPriceBucksIcon = itemPriceBucksIcon != null ? itemPriceBucksIcon : this.transform.Find("ItemPrice/ItemPriceBucksIcon").gameObject;
 			itemPriceCurrencyText = itemPriceCurrencyText != null ? itemPriceCurrencyText : this.transform.Find("ItemPrice/ItemPriceCurrencyText").gameObject;
-			button = button ?? this.transform.Find("ItemPurchase").GetComponent<Button>();
+			button = button != null ? button : this.transform.Find("ItemPurchase").GetComponent<Button>();
 		}
 
 		private void Start()

@@ -20,7 +20,7 @@ namespace CYVANO.UI
             panelHeader = transform.Find("PanelHeader").GetComponent<PanelHeader>();
             panelContent = transform.Find("PanelContent");
             panelFooter = transform.Find("PanelFooter").GetComponent<PanelFooter>();
-            storyImage = storyImage ?? panelContent.Find("Image").GetComponent<Image>();
+            storyImage = storyImage != null ? storyImage : panelContent.Find("Image").GetComponent<Image>();
         }
 
         public override void OnViewDidLoad()

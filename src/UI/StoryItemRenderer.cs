@@ -22,9 +22,9 @@ namespace CYVANO.UI
 
 		private void Awake()
 		{
-			button = button ?? this.GetComponent<Button>();
-			storyText = storyText ?? this.transform.Find("Description/Text").GetComponent<Text>();
-			storyImage = storyImage ?? this.transform.Find("Image").GetComponent<Image>();
+			button = button != null ? button : this.GetComponent<Button>();
+			storyText = storyText != null ? storyText : this.transform.Find("Description/Text").GetComponent<Text>();
+			storyImage = storyImage != null ? storyImage : this.transform.Find("Image").GetComponent<Image>();
 		}
 
 		private void Start()

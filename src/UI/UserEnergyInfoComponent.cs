@@ -17,10 +17,10 @@ namespace CYVANO.UI
 
         void Awake()
         {
-            currentValueText = currentValueText ?? transform.Find("EnergyInfo/CurrentValueText").GetComponent<Text>();
-            maxValueText = maxValueText ?? transform.Find("EnergyInfo/MaxValueText").GetComponent<Text>();
-            energySlider = energySlider ?? transform.Find("EnergySlider").GetComponent<SimpleSlider>();
-            refillButton = refillButton ?? transform.Find("RefillButton").GetComponent<Button>();
+            currentValueText = currentValueText != null ? currentValueText : transform.Find("EnergyInfo/CurrentValueText").GetComponent<Text>();
+            maxValueText = maxValueText != null ? maxValueText : transform.Find("EnergyInfo/MaxValueText").GetComponent<Text>();
+            energySlider = energySlider != null ? energySlider : transform.Find("EnergySlider").GetComponent<SimpleSlider>();
+            refillButton = refillButton != null ? refillButton : transform.Find("RefillButton").GetComponent<Button>();
         }
 
         void Start()

@@ -19,10 +19,10 @@ namespace CYVANO.UI
 
         void Awake()
         {
-            nicknameText = nicknameText ?? transform.Find("NicknameText").GetComponent<Text>();
-            rankText = rankText ?? transform.Find("RankText").GetComponent<Text>();
-            xpSlider = xpSlider ?? transform.Find("XPSlider").GetComponent<SimpleSlider>();
-            energySlider = energySlider ?? transform.Find("EnergySlider").GetComponent<SimpleSlider>();
+            nicknameText = nicknameText != null ? nicknameText : transform.Find("NicknameText").GetComponent<Text>();
+            rankText = rankText != null ? rankText : transform.Find("RankText").GetComponent<Text>();
+            xpSlider = xpSlider != null ? xpSlider : transform.Find("XPSlider").GetComponent<SimpleSlider>();
+            energySlider = energySlider != null ? energySlider : transform.Find("EnergySlider").GetComponent<SimpleSlider>();
         }
 
         void Start()

@@ -20,9 +20,9 @@ namespace CYVANO.UI
 
         void Awake()
         {
-            rankButton = rankButton ?? transform.Find("RankInfo").GetComponent<Button>();
-            rankText = rankText ?? transform.Find("RankInfo/RankText").GetComponent<Text>();
-            rankImage = rankImage ?? transform.Find("RankInfo/RankImage").GetComponent<Image>();
+            rankButton = rankButton != null ? rankButton : transform.Find("RankInfo").GetComponent<Button>();
+            rankText = rankText != null ? rankText : transform.Find("RankInfo/RankText").GetComponent<Text>();
+            rankImage = rankImage != null ? rankImage : transform.Find("RankInfo/RankImage").GetComponent<Image>();
         }
 
         void Start()

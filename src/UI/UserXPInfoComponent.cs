@@ -21,9 +21,9 @@ namespace CYVANO.UI
 
         void Awake()
         {
-            currentValueText = currentValueText ?? transform.Find("ExperienceInfo/CurrentValueText").GetComponent<Text>();
-            maxValueText = maxValueText ?? transform.Find("ExperienceInfo/MaxValueText").GetComponent<Text>();
-            experienceSlider = experienceSlider ?? transform.Find("ExperienceSlider").GetComponent<SimpleSlider>();
+            currentValueText = currentValueText != null ? currentValueText : transform.Find("ExperienceInfo/CurrentValueText").GetComponent<Text>();
+            maxValueText = maxValueText != null ? maxValueText : transform.Find("ExperienceInfo/MaxValueText").GetComponent<Text>();
+            experienceSlider = experienceSlider != null ? experienceSlider : transform.Find("ExperienceSlider").GetComponent<SimpleSlider>();
         }
 
         public void SetExperience(int value, int maxValue)

@@ -245,6 +245,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheInventoryOpenedTwiceUsesOneItemPerUse()
+        {
+            using var game = Battle(out Account account, out _, setup: a => { a.stats.energy = 50; a.items["energy_01"] = 2; });
+            const string item = "Menu/InventoryPanel/PanelContent/Scroll View/Viewport/Energy/InventoryItemRenderer(Clone)/";
+            game.Run("tap " + Ui + "InventoryButton");
+            game.WaitFor("text " + item + "itemAmount: \"2x\"");
+            game.Run("wait 0.5");
+            game.Run("tap Menu/InventoryPanel/PanelFooter/MainButton");
+            Assert.True(Player.RunUntil(() => !game.Screen().Contains("page Menu/InventoryPanel")));
+            game.Run("tap " + Ui + "InventoryButton");
+            game.WaitFor("text " + item + "itemAmount: \"2x\"");
+            game.Run("wait 0.5");
+            game.Run("tap " + item + "ItemConsume");
+            game.WaitFor("Use item?");
+            game.Run("tap Modal/ConfirmModal/okButton");
+            game.WaitFor("has been applied!");
+            Player.RunSeconds(2);
+            Assert.Equal(1, account.items["energy_01"]);
+        }
+
+        [Fact]
         public void OutOfEnergyOffersLeavingOrTheInventory()
         {
             using var game = Battle(out _, out Badge badge, setup: a => a.stats.energy = 0);

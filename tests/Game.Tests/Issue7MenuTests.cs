@@ -122,6 +122,9 @@ namespace Game.Tests
             game.Run("tap " + Edit + "submitEnabledButton");
             game.WaitFor("text Modal/AlertModal/messageText: \"Unable to modify your profile\"");
             Assert.Equal(email, account.profile.email);
+            TapTo(game, Edit + "cancelButton", "ProfilePanel");
+            TapTo(game, Profile + "accountButton", "AccountEditPanel");
+            game.WaitFor("emailInput: \"" + email + "\"");
 
             game.Run("toggle " + Edit + "maleToggle");
             game.Run("toggle " + Edit + "femaleToggle");
@@ -153,6 +156,22 @@ namespace Game.Tests
             Assert.Contains("button " + Edit + "submitDisabledButton", screen);
             Assert.DoesNotContain("button " + Edit + "submitEnabledButton", screen);
             Assert.Equal(new Color32(177, 29, 4, 255), (Color32)HostCommands.Find(Edit + field).GetComponentsInChildren<Image>(true).First().color);
+        }
+
+        [Fact]
+        public void AProfileWithoutACountryKeepsSubmitOffUntilOneIsPicked()
+        {
+            // Entered a second time: the form cleared on leaving holds no choice, as the profile doesn't.
+            using var game = OnPage("ProfilePanel", out var account, a => Complete(a, "Hunter", 200).profile.country = "");
+            TapTo(game, Profile + "accountButton", "AccountEditPanel");
+            game.WaitFor("Netherlands");
+            TapTo(game, Edit + "cancelButton", "ProfilePanel");
+            TapTo(game, Profile + "accountButton", "AccountEditPanel");
+            game.WaitFor("Netherlands");
+            game.Run("type " + Edit + "nicknameInput Ranger");
+            Assert.Contains("button " + Edit + "submitDisabledButton", game.Screen());
+            game.Run("pick " + Edit + "countryDropdown 3");
+            Assert.Contains("button " + Edit + "submitEnabledButton", game.Screen());
         }
 
         [Fact]

@@ -67,6 +67,9 @@ namespace Game.Tests
             Assert.True(modal.amountToSell <= modal.randomValue);
             for (int i = 0; i < 3; i++) game.Run("tap Modal/SellModal/DetailContainer/InfoPanel/Container/ButtonMinus");
             Assert.Equal(0, modal.amountToSell);
+            string wallet = HostCommands.Find("Modal/SellModal/Wallet/Text").GetComponent<UnityEngine.UI.Text>().text;
+            game.Run("tap Modal/SellModal/ButtonSell");
+            Assert.Contains("Wallet/Text: \"" + wallet + "\"", game.Screen());
         }
 
         [Fact]
@@ -79,6 +82,16 @@ namespace Game.Tests
             Assert.Contains("Wallet/Text: \"250\"", game.WaitFor("SELL BADGE"));
             game.Run("tap Menu/SellPanel/ButtonSell");
             Assert.Contains("Wallet/Text: \"373\"", game.Screen());
+
+            // A second sale leaves 0 or 1; plus and minus stay within, and selling nothing earns nothing.
+            var panel = Get<SellPanelController>("Menu/SellPanel");
+            game.Run("tap Menu/SellPanel/ButtonSell");
+            game.Run("tap Menu/SellPanel/DetailContainer/InfoPanel/Container/ButtonPlus");
+            Assert.True(panel.amountToSell <= panel.randomValue);
+            for (int i = 0; i < 3; i++) game.Run("tap Menu/SellPanel/DetailContainer/InfoPanel/Container/ButtonMinus");
+            Assert.Equal(0, panel.amountToSell);
+            game.Run("tap Menu/SellPanel/ButtonSell");
+            Assert.Contains("Wallet/Text: \"496\"", game.Screen());
 
             PageManager.instance.Push<object>("StoreDetailPanel", null);
             game.WaitFor("PanelTitle/Text: \"ENERGY\"");

@@ -42,7 +42,7 @@ namespace CYVANO.Common.Behaviours
             image.color = Color.black;
 
 
-            button = button ?? gameObject.GetComponent<Button>();
+            button = button != null ? button : gameObject.GetComponent<Button>();
             // A click on the video surface toggles play and pause; before preparation it starts
             // preparing instead.
             button.onClick.AddListener(() => { Pause(); });

@@ -20,8 +20,8 @@ namespace CYVANO.Common.Components
 
         public override void OnViewPreLoad()
         {
-            typeText = typeText ?? transform.Find("TypeText").GetComponent<Text>();
-            messageText = messageText ?? transform.Find("MessageText").GetComponent<Text>();
+            typeText = typeText != null ? typeText : transform.Find("TypeText").GetComponent<Text>();
+            messageText = messageText != null ? messageText : transform.Find("MessageText").GetComponent<Text>();
         }
 
         public override void OnViewWillEnter(object data)

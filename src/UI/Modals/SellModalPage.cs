@@ -148,6 +148,8 @@ namespace CYVANO.UI.Modals
 
         void SellItemClickHandler()
         {
+            // Nothing to sell earns nothing.
+            if (amountToSell == 0) return;
             // Subtracting first means the displayed counts already reflect this click when the
             // recharge or wallet update runs.
             SubtractValues();
