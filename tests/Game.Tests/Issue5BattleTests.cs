@@ -229,37 +229,42 @@ namespace Game.Tests
             string hit = Hit(Attack(game, 0, 0.3f).screen);
             Assert.StartsWith("WEAK HIT -", hit);
             int energy = account.stats.energy;
-            game.Run("tap " + Ui + "InventoryButton");
-            const string item = "Menu/InventoryPanel/PanelContent/Scroll View/Viewport/Energy/InventoryItemRenderer(Clone)/";
-            game.WaitFor("text " + item + "itemAmount: \"1x\"");
-            game.Run("wait 0.5");
-            game.Run("tap " + item + "ItemConsume");
-            game.WaitFor("Use item?");
-            game.Run("tap Modal/ConfirmModal/okButton");
+            UsePack(game, 1);
             game.WaitFor("'Small Energy Pack' has been applied!");
             Assert.Equal(energy + 25, account.stats.energy);
             Assert.Equal(0, account.items["energy_01"]);
             Assert.Equal((energy + 25) / 100f, Controller.userEnergyBar.energyLevel);
             Assert.Equal(hit, Hit(game.Screen()));
-            Assert.True(Player.RunUntil(() => game.Screen().Contains("text " + item + "itemPrice: \"100\"")));
+            Assert.True(Player.RunUntil(() => game.Screen().Contains("text " + Pack + "itemPrice: \"100\"")));
+        }
+
+        const string Pack = "Menu/InventoryPanel/PanelContent/Scroll View/Viewport/Energy/InventoryItemRenderer(Clone)/";
+
+        /// <summary>Opens the inventory from the battle and waits for the energy packs' count.</summary>
+        static void OpenInventory(GameSession game, int packs)
+        {
+            game.Run("tap " + Ui + "InventoryButton");
+            game.WaitFor("text " + Pack + "itemAmount: \"" + packs + "x\"");
+            game.Run("wait 0.5");
+        }
+
+        /// <summary>Opens the inventory and confirms the use of one energy pack.</summary>
+        static void UsePack(GameSession game, int packs)
+        {
+            OpenInventory(game, packs);
+            game.Run("tap " + Pack + "ItemConsume");
+            game.WaitFor("Use item?");
+            game.Run("tap Modal/ConfirmModal/okButton");
         }
 
         [Fact]
         public void TheInventoryOpenedTwiceUsesOneItemPerUse()
         {
             using var game = Battle(out Account account, out _, setup: a => { a.stats.energy = 50; a.items["energy_01"] = 2; });
-            const string item = "Menu/InventoryPanel/PanelContent/Scroll View/Viewport/Energy/InventoryItemRenderer(Clone)/";
-            game.Run("tap " + Ui + "InventoryButton");
-            game.WaitFor("text " + item + "itemAmount: \"2x\"");
-            game.Run("wait 0.5");
+            OpenInventory(game, 2);
             game.Run("tap Menu/InventoryPanel/PanelFooter/MainButton");
             Assert.True(Player.RunUntil(() => !game.Screen().Contains("page Menu/InventoryPanel")));
-            game.Run("tap " + Ui + "InventoryButton");
-            game.WaitFor("text " + item + "itemAmount: \"2x\"");
-            game.Run("wait 0.5");
-            game.Run("tap " + item + "ItemConsume");
-            game.WaitFor("Use item?");
-            game.Run("tap Modal/ConfirmModal/okButton");
+            UsePack(game, 2);
             game.WaitFor("has been applied!");
             Player.RunSeconds(2);
             Assert.Equal(1, account.items["energy_01"]);

@@ -44,6 +44,18 @@ namespace Game.Tests
             Assert.DoesNotContain("page Modal/VelocityModal", game.Screen());
         }
 
+        /// <summary>
+        /// With 0 or 1 left in stock: plus stays within the stock, and minus, pressed more often than
+        /// needed, stops at zero.
+        /// </summary>
+        private static void StepToTheLimits(GameSession game, string sell, System.Func<(int amount, int stock)> counts)
+        {
+            game.Run("tap " + sell + "DetailContainer/InfoPanel/Container/ButtonPlus");
+            Assert.True(counts().amount <= counts().stock);
+            for (int i = 0; i < 3; i++) game.Run("tap " + sell + "DetailContainer/InfoPanel/Container/ButtonMinus");
+            Assert.Equal(0, counts().amount);
+        }
+
         [Fact]
         public void SellModalSetsUpForRechargeOrSale()
         {
@@ -63,10 +75,7 @@ namespace Game.Tests
             modal.SetupPanel("sell");
             game.Run("tap Modal/SellModal/ButtonSell");
             game.Run("tap Modal/SellModal/ButtonSell");
-            game.Run("tap Modal/SellModal/DetailContainer/InfoPanel/Container/ButtonPlus");
-            Assert.True(modal.amountToSell <= modal.randomValue);
-            for (int i = 0; i < 3; i++) game.Run("tap Modal/SellModal/DetailContainer/InfoPanel/Container/ButtonMinus");
-            Assert.Equal(0, modal.amountToSell);
+            StepToTheLimits(game, "Modal/SellModal/", () => (modal.amountToSell, modal.randomValue));
             string wallet = HostCommands.Find("Modal/SellModal/Wallet/Text").GetComponent<UnityEngine.UI.Text>().text;
             game.Run("tap Modal/SellModal/ButtonSell");
             Assert.Contains("Wallet/Text: \"" + wallet + "\"", game.Screen());
@@ -86,10 +95,7 @@ namespace Game.Tests
             // A second sale leaves 0 or 1; plus and minus stay within, and selling nothing earns nothing.
             var panel = Get<SellPanelController>("Menu/SellPanel");
             game.Run("tap Menu/SellPanel/ButtonSell");
-            game.Run("tap Menu/SellPanel/DetailContainer/InfoPanel/Container/ButtonPlus");
-            Assert.True(panel.amountToSell <= panel.randomValue);
-            for (int i = 0; i < 3; i++) game.Run("tap Menu/SellPanel/DetailContainer/InfoPanel/Container/ButtonMinus");
-            Assert.Equal(0, panel.amountToSell);
+            StepToTheLimits(game, "Menu/SellPanel/", () => (panel.amountToSell, panel.randomValue));
             game.Run("tap Menu/SellPanel/ButtonSell");
             Assert.Contains("Wallet/Text: \"496\"", game.Screen());
 
