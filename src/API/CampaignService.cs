@@ -34,7 +34,7 @@ namespace CYVANO.API
 			return new Promise<CampaignCollection>((resolve, reject) =>
 			{
                 var route = campaignsEndpoint;
-                var request = instance.StartCoroutine(Get<CampaignCollection>(host, route, AuthService.GetAuthToken(), resolve, reject));
+                instance.StartCoroutine(Get<CampaignCollection>(host, route, AuthService.GetAuthToken(), resolve, reject));
 			});
 		}
 
@@ -43,7 +43,7 @@ namespace CYVANO.API
             return new Promise<Campaign>((resolve, reject) =>
             {
                 var route = CreateRoute(campaignEndpoint, campaignId);
-                var request = instance.StartCoroutine(Get<Campaign>(host, route, AuthService.GetAuthToken(), resolve, reject));
+                instance.StartCoroutine(Get<Campaign>(host, route, AuthService.GetAuthToken(), resolve, reject));
             });
         }
 
@@ -54,7 +54,7 @@ namespace CYVANO.API
                 var route = CreateRoute(subscribeEndpoint, campaignId);
                 // Subscribe, Decline and Notified post a null body, so the campaign id in the
                 // route is the only thing the server receives.
-                var request = instance.StartCoroutine(Post<Campaign>(host, route, AuthService.GetAuthToken(), null, resolve, reject));
+                instance.StartCoroutine(Post<Campaign>(host, route, AuthService.GetAuthToken(), null, resolve, reject));
             });
         }
 
@@ -63,7 +63,7 @@ namespace CYVANO.API
             return new Promise<Campaign>((resolve, reject) =>
             {
                 var route = CreateRoute(declineEndpoint, campaignId);
-                var request = instance.StartCoroutine(Post<Campaign>(host, route, AuthService.GetAuthToken(), null, resolve, reject));
+                instance.StartCoroutine(Post<Campaign>(host, route, AuthService.GetAuthToken(), null, resolve, reject));
             });
         }
 
@@ -72,7 +72,7 @@ namespace CYVANO.API
             return new Promise<Campaign>((resolve, reject) =>
             {
                 var route = CreateRoute(notifiedEndpoint, campaignId);
-                var request = instance.StartCoroutine(Post<Campaign>(host, route, AuthService.GetAuthToken(), null, resolve, reject));
+                instance.StartCoroutine(Post<Campaign>(host, route, AuthService.GetAuthToken(), null, resolve, reject));
             });
         }
 	}

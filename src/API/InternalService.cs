@@ -31,7 +31,7 @@ namespace CYVANO.API
                 // The amount goes into the path, so AddEnergy() with the default 25 requests
                 // "/internal/energy/add/25".
                 var route = energyAddEndpoint + "/" + percentage;
-                var request = instance.StartCoroutine(Get<UserStats>(host, route, AuthService.GetAuthToken(), resolve, reject, -1, serverAuthToken));
+                instance.StartCoroutine(Get<UserStats>(host, route, AuthService.GetAuthToken(), resolve, reject, -1, serverAuthToken));
             });
         }
 
@@ -41,7 +41,7 @@ namespace CYVANO.API
             {
                 // With the default of 100, SetEnergy() requests "/internal/energy/set/100".
                 var route = energySetEndpoint + "/" + percentage;
-                var request = instance.StartCoroutine(Get<UserStats>(host, route, AuthService.GetAuthToken(), resolve, reject, -1, serverAuthToken));
+                instance.StartCoroutine(Get<UserStats>(host, route, AuthService.GetAuthToken(), resolve, reject, -1, serverAuthToken));
             });
         }
         
@@ -54,7 +54,7 @@ namespace CYVANO.API
             return new Promise<UserStats>((resolve, reject) =>
             {
                 var route = creditsAddEndpoint + "/" + value;
-                var request = instance.StartCoroutine(Get<UserStats>(host, route, AuthService.GetAuthToken(), resolve, reject, -1, serverAuthToken));
+                instance.StartCoroutine(Get<UserStats>(host, route, AuthService.GetAuthToken(), resolve, reject, -1, serverAuthToken));
             });
         }
     }

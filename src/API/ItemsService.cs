@@ -32,7 +32,7 @@ namespace CYVANO.API
 			return new Promise<InventoryCollection>((resolve, reject) =>
 			{
 				var route = inventoryEndpoint;
-				var request = instance.StartCoroutine(Get<InventoryCollection>(host, route, AuthService.GetAuthToken(), resolve, reject));
+				instance.StartCoroutine(Get<InventoryCollection>(host, route, AuthService.GetAuthToken(), resolve, reject));
 			});
 		}
 
@@ -46,7 +46,7 @@ namespace CYVANO.API
 			return new Promise<Item>((resolve, reject) =>
 			{
 				var route = CreateRoute(itemEndpoint, id);
-				var request = instance.StartCoroutine(Get<Item>(host, route, AuthService.GetAuthToken(), resolve, reject));
+				instance.StartCoroutine(Get<Item>(host, route, AuthService.GetAuthToken(), resolve, reject));
 			});
 		}
 
@@ -60,7 +60,7 @@ namespace CYVANO.API
 			{
 				// CreateRoute is called with no arguments because this route has no placeholder.
 				var route = CreateRoute(allBuyableEndpoint);
-				var request = instance.StartCoroutine(Get<ItemCollection>(host, route, AuthService.GetAuthToken(), resolve, reject));
+				instance.StartCoroutine(Get<ItemCollection>(host, route, AuthService.GetAuthToken(), resolve, reject));
 			});
 		}
 
@@ -79,7 +79,7 @@ namespace CYVANO.API
 				var route = CreateRoute(useItemEndpoint, item.id);
 				// Use, sell and buy all post a null body; the item id in the route is the whole
 				// request.
-				var request = instance.StartCoroutine(Post<ResultEffect>(host, route, AuthService.GetAuthToken(), null, resolve, reject));
+				instance.StartCoroutine(Post<ResultEffect>(host, route, AuthService.GetAuthToken(), null, resolve, reject));
 			});
 		}
 
@@ -93,7 +93,7 @@ namespace CYVANO.API
 			return new Promise<ResultEffect>((resolve, reject) =>
 			{
 				var route = CreateRoute(sellItemEndpoint, item.id);
-				var request = instance.StartCoroutine(Post<ResultEffect>(host, route, AuthService.GetAuthToken(), null, resolve, reject));
+				instance.StartCoroutine(Post<ResultEffect>(host, route, AuthService.GetAuthToken(), null, resolve, reject));
 			});
 		}
 
@@ -107,7 +107,7 @@ namespace CYVANO.API
 			return new Promise<ResultEffect>((resolve, reject) =>
 			{
 				var route = CreateRoute(buyItemEndpoint, item.id);
-				var request = instance.StartCoroutine(Post<ResultEffect>(host, route, AuthService.GetAuthToken(), null, resolve, reject));
+				instance.StartCoroutine(Post<ResultEffect>(host, route, AuthService.GetAuthToken(), null, resolve, reject));
 			});
 		}
 	}

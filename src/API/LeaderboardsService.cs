@@ -25,7 +25,7 @@ namespace CYVANO.API
 			return new Promise<LeaderboardEntryCollection>((resolve, reject) =>
 			{
 				var route = CreateRoute(topEndpoint, leaderboardId, amount);
-				var request = instance.StartCoroutine(Get<LeaderboardEntryCollection>(host, route, AuthService.GetAuthToken(), resolve, reject));
+				instance.StartCoroutine(Get<LeaderboardEntryCollection>(host, route, AuthService.GetAuthToken(), resolve, reject));
 			});
 		}
 
@@ -37,7 +37,7 @@ namespace CYVANO.API
 			return new Promise<LeaderboardEntryCollection>((resolve, reject) =>
 			{
 				var route = CreateRoute(aroundEndpoint, leaderboardId, amount);
-				var request = instance.StartCoroutine(Get<LeaderboardEntryCollection>(host, route, AuthService.GetAuthToken(), resolve, reject));
+				instance.StartCoroutine(Get<LeaderboardEntryCollection>(host, route, AuthService.GetAuthToken(), resolve, reject));
 			});
 		}
 	}

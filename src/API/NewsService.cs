@@ -35,7 +35,7 @@ namespace CYVANO.API
 				var route = currentRefEndpoint;
 				// The content service is called without an auth token, and the response is read as
 				// a raw string so the ref can be pulled out with a pattern.
-				var request = instance.StartCoroutine(Get<string>(host, route, null, resolve, reject));
+				instance.StartCoroutine(Get<string>(host, route, null, resolve, reject));
 			}).Then(result => 
 			{
 				// Group 1 of refPattern holds the captured ref, which callers pass on to
@@ -56,7 +56,7 @@ namespace CYVANO.API
 			{
 				// currentRef is expected to come from GetCurrentRef.
 				var route = CreateRoute(newsPagesEndpoint, currentRef);
-				var request = instance.StartCoroutine(Get<NewsPagesCollection>(host, route, null, resolve, reject));
+				instance.StartCoroutine(Get<NewsPagesCollection>(host, route, null, resolve, reject));
 			});
 		}
 	}

@@ -27,7 +27,7 @@ namespace CYVANO.API
             return new Promise<Status>((resolve, reject) =>
             {
                 var route = CreateRoute(statusEndpoint);
-                var request = instance.StartCoroutine(Get<Status>(host, route, AuthService.GetAuthToken(), resolve, reject));
+                instance.StartCoroutine(Get<Status>(host, route, AuthService.GetAuthToken(), resolve, reject));
             });
         }
 
