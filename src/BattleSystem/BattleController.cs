@@ -667,7 +667,7 @@ namespace CYVANO.BattleSystem
             badgeDirectionalIndictator.SetTargetPivot(reticlePivot);
 
             // Walk through the model and fix things...
-            CorrectShaderResursively(badgeModel);
+            CorrectShaderRecursively(badgeModel);
             FixSpotLights(badgeModel);
             Layers.SetRecursively(badgeModel, gameObject.layer);
 
@@ -732,7 +732,7 @@ namespace CYVANO.BattleSystem
             }
         }
 
-        private void CorrectShaderResursively(GameObject obj)
+        private void CorrectShaderRecursively(GameObject obj)
         {
             Renderer render = obj.GetComponent<Renderer>();
             if (render != null)
@@ -744,7 +744,7 @@ namespace CYVANO.BattleSystem
 
             foreach (Transform child in obj.transform)
             {
-                CorrectShaderResursively(child.gameObject);
+                CorrectShaderRecursively(child.gameObject);
             }
         }
 
