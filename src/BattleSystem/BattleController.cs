@@ -324,9 +324,9 @@ namespace CYVANO.BattleSystem
             // The pulse grows with press time until it reaches 0.6 of overchargeStart, so the
             // scale runs from 0.5 to 1.1. For example, with overchargeStart 2000 and a 600 ms
             // press, the scale is 0.5+0.3=0.8.
-            float lowPulse = 0.5f + Mathf.Clamp((float) lowButton.PressedTime() / (float) battleConfig.overchargeStart, 0.0f, 0.6f);
-            float midPulse = 0.5f + Mathf.Clamp((float) midButton.PressedTime() / (float) battleConfig.overchargeStart, 0.0f, 0.6f);
-            float highPulse = 0.5f + Mathf.Clamp((float) highButton.PressedTime() / (float) battleConfig.overchargeStart, 0.0f, 0.6f);
+            float lowPulse = 0.5f + Mathf.Clamp((float) lowButton.PressedTime() / battleConfig.overchargeStart, 0.0f, 0.6f);
+            float midPulse = 0.5f + Mathf.Clamp((float) midButton.PressedTime() / battleConfig.overchargeStart, 0.0f, 0.6f);
+            float highPulse = 0.5f + Mathf.Clamp((float) highButton.PressedTime() / battleConfig.overchargeStart, 0.0f, 0.6f);
 
             lowButtonCharge.localScale = new Vector3(lowPulse, lowPulse, 1.0f);
             midButtonCharge.localScale = new Vector3(midPulse, midPulse, 1.0f);
@@ -791,9 +791,9 @@ namespace CYVANO.BattleSystem
             // previousStats keeps the old values for the damage difference.
             badgeCurrentEnergy = new Dictionary<EnergyType, float>
             {
-                { EnergyType.low,  (float) badgeState.energy.low / badgeTotalEnergy },
-                { EnergyType.mid,  (float) badgeState.energy.mid / badgeTotalEnergy },
-                { EnergyType.high, (float) badgeState.energy.high / badgeTotalEnergy },
+                { EnergyType.low,  badgeState.energy.low / badgeTotalEnergy },
+                { EnergyType.mid,  badgeState.energy.mid / badgeTotalEnergy },
+                { EnergyType.high, badgeState.energy.high / badgeTotalEnergy },
             };
 
             if (lastEnergyType != EnergyType.unspecified)

@@ -53,8 +53,8 @@ namespace CYVANO.BattleSystem.Bootcamp
 		private UserProfile currentUserProfile;
 		private List<Country> countries;
 
-		private Color32 inputFieldValidColor = new Color32((byte) 48, (byte) 175, (byte) 194, (byte) 255);
-		private Color32 inputFieldInvalidColor = new Color32((byte) 177, (byte) 29, (byte) 4, (byte) 255);
+		private Color32 inputFieldValidColor = new Color32(48, 175, 194, 255);
+		private Color32 inputFieldInvalidColor = new Color32(177, 29, 4, 255);
 
 		private bool nicknameInputEdited = false;
 		private bool validNickname = true;

@@ -190,7 +190,7 @@ namespace CYVANO.BattleSystem.Bootcamp
 			lastEnergyCost = 100 + Mathf.RoundToInt(Mathf.Clamp(timeMs, 0, 3000) / 10);
 			currentEnergy -= lastEnergyCost;
 
-			attackResultDisplay.Show(hitType, damage, new Color32((byte) 233, (byte) 155, (byte) 6, (byte) 255));
+			attackResultDisplay.Show(hitType, damage, new Color32(233, 155, 6, 255));
 
 			// The energy bar updates a quarter second after the shot rather than at once.
 			Invoke("UpdateUserStats", 0.25f);
@@ -207,7 +207,7 @@ namespace CYVANO.BattleSystem.Bootcamp
 
 		private void UpdateUserStats()
 		{
-			userEnergyBar.SetEnergyLevel(((float) currentEnergy) / ((float) maxEnergy));
+			userEnergyBar.SetEnergyLevel((float) currentEnergy / maxEnergy);
 
 			energyResultDisplay.Show(lastEnergyCost);
 		}
