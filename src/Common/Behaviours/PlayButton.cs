@@ -48,7 +48,7 @@ namespace CYVANO.Common.Behaviours
 
         void Update()
         {
-            if (mode == 0)
+            if (mode == PlayMode.NONE)
             {
                 this.playImage.color = new Color32(255, 255, 255, 0);
             }
