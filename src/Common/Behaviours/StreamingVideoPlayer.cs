@@ -81,7 +81,7 @@ namespace CYVANO.Common.Behaviours
             if (videoPlayer.isPlaying)
             {
                 // Fraction of frames shown, 0..1; frame 150 of 300 gives 0.5.
-                videoProgress = ((float)videoPlayer.frame / (float)videoPlayer.frameCount);
+                videoProgress = ((float)videoPlayer.frame / videoPlayer.frameCount);
                 if (progressSlider != null) { progressSlider.value = videoProgress; }
             } else {
                 
@@ -200,7 +200,7 @@ namespace CYVANO.Common.Behaviours
             var fitter = image.gameObject.GetComponent<AspectRatioFitter>();
             if (fitter == null) { fitter = image.gameObject.AddComponent<AspectRatioFitter>(); }
             // Aspect ratio is taken from the decoded texture; 1920x1080 gives about 1.78.
-            fitter.aspectRatio = ((float)videoPlayer.texture.width / (float)videoPlayer.texture.height);
+            fitter.aspectRatio = ((float)videoPlayer.texture.width / videoPlayer.texture.height);
 
             image.enabled = true;
             image.texture = videoPlayer.texture;
