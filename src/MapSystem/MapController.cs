@@ -195,7 +195,7 @@ namespace CYVANO.MapSystem {
             } else if (Input.touchCount == 1) {
                 var touch = Input.GetTouch(0);
                 var meScreenPos = this.mapCamera.WorldToScreenPoint(this.player.transform.position);
-                var vector = (Vector2)touch.position - (Vector2)meScreenPos;
+                var vector = touch.position - (Vector2)meScreenPos;
                 var angle = Mathf.Atan2(vector.y, vector.x) * Mathf.Rad2Deg;
 
                 // Resetting on Began makes the first frame's delta zero instead of relative to an
@@ -254,16 +254,16 @@ namespace CYVANO.MapSystem {
 
             // lat and long of the upper left corner of the tile
             // tile is 1 space size
-            var topLeftCornerOnTile = (Vector2)GeoTools.Tile2latlng(this.originTile, 0.0f);
+            var topLeftCornerOnTile = GeoTools.Tile2latlng(this.originTile, 0.0f);
 
             // centered on tile is tile +0.5
-            var devicePositionOnTile = (Vector2)GeoTools.Tile2latlng(this.originTile, 0.5f);
+            var devicePositionOnTile = GeoTools.Tile2latlng(this.originTile, 0.5f);
 
             // bottom right corner is tile +1
-            var bottomRightCornerOnTile = (Vector2)GeoTools.Tile2latlng(this.originTile, 1.0f);
+            var bottomRightCornerOnTile = GeoTools.Tile2latlng(this.originTile, 1.0f);
 
             // distance between lat / lng
-            var durole = bottomRightCornerOnTile - topLeftCornerOnTile;
+            var tileSpan = bottomRightCornerOnTile - topLeftCornerOnTile;
 
             // scale of the map (2 side using uniform scale)
             var scale = new Vector2(this.mapTilePrefab.transform.localScale.x, this.mapTilePrefab.transform.localScale.x);
@@ -273,7 +273,7 @@ namespace CYVANO.MapSystem {
 
             // Device at tile center gives offset 0; at the top-left corner diff is half the span,
             // so with scale 1 the offset is (0.5, 0.5) and the map sits at (0.5, 0, -0.5).
-            var offset = new Vector2(((diff.x / durole.x) * scale.x), (diff.y / durole.y) * scale.y);
+            var offset = new Vector2(((diff.x / tileSpan.x) * scale.x), (diff.y / tileSpan.y) * scale.y);
             
             // set current plane center
             this.transform.position = new Vector3(offset.y, 0.0f, -offset.x);
@@ -311,7 +311,7 @@ namespace CYVANO.MapSystem {
                 return;
             }
 
-            this.mapItemService.RenewBadges((Vector2)this.originTile, this.BindMapItems);
+            this.mapItemService.RenewBadges(this.originTile, this.BindMapItems);
         }
 
         #endregion
@@ -325,7 +325,7 @@ namespace CYVANO.MapSystem {
                 return;
             }
 
-            this.mapItemService.RenewBeacons((Vector2)this.originTile, this.BindMapItems);            
+            this.mapItemService.RenewBeacons(this.originTile, this.BindMapItems);            
         }
 
         #endregion
