@@ -454,14 +454,14 @@ namespace CYVANO.MapSystem
 
             // Inverse of the meter conversion: with badgeVisibilityDistance 50 and pixelDimension
             // 2, the threshold is 50 / 2 * 0.01171875 = 0.29296875 world units.
-            float badgeVisibilityDistancePercent = (badgeVisibilityDistance / pixelDimension) * 0.01171875f;
+            float badgeVisibilityRange = (badgeVisibilityDistance / pixelDimension) * 0.01171875f;
             if (currentType != MapItemType.Beacon)
             {
                 if ((badgeTypeClass != "Exclusive" || !positional))
                 {
                     // The hide flag guards this branch, so vibration, the map notice and the sound
                     // fire once per approach and not every frame; defeated badges never reveal.
-                    if (distance <= badgeVisibilityDistancePercent && hide && !isDefeated)
+                    if (distance <= badgeVisibilityRange && hide && !isDefeated)
                     {
                         hologramLight.SetActive(true);
                         vibrationService.Vibrate(gameObject);
@@ -469,7 +469,7 @@ namespace CYVANO.MapSystem
                         audioNotificationService.Play(Sounds.MAP_BADGE_TRANSITION_IN, gameObject);
                         hide = false;
                     }
-                    else if (distance > badgeVisibilityDistancePercent)
+                    else if (distance > badgeVisibilityRange)
                     {
                         hologramLight.SetActive(false);
                         // The out sound plays only when the badge was visible, so walking around
