@@ -79,8 +79,7 @@ namespace CYVANO.MapSystem
             var camera = GameObject.FindGameObjectWithTag("MapCamera");
             if (camera != null)
             {
-                var cam = camera.GetComponent<Camera>();
-                mapCamera = cam;
+                mapCamera = camera.GetComponent<Camera>();
             }
 
             var playerObject = GameObject.FindGameObjectWithTag("Player");
@@ -700,8 +699,7 @@ namespace CYVANO.MapSystem
         void SetBaseColor(GameObject itembase, Color color, string field = "_EmissionColor")
         {
             // Renderer.material makes a per-object copy, so each item can be tinted separately.
-            Material mapItemRenderer = itembase.GetComponent<Renderer>().material;
-            mapItemRenderer.SetColor(field, color);
+            itembase.GetComponent<Renderer>().material.SetColor(field, color);
         }
     }
 }
