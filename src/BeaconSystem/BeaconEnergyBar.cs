@@ -61,10 +61,10 @@ namespace CYVANO.BeaconSystem
                 float level = energyLevels[i];
 
                 energyBarImages[barIndex].color = energyBarColors[typeName];
-                // Although named height, this is the width; it moves a fifth of the gap each
-                // frame, so toward 100 from 0 it reaches 20, then 36.
-                float height = Mathf.Lerp(energyBarRectTransforms[barIndex].sizeDelta.x, Mathf.Round(rectTransform.rect.width * level), 0.2f);
-                energyBarRectTransforms[barIndex].sizeDelta = new Vector2(height, energyBarRectTransforms[barIndex].sizeDelta.y);
+                // The width moves a fifth of the gap each frame, so toward 100 from 0 it reaches
+                // 20, then 36.
+                float width = Mathf.Lerp(energyBarRectTransforms[barIndex].sizeDelta.x, Mathf.Round(rectTransform.rect.width * level), 0.2f);
+                energyBarRectTransforms[barIndex].sizeDelta = new Vector2(width, energyBarRectTransforms[barIndex].sizeDelta.y);
             }
         }
 
