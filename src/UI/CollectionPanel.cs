@@ -50,9 +50,9 @@ namespace CYVANO.UI
             this.panelFooter = base.transform.Find("PanelFooter").GetComponent<PanelFooter>();
             this.scrollView = this.panelContent.Find("Scroll View");
             this.scrollRect = this.scrollView.GetComponent<ScrollRect>();
-            Transform transform = this.scrollView.Find("Viewport");
-            this.badgesPanel = transform.Find("Badges").GetComponentInChildren<BadgesPanel>(true);
-            this.exclusivesPanel = transform.Find("Exclusives").GetComponentInChildren<ExclusivesPanel>(true);
+            Transform viewport = this.scrollView.Find("Viewport");
+            this.badgesPanel = viewport.Find("Badges").GetComponentInChildren<BadgesPanel>(true);
+            this.exclusivesPanel = viewport.Find("Exclusives").GetComponentInChildren<ExclusivesPanel>(true);
         }
 
         /// <summary>
@@ -79,23 +79,23 @@ namespace CYVANO.UI
             // are rebuilt from scratch each time.
             this.GetInventoryItems().Then(delegate (List<InventoryItem> inventoryItems)
             {
-                List<InventoryItem> list = new List<InventoryItem>();
-                List<InventoryItem> list2 = new List<InventoryItem>();
+                List<InventoryItem> commonItems = new List<InventoryItem>();
+                List<InventoryItem> exclusiveItems = new List<InventoryItem>();
                 foreach (var current in inventoryItems)
                 {
                     // Only the exact category "exclusive" goes to the exclusive tab; every other
                     // category, including null, lands in common badges.
                     if ((current.item.category == "exclusive"))
                     {
-                        list2.Add(current);
+                        exclusiveItems.Add(current);
                     }
                     else
                     {
-                        list.Add(current);
+                        commonItems.Add(current);
                     }
                 }
-                this.badgesPanel.SetData(list);
-                this.exclusivesPanel.SetData(list2);
+                this.badgesPanel.SetData(commonItems);
+                this.exclusivesPanel.SetData(exclusiveItems);
             });
         }
         /// <summary>

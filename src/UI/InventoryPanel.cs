@@ -51,9 +51,9 @@ namespace CYVANO.UI
             this.panelFooter = base.transform.Find("PanelFooter").GetComponent<PanelFooter>();
             this.scrollView = this.panelContent.Find("Scroll View");
             this.scrollRect = this.scrollView.GetComponent<ScrollRect>();
-            Transform transform = this.scrollView.Find("Viewport");
-            this.energyPanel = transform.Find("Energy").GetComponentInChildren<InventorySubPanel>(true);
-            this.luresPanel = transform.Find("Lures").GetComponentInChildren<InventorySubPanel>(true);
+            Transform viewport = this.scrollView.Find("Viewport");
+            this.energyPanel = viewport.Find("Energy").GetComponentInChildren<InventorySubPanel>(true);
+            this.luresPanel = viewport.Find("Lures").GetComponentInChildren<InventorySubPanel>(true);
             // Wallet text may be set in the inspector; the path lookup is only a fallback.
             this.currencyText = this.currencyText != null ? this.currencyText : base.transform.Find("Wallet/CurrencyText").GetComponent<Text>();
         }
@@ -111,26 +111,26 @@ namespace CYVANO.UI
         {
             this.GetInventoryItems().Then(delegate (List<InventoryItem> inventoryItems)
             {
-                List<InventoryItem> list = new List<InventoryItem>();
-                List<InventoryItem> list2 = new List<InventoryItem>();
+                List<InventoryItem> energyItems = new List<InventoryItem>();
+                List<InventoryItem> lureItems = new List<InventoryItem>();
                 foreach (var current  in inventoryItems)
                 {
                     // Only "energy" and "lure" categories are shown; items of any other category
                     // are dropped from both tabs.
                     if ((current.item.category == "energy"))
                     {
-                        list.Add(current);
+                        energyItems.Add(current);
                     }
                     else
                     {
                         if ((current.item.category == "lure"))
                         {
-                            list2.Add(current);
+                            lureItems.Add(current);
                         }
                     }
                 }
-                this.energyPanel.SetData(list);
-                this.luresPanel.SetData(list2);
+                this.energyPanel.SetData(energyItems);
+                this.luresPanel.SetData(lureItems);
             });
         }
         /// <summary>

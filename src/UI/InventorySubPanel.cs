@@ -68,16 +68,16 @@ namespace CYVANO.UI
         /// </summary>
         protected void UpdateInventory(List<InventoryItem> items)
         {
-            List<InventoryItemRenderer> list = new List<InventoryItemRenderer>(this.cachedItemRenderers.ToArray());
+            List<InventoryItemRenderer> unmatchedRenderers = new List<InventoryItemRenderer>(this.cachedItemRenderers.ToArray());
             foreach (InventoryItem current in items)
             {
                 if ((string.IsNullOrEmpty(current.item.id))) continue;
-                InventoryItemRenderer inventoryItemRenderer = this.FindItemRendererByData(current, list);
+                InventoryItemRenderer inventoryItemRenderer = this.FindItemRendererByData(current, unmatchedRenderers);
 
                 if ((inventoryItemRenderer != null))
                 {
                     inventoryItemRenderer.SetData(current);
-                    list.Remove(inventoryItemRenderer);
+                    unmatchedRenderers.Remove(inventoryItemRenderer);
                 }
                 else
                 {
@@ -85,7 +85,7 @@ namespace CYVANO.UI
                     this.cachedItemRenderers.Add(inventoryItemRenderer);
                 }
             }
-            foreach (var current in list)
+            foreach (var current in unmatchedRenderers)
             {
                 // Destroyed renderers leave cachedItemRenderers, so later lookups can't match them.
                 this.cachedItemRenderers.Remove(current);
@@ -93,13 +93,13 @@ namespace CYVANO.UI
             }
         }
 
-        protected InventoryItemRenderer FindItemRendererByData(InventoryItem data, List<InventoryItemRenderer> list = null)
+        protected InventoryItemRenderer FindItemRendererByData(InventoryItem data, List<InventoryItemRenderer> renderers = null)
         {
-            if ((list == null))
+            if ((renderers == null))
             {
-                list = this.cachedItemRenderers;
+                renderers = this.cachedItemRenderers;
             }
-            return list.Find((InventoryItemRenderer match) => ((match.data as InventoryItem).item.id.Equals(data.item.id, StringComparison.Ordinal)));
+            return renderers.Find((InventoryItemRenderer match) => ((match.data as InventoryItem).item.id.Equals(data.item.id, StringComparison.Ordinal)));
         }
 
         protected InventoryItemRenderer CreateInventoryItemRenderer(InventoryItem inventoryItem, Transform parent)
@@ -107,11 +107,11 @@ namespace CYVANO.UI
             // Instantiated with worldPositionStays false so layout groups place the item
             // correctly.
             GameObject go = UnityEngine.Object.Instantiate<GameObject>(this.itemRenderer, parent, false);
-            InventoryItemRenderer component = go.GetComponent<InventoryItemRenderer>();
-            component.purchaseClicked += new BaseComponent.DataEvent<StoreItem>(this.InventoryItemPurchaseClickedHandler);
-            component.consumeClicked += new BaseComponent.DataEvent<InventoryItem>(this.InventoryItemConsumeClickedHandler);
-            component.SetData(inventoryItem);
-            return component;
+            InventoryItemRenderer renderer = go.GetComponent<InventoryItemRenderer>();
+            renderer.purchaseClicked += new BaseComponent.DataEvent<StoreItem>(this.InventoryItemPurchaseClickedHandler);
+            renderer.consumeClicked += new BaseComponent.DataEvent<InventoryItem>(this.InventoryItemConsumeClickedHandler);
+            renderer.SetData(inventoryItem);
+            return renderer;
         }
 
         /// <summary>

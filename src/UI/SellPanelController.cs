@@ -181,18 +181,18 @@ public class SellPanelController : CanvasPage
 
     IEnumerator animateValue()
     {
-        RectTransform transform = energyPoints.GetComponentInParent<RectTransform>();
-        Vector3 originPosition = transform.anchoredPosition;
+        RectTransform labelRect = energyPoints.GetComponentInParent<RectTransform>();
+        Vector3 originPosition = labelRect.anchoredPosition;
         // Bounces the energy label down and back along half a sine wave in about 21 steps of 0.02
         // s.
         for (float i = 0; i < 1.05f; i+=0.05f)
         {
-            transform.anchoredPosition = originPosition + new Vector3(0, -4 * Mathf.Sin(i*Mathf.PI), 0);
+            labelRect.anchoredPosition = originPosition + new Vector3(0, -4 * Mathf.Sin(i*Mathf.PI), 0);
             yield return new WaitForSeconds(0.02f);
 
         }
         // Snaps back to the exact start so float drift never leaves the label offset.
-        transform.anchoredPosition = originPosition;
+        labelRect.anchoredPosition = originPosition;
         yield return true;
     }
 

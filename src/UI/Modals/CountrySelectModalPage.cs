@@ -63,15 +63,15 @@ namespace CYVANO.UI.Modals
 
 					countryDropdown.options.Clear();
 
-					Sprite fallbackSprite;
+					Sprite flagSprite;
 					foreach (Country country in countries) {
-						fallbackSprite = Singleton<AssetManager>.instance.GetSprite(Bundles.ASSETS2D, country.GetSpriteName());
+						flagSprite = Singleton<AssetManager>.instance.GetSprite(Bundles.ASSETS2D, country.GetSpriteName());
 						// Countries without a flag sprite get the "Blank" sprite so every option
 						// keeps an image.
-						if (fallbackSprite == null) {
-							fallbackSprite = Resources.Load<Sprite>("Blank");
+						if (flagSprite == null) {
+							flagSprite = Resources.Load<Sprite>("Blank");
 						}
-						countryDropdown.options.Add(new Dropdown.OptionData(country.name, fallbackSprite));
+						countryDropdown.options.Add(new Dropdown.OptionData(country.name, flagSprite));
 					}
 
 					// Selects the first country and runs the change handler directly so the field

@@ -217,18 +217,18 @@ namespace CYVANO.UI.Modals
         IEnumerator animateValue()
         {
             // sine wave tweening that makes the display go up and down
-            RectTransform transform = energyPoints.GetComponentInParent<RectTransform>();
-            Vector3 originPosition = transform.anchoredPosition;
+            RectTransform labelRect = energyPoints.GetComponentInParent<RectTransform>();
+            Vector3 originPosition = labelRect.anchoredPosition;
             for (float t = 0; t < 1.05F; t += 0.05F)
             {
-                transform.anchoredPosition
+                labelRect.anchoredPosition
                     = originPosition + new Vector3(0, -4 * Mathf.Sin(t * Mathf.PI), 0);
 
                 // just necessary for seeing the animation
                 yield return new WaitForSeconds(0.02F);
             }
             // Resets exactly to the start so float drift in t never leaves the label offset.
-            transform.anchoredPosition = originPosition;
+            labelRect.anchoredPosition = originPosition;
             yield return true;
         }
 

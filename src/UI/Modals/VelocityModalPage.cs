@@ -47,8 +47,8 @@ namespace CYVANO.UI.Modals
         /// </summary>
         protected void UpdateTextLayout()
         {
-            var textExtents = alertText.GetGenerationSettings(textRect.rect.size);
-            var height = (textGen.GetPreferredHeight(alertText.text, textExtents) * 0.8f);
+            var genSettings = alertText.GetGenerationSettings(textRect.rect.size);
+            var height = (textGen.GetPreferredHeight(alertText.text, genSettings) * 0.8f);
             imageRect.sizeDelta = new Vector2(imageRect.sizeDelta.x, height + (Mathf.Abs(textRect.localPosition.y) * 2));
             textRect.sizeDelta = new Vector2(textRect.sizeDelta.x, height);
         }
