@@ -66,12 +66,12 @@ namespace CYVANO.UI
                 "Common Badges",
                 "Exclusive Badges"
             });
-            this.panelHeader.AddTabsChangedHandler(new Action<object, int, int>(this.TabsChangedHandler));
+            this.panelHeader.AddTabsChangedHandler(this.TabsChangedHandler);
             // Selecting tab 0 here also fires the handler, so the badge panel starts active and
             // owns the scroll content.
             this.panelHeader.SetActiveTab(0);
             this.panelHeader.SetTitle("Badge collection");
-            this.panelFooter.AddMainButtonHandler(new Action(this.CloseButtonClickedHandler));
+            this.panelFooter.AddMainButtonHandler(this.CloseButtonClickedHandler);
         }
         public override void OnViewWillEnter()
         {
@@ -85,7 +85,7 @@ namespace CYVANO.UI
                 {
                     // Only the exact category "exclusive" goes to the exclusive tab; every other
                     // category, including null, lands in common badges.
-                    if ((current.item.category == "exclusive"))
+                    if (current.item.category == "exclusive")
                     {
                         exclusiveItems.Add(current);
                     }
@@ -102,11 +102,10 @@ namespace CYVANO.UI
         /// Only a back navigation resets the tab to common badges; leaving forward keeps the
         /// current tab for the return trip.
         /// </summary>
-        public override void OnViewDidLeave(object data, global::CYVANO.Common.Navigation.NavOptions navOptions)
+        public override void OnViewDidLeave(object data, NavOptions navOptions)
         {
-            NavDirection? direction = navOptions.direction;
             // A null direction counts as not back, so the tab is kept.
-            if (((direction.GetValueOrDefault() == NavDirection.BACK && direction != null)))
+            if (navOptions.direction == NavDirection.BACK)
             {
                 this.panelHeader.SetActiveTab(0);
             }
@@ -160,13 +159,13 @@ namespace CYVANO.UI
         /// </summary>
         private void TabsChangedHandler(object sender, int newIndex, int oldIndex)
         {
-            this.badgesPanel.gameObject.SetActive((newIndex == 0));
-            this.exclusivesPanel.gameObject.SetActive((newIndex == 1));
-            if ((newIndex == 0))
+            this.badgesPanel.gameObject.SetActive(newIndex == 0);
+            this.exclusivesPanel.gameObject.SetActive(newIndex == 1);
+            if (newIndex == 0)
             {
                 this.scrollRect.content = this.badgesPanel.GetComponent<RectTransform>();
             }
-            if ((newIndex == 1))
+            if (newIndex == 1)
             {
                 this.scrollRect.content = this.exclusivesPanel.GetComponent<RectTransform>();
             }

@@ -53,9 +53,9 @@ namespace CYVANO.UI
         /// </summary>
         public override void OnViewDidLoad()
         {
-            this.scrollSnap.OnSelectionPageChangedEvent.AddListener(new UnityEngine.Events.UnityAction<int>(this.PageChanged));
-            this.declineButton.onClick.AddListener(new UnityEngine.Events.UnityAction(this.DeclineClickedHandler));
-            this.acceptButton.onClick.AddListener(new UnityEngine.Events.UnityAction(this.AcceptClickedHandler));
+            this.scrollSnap.OnSelectionPageChangedEvent.AddListener(this.PageChanged);
+            this.declineButton.onClick.AddListener(this.DeclineClickedHandler);
+            this.acceptButton.onClick.AddListener(this.AcceptClickedHandler);
         }
 
         /// <summary>
@@ -63,7 +63,7 @@ namespace CYVANO.UI
         /// </summary>
         private void PageChanged(int page)
         {
-            if ((page == 0))
+            if (page == 0)
             {
                 this.dialogText.text = "Radical, are you dedicated enough to officially join The One Man Army?";
             }

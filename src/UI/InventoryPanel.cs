@@ -66,16 +66,16 @@ namespace CYVANO.UI
                 "Energy",
                 "Lures"
             });
-            this.panelHeader.AddTabsChangedHandler(new Action<object, int, int>(this.TabsChangedHandler));
+            this.panelHeader.AddTabsChangedHandler(this.TabsChangedHandler);
             this.panelHeader.SetActiveTab(0);
             this.panelHeader.SetTitle("Item inventory");
-            this.panelFooter.AddMainButtonHandler(new Action(this.CloseButtonClickedHandler));
+            this.panelFooter.AddMainButtonHandler(this.CloseButtonClickedHandler);
             // Both sub panels report to the same handlers, so a purchase or use in either tab
             // refreshes the whole inventory.
-            this.energyPanel.onPurchaseSuccess += new BaseComponent.DataEvent<StoreItem>(this.PurchaseSuccessHandler);
-            this.energyPanel.onConsumeSuccess += new BaseComponent.DataEvent<global::CYVANO.API.Model.Item>(this.ConsumeSuccessHandler);
-            this.luresPanel.onPurchaseSuccess += new BaseComponent.DataEvent<StoreItem>(this.PurchaseSuccessHandler);
-            this.luresPanel.onConsumeSuccess += new BaseComponent.DataEvent<global::CYVANO.API.Model.Item>(this.ConsumeSuccessHandler);
+            this.energyPanel.onPurchaseSuccess += this.PurchaseSuccessHandler;
+            this.energyPanel.onConsumeSuccess += this.ConsumeSuccessHandler;
+            this.luresPanel.onPurchaseSuccess += this.PurchaseSuccessHandler;
+            this.luresPanel.onConsumeSuccess += this.ConsumeSuccessHandler;
             // Fetches the wallet once at load; it is refreshed again on every entry.
             UpdateWallet();
         }
@@ -97,14 +97,14 @@ namespace CYVANO.UI
             if (this.options.asModal)
             {
                 // Removed first, so entering as modal again doesn't subscribe twice.
-                this.energyPanel.onUse -= new InventorySubPanel.UseEvent(this.UseHandler);
-                this.luresPanel.onUse -= new InventorySubPanel.UseEvent(this.UseHandler);
-                this.energyPanel.onUse += new InventorySubPanel.UseEvent(this.UseHandler);
-                this.luresPanel.onUse += new InventorySubPanel.UseEvent(this.UseHandler);
+                this.energyPanel.onUse -= this.UseHandler;
+                this.luresPanel.onUse -= this.UseHandler;
+                this.energyPanel.onUse += this.UseHandler;
+                this.luresPanel.onUse += this.UseHandler;
                 return;
             }
-            this.energyPanel.onUse -= new InventorySubPanel.UseEvent(this.UseHandler);
-            this.luresPanel.onUse -= new InventorySubPanel.UseEvent(this.UseHandler);
+            this.energyPanel.onUse -= this.UseHandler;
+            this.luresPanel.onUse -= this.UseHandler;
         }
 
         protected void UpdateInventory()
@@ -117,13 +117,13 @@ namespace CYVANO.UI
                 {
                     // Only "energy" and "lure" categories are shown; items of any other category
                     // are dropped from both tabs.
-                    if ((current.item.category == "energy"))
+                    if (current.item.category == "energy")
                     {
                         energyItems.Add(current);
                     }
                     else
                     {
-                        if ((current.item.category == "lure"))
+                        if (current.item.category == "lure")
                         {
                             lureItems.Add(current);
                         }
@@ -136,10 +136,9 @@ namespace CYVANO.UI
         /// <summary>
         /// Only a back navigation resets to the energy tab; a null direction keeps the current tab.
         /// </summary>
-        public override void OnViewDidLeave(object data, global::CYVANO.Common.Navigation.NavOptions navOptions)
+        public override void OnViewDidLeave(object data, NavOptions navOptions)
         {
-            NavDirection? direction = navOptions.direction;
-            if (((direction.GetValueOrDefault() == NavDirection.BACK && direction != null)))
+            if (navOptions.direction == NavDirection.BACK)
             {
                 this.panelHeader.SetActiveTab(0);
             }
@@ -173,7 +172,7 @@ namespace CYVANO.UI
                 {
                     InventoryItem inventoryItem = this.FindInventoryItemById(current);
 
-                    if ((inventoryItem != null))
+                    if (inventoryItem != null)
                     {
                         inventoryItem.count = current.count;
                     }
@@ -195,7 +194,7 @@ namespace CYVANO.UI
         /// </summary>
         protected void UpdateWallet(UserStats userStats = null)
         {
-            if ((userStats != null))
+            if (userStats != null)
             {
                 this.SetCurrency(userStats);
                 return;
@@ -211,10 +210,9 @@ namespace CYVANO.UI
         /// </summary>
         private void UseHandler(object sender, object data)
         {
-            Item referenceItem = (data as Item);
             if (this.options.callback != null)
             {
-                this.options.callback.Invoke(this, "use", data, new Action(this.UpdateInventory));
+                this.options.callback.Invoke(this, "use", data, this.UpdateInventory);
             }
         }
 
@@ -242,13 +240,13 @@ namespace CYVANO.UI
         /// </summary>
         private void TabsChangedHandler(object sender, int newIndex, int oldIndex)
         {
-            this.energyPanel.gameObject.SetActive((newIndex == 0));
-            this.luresPanel.gameObject.SetActive((newIndex == 1));
-            if ((newIndex == 0))
+            this.energyPanel.gameObject.SetActive(newIndex == 0);
+            this.luresPanel.gameObject.SetActive(newIndex == 1);
+            if (newIndex == 0)
             {
                 this.scrollRect.content = this.energyPanel.GetComponent<RectTransform>();
             }
-            if ((newIndex == 1))
+            if (newIndex == 1)
             {
                 this.scrollRect.content = this.luresPanel.GetComponent<RectTransform>();
             }

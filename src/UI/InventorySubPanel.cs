@@ -24,15 +24,15 @@ namespace CYVANO.UI
         /// Plain delegate fields, so any holder may overwrite or invoke them, unlike the onUse
         /// event.
         /// </summary>
-        public BaseComponent.DataEvent<StoreItem> onPurchaseSuccess;
+        public DataEvent<StoreItem> onPurchaseSuccess;
 
-        public BaseComponent.DataEvent<Item> onConsumeSuccess;
+        public DataEvent<Item> onConsumeSuccess;
 
         /// <summary>
         /// When nothing subscribes, items are used through the service; when subscribed, use is
         /// handed to the subscriber instead.
         /// </summary>
-        public event InventorySubPanel.UseEvent onUse;
+        public event UseEvent onUse;
 
         [Header("ItemRenderers")]
         public GameObject itemRenderer;
@@ -71,10 +71,10 @@ namespace CYVANO.UI
             List<InventoryItemRenderer> unmatchedRenderers = new List<InventoryItemRenderer>(this.cachedItemRenderers.ToArray());
             foreach (InventoryItem current in items)
             {
-                if ((string.IsNullOrEmpty(current.item.id))) continue;
+                if (string.IsNullOrEmpty(current.item.id)) continue;
                 InventoryItemRenderer inventoryItemRenderer = this.FindItemRendererByData(current, unmatchedRenderers);
 
-                if ((inventoryItemRenderer != null))
+                if (inventoryItemRenderer != null)
                 {
                     inventoryItemRenderer.SetData(current);
                     unmatchedRenderers.Remove(inventoryItemRenderer);
@@ -89,27 +89,27 @@ namespace CYVANO.UI
             {
                 // Destroyed renderers leave cachedItemRenderers, so later lookups can't match them.
                 this.cachedItemRenderers.Remove(current);
-                UnityEngine.Object.Destroy(current.gameObject);
+                Destroy(current.gameObject);
             }
         }
 
         protected InventoryItemRenderer FindItemRendererByData(InventoryItem data, List<InventoryItemRenderer> renderers = null)
         {
-            if ((renderers == null))
+            if (renderers == null)
             {
                 renderers = this.cachedItemRenderers;
             }
-            return renderers.Find((InventoryItemRenderer match) => ((match.data as InventoryItem).item.id.Equals(data.item.id, StringComparison.Ordinal)));
+            return renderers.Find((InventoryItemRenderer match) => (match.data as InventoryItem).item.id.Equals(data.item.id, StringComparison.Ordinal));
         }
 
         protected InventoryItemRenderer CreateInventoryItemRenderer(InventoryItem inventoryItem, Transform parent)
         {
             // Instantiated with worldPositionStays false so layout groups place the item
             // correctly.
-            GameObject go = UnityEngine.Object.Instantiate<GameObject>(this.itemRenderer, parent, false);
+            GameObject go = Instantiate(this.itemRenderer, parent, false);
             InventoryItemRenderer renderer = go.GetComponent<InventoryItemRenderer>();
-            renderer.purchaseClicked += new BaseComponent.DataEvent<StoreItem>(this.InventoryItemPurchaseClickedHandler);
-            renderer.consumeClicked += new BaseComponent.DataEvent<InventoryItem>(this.InventoryItemConsumeClickedHandler);
+            renderer.purchaseClicked += this.InventoryItemPurchaseClickedHandler;
+            renderer.consumeClicked += this.InventoryItemConsumeClickedHandler;
             renderer.SetData(inventoryItem);
             return renderer;
         }
@@ -127,7 +127,7 @@ namespace CYVANO.UI
             {
                 PageManager.instance.CreateAlert("The item has been bought and added to your inventory!", AlertType.SUCCESS, 3f, null);
 
-                this.DispatchDataEvent<StoreItem>(this.onPurchaseSuccess, item);
+                this.DispatchDataEvent(this.onPurchaseSuccess, item);
             });
         }
 
@@ -143,13 +143,12 @@ namespace CYVANO.UI
 
         private void BuyItemConfirm(StoreItem storeItem)
         {
-            CYVANO.API.Model.Item item = storeItem.item;
             // Stats are requested with true before comparing, so the credit check uses up to date
             // credits.
-            UsersService.GetUserStats(true).Then(delegate (global::CYVANO.API.Model.UserStats stats)
+            UsersService.GetUserStats(true).Then(delegate (UserStats stats)
             {
                 // Equal price and credits counts as affordable.
-                if ((storeItem.price > (decimal)stats.credits))
+                if (storeItem.price > stats.credits)
                 {
                     ConfirmData data = new ConfirmData
                     {
@@ -172,7 +171,7 @@ namespace CYVANO.UI
                     modalPage.OnDidDismiss(delegate (object confirmResult) {
                         // Dismissal without a choice gives null, treated as NO; a non-bool result
                         // would throw on the cast.
-                        if ((confirmResult != null && (bool)confirmResult))
+                        if (confirmResult != null && (bool)confirmResult)
                         {
                             // Opens the store with 1 as its push argument.
                             PageManager.instance.Push<int>("StorePanel", 1, null);
@@ -202,7 +201,7 @@ namespace CYVANO.UI
                     });
                     modalPage.OnDidDismiss(delegate (object confirmResult)
                     {
-                        if ((confirmResult != null && (bool)confirmResult))
+                        if (confirmResult != null && (bool)confirmResult)
                         {
                             this.BuyStoreItem(storeItem);
                         }
@@ -214,7 +213,7 @@ namespace CYVANO.UI
 
         private void UseItemConfirm(InventoryItem inventoryItem)
         {
-            CYVANO.API.Model.Item item = inventoryItem.item;
+            Item item = inventoryItem.item;
             ConfirmData data = new ConfirmData
             {
                 title = "Use item?",
@@ -244,12 +243,12 @@ namespace CYVANO.UI
                             // Refreshes stats so the energy shown by listeners such as the HUD
                             // follows the use.
                             UsersService.instance.UpdateStats();
-                            this.DispatchDataEvent<CYVANO.API.Model.Item>(this.onConsumeSuccess, item);
+                            this.DispatchDataEvent(this.onConsumeSuccess, item);
                         });
                     }
                     else
                     {
-                        this.DispatchDataEvent<CYVANO.API.Model.Item>(this.onConsumeSuccess, item);
+                        this.DispatchDataEvent(this.onConsumeSuccess, item);
                         this.onUse(this, item);
                     }
                 }

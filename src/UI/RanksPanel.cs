@@ -19,7 +19,7 @@ namespace CYVANO.UI {
 
   [Serializable]
   public class RankItemData {
-    public CYVANO.API.Types.RankType type;
+    public RankType type;
     public Sprite sprite;
   }
 
@@ -73,7 +73,7 @@ namespace CYVANO.UI {
       // made zero-based to match indexes in RankType.ALL; for example level 3 unlocks indexes 0, 1
       // and 2.
       int level = (data is int) ? (int)data : 1;
-      level = Mathf.Clamp(level, 1, CYVANO.API.Types.RankType.ALL.Length);
+      level = Mathf.Clamp(level, 1, RankType.ALL.Length);
       --level;
       // The grid is built only on the first entry; later entries only refresh which buttons are
       // interactable.
@@ -97,7 +97,7 @@ namespace CYVANO.UI {
       Singleton<AssetBundleLoader>.instance.LoadBundleByName(Bundles.ASSETS2D)
         .Then(() => {
           if (itemRenderers.Count > 0) return;
-          Array.ForEach(CYVANO.API.Types.RankType.ALL, type => {
+          Array.ForEach(RankType.ALL, type => {
             Sprite sprite = Singleton<AssetManager>.instance.GetSprite(Bundles.ASSETS2D, type.spriteName);
             if (sprite == null) {
               // A missing sprite is logged but the item is still created with a null sprite so the
@@ -116,7 +116,7 @@ namespace CYVANO.UI {
       renderer.SetData(rank);
       Button button = go.GetComponent<Button>();
       // A rank is unlocked when its index in ALL is at or below the zero-based current level.
-      button.interactable = Array.IndexOf(CYVANO.API.Types.RankType.ALL, rank.type) <= currentLevel;
+      button.interactable = Array.IndexOf(RankType.ALL, rank.type) <= currentLevel;
       itemRenderers.Add(renderer);
     }
 
@@ -129,7 +129,7 @@ namespace CYVANO.UI {
         // The cast assumes each renderer was given a RankItemData in CreateItemRenderer.
         RankItemData rid = renderer.data as RankItemData;
         Button button = renderer.gameObject.GetComponent<Button>();
-        button.interactable = Array.IndexOf(CYVANO.API.Types.RankType.ALL, rid.type) <= currentLevel;
+        button.interactable = Array.IndexOf(RankType.ALL, rid.type) <= currentLevel;
       }
     }
 

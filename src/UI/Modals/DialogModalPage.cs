@@ -39,7 +39,7 @@ namespace CYVANO.UI.Modals
 		public override void OnViewWillEnter (object data)
 		{
 			if(data is DialogData) {
-				CYVANO.API.Model.DialogData dialogData = data as CYVANO.API.Model.DialogData;
+				DialogData dialogData = data as DialogData;
 
 				float panelWidth = GetComponent <RectTransform>().rect.width;
 				float panelHeight = GetComponent <RectTransform>().rect.height;
@@ -77,7 +77,7 @@ namespace CYVANO.UI.Modals
 		public override void OnViewDidEnter (object data)
 		{
 			if(data is DialogData) {
-				CYVANO.API.Model.DialogData dialogData = data as CYVANO.API.Model.DialogData;
+				DialogData dialogData = data as DialogData;
 
 				// Text is set only after the page has entered, while the layout above is done
 				// before.
