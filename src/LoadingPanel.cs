@@ -95,7 +95,7 @@ namespace CYVANO {
 						Sounds.BANK_ALL
 					});
 				})
-				.Then ((Func<IPromise<Status>>)StatusService.GetStatus)
+				.Then (StatusService.GetStatus)
 				.Then (status => {
 					if (status.maintenance) {
 						ShowMaintenance ();
@@ -146,7 +146,7 @@ namespace CYVANO {
 			// Scenes are unloaded first, so a maintenance abort leaves no scenes loaded behind the
 			// maintenance panel.
 			sceneLoader.UnloadAllScenes ()
-				.Then ((Func<IPromise<Status>>)StatusService.GetStatus)
+				.Then (StatusService.GetStatus)
 				.Then (status => {
 					if (status.maintenance) {
 						ShowMaintenance ();
