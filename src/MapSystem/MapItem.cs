@@ -411,7 +411,7 @@ namespace CYVANO.MapSystem
                 Vector3 newCamRotation = mapCamera.transform.eulerAngles;
                 // straight zeroes pitch and roll so the hologram stays upright while still
                 // following the camera's yaw.
-                newCamRotation.x = straight ? 0 : newCamRotation.x *= flip ? 1 : -1;
+                newCamRotation.x = straight ? 0 : newCamRotation.x * (flip ? 1 : -1);
                 if (!flip)
                 {
                     newCamRotation.y += 180;
@@ -573,7 +573,7 @@ namespace CYVANO.MapSystem
                 borderSpriteRenderer.sprite = beaconBorder;
                 // Doubles the light range each time this runs; it runs again whenever the badge
                 // type changes.
-                hologramLight.GetComponent<Light>().range = hologramLight.GetComponent<Light>().range *= 2f;
+                hologramLight.GetComponent<Light>().range *= 2f;
             }
             else
             {
