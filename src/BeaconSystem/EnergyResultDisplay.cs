@@ -55,7 +55,7 @@ namespace CYVANO.BeaconSystem
 
         private string Color32ToHex(Color32 color)
         {
-            return string.Format("#{0:X2}{1:X2}{2:X2}{3:X2}", new object[] { color.r, color.g, color.b, color.a });
+            return string.Format("#{0:X2}{1:X2}{2:X2}{3:X2}", color.r, color.g, color.b, color.a);
         }
 
         private void Reset()
