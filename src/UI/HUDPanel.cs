@@ -67,8 +67,8 @@ namespace CYVANO.UI
         /// </summary>
         protected void SetUserStats(UserStats stats) {
             userProfileComponent.SetRank(stats.level);
-            userProfileComponent.SetXP((float)stats.xp / (float)stats.maxXp);
-            userProfileComponent.SetEnergy((float)stats.energy / (float)stats.maxEnergy);
+            userProfileComponent.SetXP((float)stats.xp / stats.maxXp);
+            userProfileComponent.SetEnergy((float)stats.energy / stats.maxEnergy);
         }
 
 
